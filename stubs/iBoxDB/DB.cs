@@ -1,0 +1,7 @@
+// Stand-in for the iBoxDB embedded database: a small working store.
+namespace iBoxDB.LocalServer
+{
+    public class DB
+    {
+    }
+}
