@@ -3,15 +3,10 @@ using Prime31;
 using Assets;
 using Assets.Storage;
 using iBoxDB.LocalServer;
-using GameStore.Storage.Tables;
 using System.Collections.Generic;
 using System;
 using System.Linq;
 using Assets.Scripts.Storage.Models;
-using Assets.Scripts.Storage.BusinessLogic;
-using Assets.Events;
-using Assets.Analytics;
-using Assets.Scripts.Localization;
 
 namespace GameStore
 {
