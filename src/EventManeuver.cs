@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Scores a repeatable event: starting a maneuver sets the value to PointsMultiplierByEvent, and

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Storage.Models;
 using FacebookGames;
-using Assets.Scripts.Storage.Level;
 using Assets.Storage;
 using FacebookGames.Models;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SmartLocalization;
 
 /// <summary>
 /// Main menu controller. Instance is set in Awake, so other scripts can reach it only after this

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using Assets.Leaderboards.UI;
 using System.Linq;
-using SmartLocalization;
 using Assets.Scripts.GUI;
 using Assets.Scripts.Managers;
 using Assets.Leaderboards;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// A per-frame state machine: idle leads to start, and a started maneuver is checked for cancel

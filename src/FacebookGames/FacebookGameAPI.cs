@@ -6,6 +6,7 @@ using System.Text;
 using FacebookGames.Models;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using Object = System.Object;
 
 namespace FacebookGames
 {
