@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The level editor's selection of placed prefabs.
+/// </summary>
+public class PrefabsManager : MonoBehaviour
+{
+	public List<GameObject> selectedObjects = new List<GameObject>();
+
+	public List<GameObject> GetSelectedObjects()
+	{
+		return selectedObjects;
+	}
+
+	public void DeselectAll()
+	{
+		selectedObjects.Clear();
+	}
+}
