@@ -4,7 +4,13 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
+        public float emissionRate { get; set; } = 10f;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
     }
 }

@@ -20,6 +20,14 @@ namespace UnityEngine
         // Hooks for the other stand-ins in this assembly.
         internal static Action PhysicsStep, TweenStep, BeginGUI, EndFrame;
 
+        static EngineLoop()
+        {
+            PhysicsStep = Physics2D.Step;
+            TweenStep = LeanTween.Step;
+            BeginGUI = GUI.Begin;
+            EndFrame = () => { Input.EndFrame(); GUI.EndFrame(); };
+        }
+
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
@@ -52,7 +60,8 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects.ToList()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); pendingDestroys.Clear(); pendingLevel = null;
-            Time.Reset();
+            Time.Reset(); Input.Reset(); Physics2D.Reset(); LeanTween.reset(); GUI.Begin(); GUI.EndFrame();
+            AndroidJavaClass.Calls.Clear(); AndroidJavaClass.Reply = null;
         }
 
         internal static IEnumerable<GameObject> AllObjects() { return objects.Where(g => !g.destroyed).ToList(); }

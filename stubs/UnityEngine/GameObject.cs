@@ -30,6 +30,7 @@ namespace UnityEngine
             if (!asset) EngineLoop.Register(this);
         }
 
+        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy
         {

@@ -1,4 +1,10 @@
 // Stand-in for the Unity engine's renderers and art: nothing is drawn; the values set are kept to be read back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Texture : Object
@@ -8,8 +14,21 @@ namespace UnityEngine
     }
     public class Texture2D : Texture
     {
+        Color[] pixels;
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
+        public void SetPixel(int x, int y, Color color) { Pixels[y * width + x] = color; }
+        public Color GetPixel(int x, int y) { return Pixels[y * width + x]; }
+        public void Apply() { }
+        /// <summary>Nothing is drawn here, so the screen reads as black.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height && destY + y < height; y++)
+                for (int x = 0; x < (int)source.width && destX + x < width; x++) SetPixel(destX + x, destY + y, Color.black);
+        }
+        public byte[] EncodeToPNG() { return Png.Encode(width, height, Pixels); }
     }
     public class Sprite : Object
     {
@@ -25,10 +44,22 @@ namespace UnityEngine
     }
     public class Material : Object
     {
-        public Color color { get; set; } = Color.white;
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get; set; }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Material() { }
-        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
+        public Material(Material source)
+        {
+            colors = new Dictionary<string, Color>(source.colors);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+            mainTexture = source.mainTexture;
+        }
+        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
+        public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+        public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
     }
 
     public struct Bounds
@@ -47,6 +78,7 @@ namespace UnityEngine
         Material _material;
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
+        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
         public Material sharedMaterial { get { return material; } set { material = value; } }
@@ -69,5 +101,103 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        /// <summary>With a TextMesh on the object the bounds are the text's: its lines' length and count.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                TextMesh text = GetComponent<TextMesh>();
+                return text == null ? base.bounds : text.Bounds();
+            }
+        }
+    }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
+        public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
+        public TextAlignment alignment { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public Font font { get; set; }
+
+        /// <summary>A line is a tenth of the font size (13 when unset) times characterSize high; a character is half a line wide.</summary>
+        internal Bounds Bounds()
+        {
+            string[] lines = (text ?? "").Split('\n');
+            float line = characterSize * (fontSize > 0 ? fontSize : 13) * 0.1f;
+            Vector3 s = transform.lossyScale;
+            float w = lines.Max(l => l.Length) * line * 0.5f * Math.Abs(s.x), h = lines.Length * line * Math.Abs(s.y);
+            int a = (int)anchor;
+            // Anchor columns: left, centre, right; rows: upper, middle, lower.
+            float cx = (0.5f - (a % 3) * 0.5f) * w, cy = ((a / 3) * 0.5f - 0.5f) * h;
+            return new Bounds(transform.position + new Vector3(cx, cy, 0), new Vector3(w, h, 0));
+        }
+    }
+
+    public class Mesh : Object
+    {
+        Vector3[] _vertices = new Vector3[0];
+        /// <summary>Read and written as copies, as Unity does.</summary>
+        public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); } }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh _mesh;
+        /// <summary>The placeholder is a unit quad: bottom-left, top-left, bottom-right, top-right.</summary>
+        public Mesh mesh
+        {
+            get { return _mesh ?? (_mesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0.5f, -0.5f), new Vector3(0.5f, 0.5f) } }); }
+            set { _mesh = value; }
+        }
+    }
+
+    /// <summary>Writes pixels as an 8-bit RGBA PNG file.</summary>
+    internal static class Png
+    {
+        internal static byte[] Encode(int width, int height, Color[] pixels)
+        {
+            var raw = new MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = pixels[y * width + x];
+                    foreach (float f in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255));
+                }
+            }
+            var packed = new MemoryStream();
+            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            Chunk(png, "IHDR", Be(width).Concat(Be(height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
+            Chunk(png, "IDAT", packed.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static byte[] Be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] body = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            s.Write(Be(data.Length));
+            s.Write(body);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            s.Write(Be((int)~crc));
+        }
     }
 }
