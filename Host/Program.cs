@@ -9,11 +9,14 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
+    static string shownLevel;
+
     public static void Main()
     {
         Scenes.Register();
         Application.LoadLevel("Splash");
-        EngineLoop.Step();
+        Frame();
+        Console.Write(Show());
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -29,12 +32,37 @@ public static class Program
         string rest = line.Substring(words[0].Length).Trim();
         switch (words[0])
         {
-            case "wait": EngineLoop.Run(Number(words[1])); break;
+            case "wait":
+                int frames = Mathf.RoundToInt(Number(words[1]) / EngineLoop.FrameStep);
+                for (int i = 0; i < frames && !Application.quitRequested; i++) Frame();
+                break;
+            case "tap": Pointer(words, true); Pointer(words, false); break;
+            case "press": Pointer(words, true); break;
+            case "release": Input.SetPointer(Input.mousePosition, false); Frame(); break;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); Frame(); break;
+            case "click": GUI.Click(rest); Frame(); break;
             case "show": Console.Write(Show()); break;
             case "quit": return false;
             default: Console.WriteLine("Unknown command: " + line); break;
         }
         return true;
+    }
+
+    static void Pointer(string[] words, bool pressed)
+    {
+        Input.SetPointer(new Vector3(Number(words[1]) * Screen.width, Number(words[2]) * Screen.height, 0), pressed);
+        Frame();
+    }
+
+    /// <summary>Runs a frame and tells when it loaded a scene.</summary>
+    static void Frame()
+    {
+        EngineLoop.Step();
+        if (Application.loadedLevelName != shownLevel)
+        {
+            shownLevel = Application.loadedLevelName;
+            Console.WriteLine("scene " + shownLevel);
+        }
     }
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -43,17 +71,25 @@ public static class Program
     public static string Show()
     {
         var text = new System.Text.StringBuilder();
-        text.AppendLine("scene " + Application.loadedLevelName);
-        Camera cam = Camera.main;
-        foreach (SpriteRenderer s in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && s.transform.parent == null))
-            text.AppendLine("sprite " + s.name + " " + Viewport(cam, s.transform.position));
+        foreach (SpriteRenderer s in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && s.transform.parent == null && s.GetComponent<SpriteButton>() == null))
+            text.AppendLine("sprite " + s.name + Viewport(s.transform));
+        foreach (SpriteButton b in UnityEngine.Object.FindObjectsOfType<SpriteButton>())
+            text.AppendLine("button " + b.name + Viewport(b.transform));
+        foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text.Trim().Length > 0))
+            text.AppendLine("text \"" + t.text.Replace("\n", " ") + "\"" + Viewport(t.transform));
+        foreach (var d in GUI.Drawn.Where(d => d.kind != "texture"))
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "gui {0} \"{1}\" at {2:0.00} {3:0.00}", d.kind, d.text,
+                (d.rect.x + d.rect.width / 2) / Screen.width, 1 - (d.rect.y + d.rect.height / 2) / Screen.height));
         return text.ToString();
     }
 
-    static string Viewport(Camera cam, Vector3 world)
+    /// <summary>The viewport position through the camera that draws the object's layer.</summary>
+    static string Viewport(Transform t)
     {
+        Camera cam = UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled && (c.cullingMask & (1 << t.gameObject.layer)) != 0)
+            .OrderByDescending(c => c.depth).FirstOrDefault() ?? Camera.main;
         if (cam == null) return "";
-        Vector3 v = cam.WorldToViewportPoint(world);
-        return string.Format(CultureInfo.InvariantCulture, "at {0:0.00} {1:0.00}", v.x, v.y);
+        Vector3 v = cam.WorldToViewportPoint(t.position);
+        return string.Format(CultureInfo.InvariantCulture, " at {0:0.00} {1:0.00}", v.x, v.y);
     }
 }

@@ -36,6 +36,8 @@ public static class FB
         callback(new FBResult(text, error == null ? null : (string)error["message"]));
     }
 
+    public static void API(string query, HttpMethod method, Action<FBResult> callback, WWWForm form) { API(query, method, callback); }
+
     public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture)
     {
         Debug.Log("FB.Feed to '" + toId + "': " + linkName + " - " + linkDescription + " " + link + " " + picture);

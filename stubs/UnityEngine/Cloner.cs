@@ -64,6 +64,7 @@ namespace UnityEngine
 
         static object Map(object value, Dictionary<Object, Object> map)
         {
+            if (value is Material material) return new Material(material);
             if (value is Object o) return map.TryGetValue(o, out Object m) ? m : o;
             if (value is Array a)
             {

@@ -26,6 +26,7 @@ namespace UnityEngine
             TweenStep = LeanTween.Step;
             BeginGUI = GUI.Begin;
             EndFrame = () => { Input.EndFrame(); GUI.EndFrame(); };
+            WWW.Register(Facebook.Graph.Address, (url, method, body, headers) => Facebook.Graph.Answer(url, method, body == null ? null : System.Text.Encoding.UTF8.GetString(body)));
         }
 
         /// <summary>Runs one frame.</summary>

@@ -19,9 +19,9 @@ namespace Assets.Scripts.GUI
       var screenWidth = Screen.width;
       var screenHeight = Screen.height;
       var screenAspectRatio = screenWidth * 1f / screenHeight;
-      var originalMatrix = GUI.matrix;
+      var originalMatrix = UnityEngine.GUI.matrix;
 
-      GUI.DrawTexture(new Rect(0, 0, screenWidth, screenHeight), backgroundLayerTexture,
+      UnityEngine.GUI.DrawTexture(new Rect(0, 0, screenWidth, screenHeight), backgroundLayerTexture,
         ScaleMode.StretchToFill, true);
       // Width scales with the screen aspect ratio, so a 100 px texture on a 16:9 screen draws
       // about 53 px wide.
@@ -35,9 +35,9 @@ namespace Assets.Scripts.GUI
       // 81, which keeps the background unrotated.
       GUIUtility.RotateAroundPivot(loadingAngle, new Vector2((loadingTextureRect.xMin + loadingTextureRect.width * 0.525f),
         loadingTextureRect.yMin + loadingTextureRect.height / 2.0f)); // x-pivot: slightly right of center for the center of a loading spinner
-      GUI.DrawTexture(loadingTextureRect, loadingTexture,
+      UnityEngine.GUI.DrawTexture(loadingTextureRect, loadingTexture,
         ScaleMode.StretchToFill, true, loadingTextureWidth / loadingTextureHeight);
-      GUI.matrix = originalMatrix;
+      UnityEngine.GUI.matrix = originalMatrix;
       // The angle advances 5 degrees per OnGUI call, not per second, so spin speed depends on how
       // often OnGUI runs. The modulo keeps it within 0 to 360.
       loadingAngle = (loadingAngle + loadingSpinVelocity) % 360;
