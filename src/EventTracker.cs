@@ -104,7 +104,7 @@ public class EventTracker
         _eventActivationDictionary[eventName] = Time.frameCount;
     }
 
-    public bool IsEventActivated(string eventName, int maxFrameDifference = MIN_FRAMES_EVENTS_ACTIVATION)
+    public bool IsEventActivated(string eventName, float maxFrameDifference = MIN_FRAMES_EVENTS_ACTIVATION)
     {
         if (_eventActivationDictionary.ContainsKey(eventName))
         {

@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour {
 	
 		PowerUpsManager.Instance.LoadData();
 
-		GameState = GameState.Home;
+		GameState = GameState.MainMenu;
 
 		isOnTutorial = !Assets.Storage.GameStorageManager.Instance.Settings.HasPlayedTutorial;
 
@@ -163,7 +163,7 @@ public class GameManager : MonoBehaviour {
 	
 			if(PowerUpsManager.Instance.GetCurrentActivePowerUpTag() != Tags.PowerUps_FrozenClock)
 			{
-				if(isOnTutorial == false || (isOnTutorial == true && TutorialManager.Instance.TutorialState >= TutorialState.ShownControlTranslation))
+				if(isOnTutorial == false || (isOnTutorial == true && TutorialManager.Instance.TutorialState >= TutorialStateEnum.Time))
 				{	
 					if(!InitialCountdown) {
 						this.RunClock = true;

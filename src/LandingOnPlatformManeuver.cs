@@ -24,7 +24,7 @@ public class LandingOnPlatformManeuver : RollingManeuver
 
     protected override bool IdentifyManeuverCancel()
     {
-        // A landing outside a platform within the last 3 seconds cancels the whole maneuver.
+        // A landing outside a platform within the last 3 frames cancels the whole maneuver.
         return base.IdentifyManeuverCancel() ||
             EventTracker.Instance.IsEventActivated(Constants.Events.LandedOutsidePlatform, 3.0f);
     }

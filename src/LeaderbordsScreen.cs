@@ -291,7 +291,7 @@ public class LeaderbordsScreen : MonoBehaviour {
         
         // Outside gameplay the screen shows a close button; during a game it shows a home button.
         // Either way the button tweens down from above the top edge.
-        if (GameManager.Instance.GameState != GameManager.State.Game) {
+        if (GameManager.Instance.GameState != GameState.Play) {
             idleHomeScreenButtonPrefab = Resources.Load("Prefabs/GUI/CloseButton") as GameObject;
         } else {
             idleHomeScreenButtonPrefab = Resources.Load("Prefabs/GUI/HomeScreen/ButtonHome") as GameObject;

@@ -150,7 +150,7 @@ public class LevelChunksManager : MonoBehaviour {
         // MaxChunksLoaded chunks after its right margin. Restoring chunkGeneration in between is
         // what lets later chunks come from the main pool.
         CreateLevelChunks(1, this.transform);
-        EventTracker.Instance.SetEvent("HeadStartUsed");
+        EventTracker.Instance.SetEvent("HeadStartUsed", 1);
         chunkGeneration = mainChunkGeneration;
         CreateLevelChunks(MaxChunksLoaded, _loadedChunks.Peek().RightMargin.transform);
     }

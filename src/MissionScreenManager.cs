@@ -63,7 +63,7 @@ public class MissionScreenManager : MonoBehaviour, IScreenManager
 
   public void ShowScreen() {
     float animationDelay = 0.0f;
-    if (GameManager.Instance.GameState == GameManager.GameStates.Intro) {
+    if (GameManager.Instance.GameState == GameState.MainMenu) {
       // In the intro state the board waits 0.7 s before sliding in; the board sound always fires
       // at 0.7 s.
       animationDelay = 0.7f;
@@ -130,7 +130,7 @@ public class MissionScreenManager : MonoBehaviour, IScreenManager
 
   void OnShowMissionsComplete() {
     _activeAnimations.Clear();
-    if (GameManager.Instance.GameState == GameManager.GameStates.Intro) {
+    if (GameManager.Instance.GameState == GameState.MainMenu) {
       // The back button was scaled to zero by HideButtonsAndMissions, so its scale is restored
       // before it moves in.
       backButton.transform.localScale = _homeButtonStartTransform.localScale;
@@ -166,7 +166,7 @@ public class MissionScreenManager : MonoBehaviour, IScreenManager
     _activeAnimations.Clear();
     backButton.blockInput = true;
     closeButton.blockInput = true;
-    if (GameManager.Instance.GameState == GameManager.GameStates.Intro) {
+    if (GameManager.Instance.GameState == GameState.MainMenu) {
       _activeAnimations.Add(
         LeanTween.scale(backButton.gameObject, Vector3.zero, 0.1f).setUseEstimatedTime(true)
           .setEase(LeanTweenType.easeInExpo).setOnComplete(OnHideBackButtonComplete)

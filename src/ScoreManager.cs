@@ -138,7 +138,7 @@ public class ScoreManager : MonoBehaviour, IEventObserver {
 		if(eventName == "DoubleCoinActive") {
 			_doubleCoinActive = true;
 		}
-		else if(eventName == "DoubleCoinActive") {
+		else if(eventName == "DoubleCoinDeactivated") {
 			_doubleCoinActive = false;
 		}
 		else if(eventName == Constants.Events.StumblingMovement) {

@@ -114,7 +114,7 @@ public class LTDescr
     /// <summary>Goes there and back; with no repeat set it never ends.</summary>
     public LTDescr setLoopPingPong() { pingPong = true; if (legsLeft <= 1) legsLeft = -1; return this; }
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete) { onCompleteWithParam = onComplete; return this; }
+    internal LTDescr SetOnCompleteWithParam(Action<object> onComplete) { onCompleteWithParam = onComplete; return this; }
     public LTDescr setOnCompleteParam(object param) { onCompleteParam = param; return this; }
     /// <summary>Destroys the tweened object when the tween ends.</summary>
     public LTDescr setDestroyOnComplete(bool doesDestroy) { destroyOnComplete = doesDestroy; return this; }
@@ -176,4 +176,11 @@ public class LTDescr
         if (destroyOnComplete) UnityEngine.Object.Destroy(target);
         return true;
     }
+}
+
+/// <summary>The on-complete taking the param. An extension, so that a parameterless anonymous method binds
+/// to setOnComplete(Action), as it does in the game's calls.</summary>
+public static class LTDescrOnCompleteWithParam
+{
+    public static LTDescr setOnComplete(this LTDescr descr, Action<object> onComplete) { return descr.SetOnCompleteWithParam(onComplete); }
 }

@@ -1,0 +1,12 @@
+/// <summary>
+/// The tutorial's steps, consecutive and in display order, ending with End.
+/// </summary>
+public enum TutorialStateEnum
+{
+	Tap,
+	DoubleJump,
+	Dive,
+	Time,
+	GetTime,
+	End
+}
