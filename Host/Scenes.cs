@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The scene table: each scene built from the objects and components it held in the editor.
+/// The scene table: each scene built from the objects and components it held in the editor. The
+/// gameplay scene's parts are built by the files beside this one, one area each.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -14,32 +15,51 @@ public static class Scenes
 
     static GameObject MainCamera()
     {
-        var go = new GameObject("Main Camera") { tag = "MainCamera" };
+        var go = new GameObject("Main Camera") { tag = Tags.MainCamera };
         go.transform.position = new Vector3(0, 0, -10);
-        go.AddComponent<Camera>();
+        go.AddComponent<Camera>().cullingMask = ~(1 << LayerMask.NameToLayer(Layers.GUI) | 1 << LayerMask.NameToLayer(Layers.Notifications));
         return go;
     }
 
     static void Splash()
     {
         MainCamera();
-        var splash = new GameObject("SplashManager");
-        splash.SetActive(false);
-        splash.AddComponent<SplashManager>().Cloud = new[] { new Sprite { name = "cloud_01" }, new Sprite { name = "cloud_02" }, new Sprite { name = "cloud_03" } };
-        splash.SetActive(true);
+        new GameObject("SplashManager").AddComponent<SplashManager>().Cloud = new[] { new Sprite { name = "cloud_01" }, new Sprite { name = "cloud_02" }, new Sprite { name = "cloud_03" } };
     }
 
     static void LoadingScreen()
     {
         MainCamera();
-        var manager = new GameObject("LoadingScreenManager");
-        manager.SetActive(false);
-        manager.AddComponent<LoadingScreenManager>().contentPrefab = Resources.Load<GameObject>("Prefabs/GUI/LoadingScreenContent");
-        manager.SetActive(true);
+        new GameObject("LoadingScreenManager").AddComponent<LoadingScreenManager>().contentPrefab = Resources.Load<GameObject>("Prefabs/GUI/LoadingScreenContent");
     }
 
     static void GamePlay()
     {
-        MainCamera();
+        MainCamera().AddComponent<SmoothFollowCamera>().enabled = false;
+        GUICamera();
+        Player();
+        World();
+        Hud();
+        Menus();
     }
+
+    /// <summary>The camera of the GUI layer, with the screen fade under it.</summary>
+    static GameObject GUICamera()
+    {
+        var go = new GameObject("GUI Camera") { tag = Tags.GUICamera, layer = LayerMask.NameToLayer(Layers.GUI) };
+        go.transform.position = new Vector3(0, 0, -10);
+        Camera camera = go.AddComponent<Camera>();
+        camera.cullingMask = 1 << go.layer;
+        camera.depth = 1;
+        camera.clearFlags = CameraClearFlags.Depth;
+        go.AddComponent<GUICameraManager>();
+        SelveFenUtils.InstantiatePrefab(Resources.Load<GameObject>("Prefabs/GUI/Fade"), go.transform.position + new Vector3(0, 0, 1), go.transform);
+        return go;
+    }
+
+    // The areas of the gameplay scene, each in its own file.
+    static partial void Player();
+    static partial void World();
+    static partial void Hud();
+    static partial void Menus();
 }

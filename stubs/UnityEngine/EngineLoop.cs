@@ -182,7 +182,9 @@ namespace UnityEngine
                 pendingLevel = null;
                 foreach (GameObject g in objects.ToList()) if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) DestroyNow(g);
                 Application.loadedLevelName = level;
-                Scenes[level]();
+                // As in Unity, every object of the scene exists before the first Awake runs.
+                Suspended(Scenes[level]);
+                foreach (GameObject g in objects.ToList()) if (!g.destroyed && g.transform.parent == null) WakeHierarchy(g);
             }
         }
 

@@ -19,11 +19,12 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
-            string file = Path.Combine(Root, path);
-            if ((type == null || type == typeof(GameObject) || type == typeof(Object)) && File.Exists(file + ".prefab")) return Cached(file + ".prefab", () => PrefabFile.Read(file + ".prefab"));
-            foreach (string ext in new[] { ".xml", ".txt" })
-                if ((type == null || type == typeof(TextAsset)) && File.Exists(file + ext)) return Cached(file + ext, () => ReadText(file + ext));
-            if (type == null) type = path.StartsWith("Prefabs/") ? null : typeof(Texture2D);
+            string[] files = Index.TryGetValue(path.ToLowerInvariant(), out string[] found) ? found : new string[0];
+            string prefab = files.FirstOrDefault(f => f.EndsWith(".prefab"));
+            if ((type == null || type == typeof(GameObject) || type == typeof(Object)) && prefab != null) return Cached(prefab, () => PrefabFile.Read(prefab));
+            string text = files.FirstOrDefault(f => f.EndsWith(".xml") || f.EndsWith(".txt"));
+            if ((type == null || type == typeof(TextAsset)) && text != null) return Cached(text, () => ReadText(text));
+            if (type == null) type = path.StartsWith("Prefabs/", StringComparison.OrdinalIgnoreCase) ? null : typeof(Texture2D);
             return type != null && IsArt(type) ? Placeholder(type, Path.GetFileName(path)) : null;
         }
 
@@ -31,11 +32,23 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static Object[] LoadAll(string path, Type type)
         {
-            string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/'))
-                .Select(p => Load(p, type == typeof(Object) ? null : type)).Where(o => o != null && type.IsInstanceOfType(o)).ToArray();
+            string folder = path.ToLowerInvariant().TrimEnd('/') + "/";
+            return Index.Keys.Where(k => k.StartsWith(folder)).OrderBy(k => k, StringComparer.Ordinal)
+                .Select(k => Load(k, type == typeof(Object) ? null : type)).Where(o => o != null && type.IsInstanceOfType(o)).ToArray();
+        }
+
+        // Unity's resource paths ignore case: every file under Resources/ by its lower-case path without extension.
+        static Dictionary<string, string[]> index;
+        static Dictionary<string, string[]> Index
+        {
+            get
+            {
+                if (index == null)
+                    index = (Directory.Exists(Root) ? Directory.GetFiles(Root, "*", SearchOption.AllDirectories) : new string[0])
+                        .GroupBy(f => Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/').ToLowerInvariant())
+                        .ToDictionary(g => g.Key, g => g.ToArray());
+                return index;
+            }
         }
 
         static Object Cached(string file, Func<Object> read)
