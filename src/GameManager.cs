@@ -130,6 +130,9 @@ public class GameManager : MonoBehaviour {
 		RemainingTime = StartingTime;
 
 		InvokeRepeating("CountDownTick", ClockPrecision, ClockPrecision);
+
+		MuteOrUnmuteSound();
+		SetNotificationsOnFirstTime();
 	}
 	
 	// Update is called once per frame

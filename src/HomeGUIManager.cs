@@ -145,6 +145,8 @@ public class HomeGUIManager : TimeScaleIndependentUpdate {
         // path or the normal menu follows.
         SetUpScreen();
 
+        AdColonyManager.Instance.Configure();
+
         // When the interstitial really starts, the rest of Awake is skipped and
         // OnInterstitialVideoFinished carries out the same branch afterwards. If the ad fails to
         // play, execution falls through to the normal path.

@@ -193,7 +193,7 @@ public class MissionItemController : MonoBehaviour
     else {
       NotificationsManager.Instance.MessageBox(
         "Sorry! Not enough coins! Go to Store and buy more coins!",
-        () => {}
+        ShowGameStoreScreen
       );
     }
   }

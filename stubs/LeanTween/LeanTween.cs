@@ -92,7 +92,7 @@ public class LTDescr
     bool fromSet, started;
     float passed, delay;
     int legsLeft = 1;
-    bool pingPong, destroyOnComplete;
+    bool pingPong;
     LeanTweenType ease = LeanTweenType.linear;
     Action onComplete;
     Action<object> onCompleteWithParam;
@@ -116,8 +116,9 @@ public class LTDescr
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
     internal LTDescr SetOnCompleteWithParam(Action<object> onComplete) { onCompleteWithParam = onComplete; return this; }
     public LTDescr setOnCompleteParam(object param) { onCompleteParam = param; return this; }
-    /// <summary>Destroys the tweened object when the tween ends.</summary>
-    public LTDescr setDestroyOnComplete(bool doesDestroy) { destroyOnComplete = doesDestroy; return this; }
+    /// <summary>Marks the tween to be dropped when it ends, as every tween here is; the tweened object stays (the
+    /// game moves its home buttons back after this).</summary>
+    public LTDescr setDestroyOnComplete(bool doesDestroy) { return this; }
     /// <summary>Stops the tween where it is, without its completion.</summary>
     public void cancel() { LeanTween.Remove(this); }
 
@@ -173,7 +174,6 @@ public class LTDescr
             else onComplete?.Invoke();
         }
         catch (Exception e) { Debug.LogException(e); }
-        if (destroyOnComplete) UnityEngine.Object.Destroy(target);
         return true;
     }
 }

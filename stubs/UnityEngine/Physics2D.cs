@@ -61,9 +61,11 @@ namespace UnityEngine
             else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
 
+        /// <summary>Enabled colliders of active objects; one scaled to nothing has no shape (a button shrunk away).</summary>
         static List<Collider2D> Live()
         {
-            return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>())
+                .Where(c => c.enabled && c.bounds.size.x > 0 && c.bounds.size.y > 0).ToList();
         }
 
         /// <summary>The nearest collider on the mask's layers that the ray crosses; a zero direction tests the point.</summary>
