@@ -120,10 +120,13 @@ public class GameManager : MonoBehaviour {
 		StartingTime = 15f;
 		usedContinue = false;
 
+		LevelChunksManager.Instance.PreloadGameElements();
 		if(isOnTutorial == true)
 		{
 			StartingTime = 15f;
+			LevelChunksManager.Instance.StartGeneratingTutorial();
 		}
+		else LevelChunksManager.Instance.StartGeneratingRandomly();
 
 		Time.timeScale = 1;
 
