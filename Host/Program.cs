@@ -72,24 +72,32 @@ public static class Program
     {
         var text = new System.Text.StringBuilder();
         foreach (SpriteRenderer s in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && s.transform.parent == null && s.GetComponent<SpriteButton>() == null))
-            text.AppendLine("sprite " + s.name + Viewport(s.transform));
+            Line(text, "sprite " + s.name, s.transform);
         foreach (SpriteButton b in UnityEngine.Object.FindObjectsOfType<SpriteButton>())
-            text.AppendLine("button " + b.name + Viewport(b.transform));
+            Line(text, "button " + b.name, b.transform);
         foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text.Trim().Length > 0))
-            text.AppendLine("text \"" + t.text.Replace("\n", " ") + "\"" + Viewport(t.transform));
+            Line(text, "text \"" + t.text.Replace("\n", " ") + "\"", t.transform);
         foreach (var d in GUI.Drawn.Where(d => d.kind != "texture"))
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "gui {0} \"{1}\" at {2:0.00} {3:0.00}", d.kind, d.text,
                 (d.rect.x + d.rect.width / 2) / Screen.width, 1 - (d.rect.y + d.rect.height / 2) / Screen.height));
         return text.ToString();
     }
 
-    /// <summary>The viewport position through the camera that draws the object's layer.</summary>
+    static void Line(System.Text.StringBuilder text, string what, Transform t)
+    {
+        if (t.renderer != null && !t.renderer.enabled) return;
+        string at = Viewport(t);
+        if (at != null) text.AppendLine(what + at);
+    }
+
+    /// <summary>The viewport position through the camera that draws the object's layer; empty when off screen.</summary>
     static string Viewport(Transform t)
     {
         Camera cam = UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled && (c.cullingMask & (1 << t.gameObject.layer)) != 0)
             .OrderByDescending(c => c.depth).FirstOrDefault() ?? Camera.main;
         if (cam == null) return "";
         Vector3 v = cam.WorldToViewportPoint(t.position);
+        if (v.x < 0 || v.x > 1 || v.y < 0 || v.y > 1) return null;
         return string.Format(CultureInfo.InvariantCulture, " at {0:0.00} {1:0.00}", v.x, v.y);
     }
 }
