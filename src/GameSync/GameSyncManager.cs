@@ -202,6 +202,7 @@ namespace GameSync
                         storage.Player = updatedPlayer;
 
                         syncPlayerScores();
+                        UpdatePlayerPushNotificationToken();
                     }
                     
                     // This runs whether or not the profile request succeeded.

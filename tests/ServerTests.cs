@@ -1,0 +1,258 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Assets.Leaderboards;
+using Assets.Scripts.Library;
+using Assets.Scripts.Managers;
+using Assets.Scripts.Storage.Models;
+using Assets.Storage;
+using Assets.Storage.Models;
+using Bitrave.Azure;
+using FacebookGames;
+using FacebookGames.Models;
+using GameSync;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The game's server sync, ranking screen and Facebook games API, answered by the service and Graph stand-ins.</summary>
+public class ServerTests : EngineTest, IDisposable
+{
+    readonly ServerHandler server = new ServerHandler();
+
+    public ServerTests()
+    {
+        ResetSingletons();
+        FB.Logout();
+        Device.Register();
+    }
+
+    /// <summary>
+    /// GameStorageManager and GameSyncManager are singletons holding the data folder of the test that made them;
+    /// EventTracker keeps the observers (missions) of the scenes built here, so it is left clean for later tests.
+    /// </summary>
+    static void ResetSingletons()
+    {
+        foreach (var (type, field) in new[] { (typeof(GameStorageManager), "instance"), (typeof(GameSyncManager), "instance"), (typeof(EventTracker), "_instance") })
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    public new void Dispose()
+    {
+        base.Dispose();
+        ResetSingletons();
+    }
+
+    /// <summary>Runs frames until the call has answered.</summary>
+    static T Await<T>(Action<Action<T>> call)
+    {
+        T result = default(T);
+        bool done = false;
+        call(r => { result = r; done = true; });
+        for (int i = 0; i < 30 && !done; i++) EngineLoop.Step();
+        Assert.True(done);
+        return result;
+    }
+
+    int NewPlayer(string userId, int score, DateTime date)
+    {
+        int id = Await<AzureResponse<JToken>>(cb => server.GetPlayerProfile(userId, "device-" + userId, cb)).ResponseData.Value<int>("Id");
+        Assert.Equal(AzureResponseStatus.OK, Await<AzureResponseStatus>(cb => server.UpdatePlayerScore(id, score, 1, date, cb)));
+        return id;
+    }
+
+    RankingData[] Ranking(RankingMode mode) { return Await<RankingData[]>(cb => server.GetRanking(mode, 1, 50, cb)); }
+
+    /// <summary>Opens the ranking screen as the home menu and the game over board do, under a GUI camera.</summary>
+    static void OpenRankingScreen()
+    {
+        new GameObject("GUI Camera") { tag = Tags.GUICamera }.AddComponent<Camera>();
+        SelveFenUtils.NewGameObject("Leaderboards", Tags.Untagged, SelveFenUtils.IconType.Tab, SelveFenUtils.IconColor.Gray).AddComponent<LeaderbordsScreen>();
+        EngineLoop.Run(0.5f);
+    }
+
+    /// <summary>Position, name and score of the first row shown in the list (each is drawn twice, shadow and colour).</summary>
+    static string[] FirstRow() { return GUI.Drawn.Where(d => d.kind == "label" && d.rect.y > 200).Select(d => d.text).Distinct().ToArray(); }
+
+    static Rect Drawn(string text) { return GUI.Drawn.First(d => d.text == text).rect; }
+
+    /// <summary>Touches at a GUI point (pixels from the top left) and lifts the finger.</summary>
+    static void Tap(Vector2 point)
+    {
+        Input.SetPointer(new Vector3(point.x, Screen.height - point.y), true);
+        EngineLoop.Step();
+        Input.SetPointer(new Vector3(point.x, Screen.height - point.y), false);
+        EngineLoop.Run(0.5f);
+    }
+
+    static void Sync()
+    {
+        bool synced = false;
+        GameSyncManager.Instance.SyncPlayer(() => synced = true);
+        EngineLoop.Run(0.5f);
+        Assert.True(synced);
+    }
+
+    [Fact]
+    public void SyncKeepsLocalLevelAndCoinsAndUploadsQueuedScoresIntoTheGlobalRanking()
+    {
+        var storage = GameStorageManager.Instance;
+        storage.Player = new Player { Name = "Player", Level = 4, Coins = 250, UserId = "", DeviceId = "", FacebookId = "" };
+        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 1200 });
+        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 800 });
+
+        Sync();
+
+        Player player = storage.Player;
+        Assert.NotEqual(0, player.Id);
+        Assert.Equal((4, 250, "player.one@example.com", "device-0001"), (player.Level, player.Coins, player.UserId, player.DeviceId));
+        Assert.Empty(storage.Scores);
+        RankingData row = Assert.Single(Ranking(RankingMode.Global));
+        Assert.Equal((player.Id, 1200, 1, 1, "Husky"), (row.Player, row.Score, row.Position, row.RowNumber, row.League));
+        // The push token follows the profile sync.
+        Assert.Contains(AndroidJavaClass.Calls, c => c.method == "getChannelUri");
+    }
+
+    [Fact]
+    public void RankingScreenListsThePageAroundThePlayersRowLoadsEarlierRowsOnScrollAndSwitchesTabs()
+    {
+        for (int i = 1; i < 80; i++) NewPlayer("user" + i, 100 * i, i == 79 ? DateTime.Now.AddDays(-40) : DateTime.Now);
+        GameStorageManager.Instance.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 2050 });
+
+        // The unsynced player is synced first, the queued 2050 makes row 60, and the page starts 25 rows above it.
+        OpenRankingScreen();
+        Assert.Equal(new[] { "35", "PLAYER 45", "4500" }, FirstRow());
+
+        // A drag down at the top of the list asks for the rows before the first one loaded.
+        foreach (float y in new[] { 300f, 330f, 360f })
+        {
+            Input.SetPointer(new Vector3(600, Screen.height - y), true);
+            EngineLoop.Step();
+        }
+        Input.SetPointer(new Vector3(600, Screen.height - 360), false);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(new[] { "1", "PLAYER 79", "7900" }, FirstRow());
+
+        // Player 79's best is 40 days old: not in this week's ranking.
+        Tap(Drawn("WEEKLY").center);
+        Assert.Equal(new[] { "1", "PLAYER 78", "7800" }, FirstRow());
+    }
+
+    [Fact]
+    public void FacebookScoreUpdateRaisesTheGraphScore()
+    {
+        FB.Login(FacebookGameAPI.ApplicationPermissions, r => { });
+        var facebook = new FacebookGameAPI(RESTManager.Instance, FB.AppId, FB.AccessToken);
+        Assert.Equal(0, Await<Score>(cb => facebook.GetPlayerScore(cb, null)).Highscore);
+
+        Assert.True(Await<bool>(cb => facebook.UpdateScore(4200, () => cb(true), e => cb(false))));
+
+        Assert.Equal(4200, Await<Score>(cb => facebook.GetPlayerScore(cb, null)).Highscore);
+    }
+
+    [Fact]
+    public void QueuedScoresAreDeletedOnlyAfterOkAndTheFirstFailureStopsTheChain()
+    {
+        var storage = GameStorageManager.Instance;
+        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 100 });
+        // The service refuses a negative score.
+        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = -5 });
+        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 300 });
+
+        Sync();
+
+        Assert.Equal(new[] { -5, 300 }, storage.Scores.Select(s => s.Score));
+        Assert.Equal(100, Assert.Single(Ranking(RankingMode.Global)).Score);
+    }
+
+    [Fact]
+    public void PlayerUpdateIsStoredAtOnceAndRenamesTheServerRow()
+    {
+        GameStorageManager.Instance.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 700 });
+        Sync();
+        Player player = GameStorageManager.Instance.Player;
+        player.Name = "Ana";
+
+        GameSyncManager.Instance.UpdatePlayer(player);
+
+        Assert.Equal("Ana", GameStorageManager.Instance.Player.Name);
+        Assert.Equal("Ana", Assert.Single(Ranking(RankingMode.Global)).Name);
+    }
+
+    [Fact]
+    public void RankingRowsTakeEachPlayersBestWithSharedPositionsAndTheLibraryLeagues()
+    {
+        int[] scores = { 0, 499, 500, 500, 49999, 50000 };
+        for (int i = 0; i < scores.Length; i++) NewPlayer("user" + i, scores[i], DateTime.Now);
+        Await<AzureResponseStatus>(cb => server.UpdatePlayerScore(6, 20, 1, cb));
+
+        RankingData[] rows = Ranking(RankingMode.Global);
+
+        Assert.Equal(new[] { 50000, 49999, 500, 500, 499, 0 }, rows.Select(r => r.Score));
+        Assert.Equal(new[] { 1, 2, 3, 3, 4, 5 }, rows.Select(r => r.Position));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, rows.Select(r => r.RowNumber));
+        Assert.Equal(new[] { "Sapphire", "Platine", "Beagle", "Beagle", "Pug", "Pug" }, rows.Select(r => r.League));
+        Assert.Equal(rows.Select(r => r.League), rows.Select(r => LibraryManager.Instance.GetLeagueForScore(r.Score).ToString()));
+    }
+
+    [Fact]
+    public void MonthlyAndWeeklyRankingsTakeTheBestScoreSinceTheFirstOfTheMonthAndSinceMonday()
+    {
+        DateTime now = DateTime.Now;
+        DateTime monthStart = new DateTime(now.Year, now.Month, 1);
+        DateTime weekStart = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+        int fresh = NewPlayer("fresh", 9000, monthStart.AddSeconds(-1));
+        Await<AzureResponseStatus>(cb => server.UpdatePlayerScore(fresh, 300, 1, now, cb));
+        int beforeMonday = NewPlayer("beforeMonday", 200, weekStart.AddSeconds(-1));
+        int lastMonth = NewPlayer("lastMonth", 100, monthStart.AddSeconds(-1));
+
+        Assert.Equal(new[] { (fresh, 9000), (beforeMonday, 200), (lastMonth, 100) }, Ranking(RankingMode.Global).Select(r => (r.Player, r.Score)));
+        RankingData[] monthly = Ranking(RankingMode.Monthly), weekly = Ranking(RankingMode.Weekly);
+        Assert.Equal(300, monthly.Single(r => r.Player == fresh).Score);
+        Assert.DoesNotContain(monthly, r => r.Player == lastMonth);
+        Assert.Equal(300, weekly.Single(r => r.Player == fresh).Score);
+        Assert.DoesNotContain(weekly, r => r.Player == beforeMonday);
+    }
+
+    [Fact]
+    public void FriendsTabSignsInRaisesTheFacebookScoreToTheGlobalBestListsFriendsAndSharesARow()
+    {
+        GameStorageManager.Instance.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 3000 });
+        OpenRankingScreen();
+
+        Tap(Drawn("FRIENDS").center);
+
+        // The global best beat the Facebook score (none), so it was posted and the friends fetched again, highest first.
+        Assert.Equal(new[] { "1", "PLAYER ONE", "3000" }, FirstRow());
+        Assert.Contains(GUI.Drawn, d => d.text == LibraryManager.Instance.GetLeagueForScore(3000).ToString().ToLower());
+        // The row is taller than the list: its share button is tapped near the list's top.
+        Tap(new Vector2(Drawn("facebook_bt").center.x, Drawn("facebook_bt").y + 50));
+        Assert.Equal(("Player One", FB.UserId), (GameStorageManager.Instance.Player.Name, GameStorageManager.Instance.Player.FacebookId));
+    }
+
+    [Fact]
+    public void AHigherFacebookScoreIsSentToTheServerAndTheGlobalListReloaded()
+    {
+        FB.Login(FacebookGameAPI.ApplicationPermissions, r => { });
+        var facebook = new FacebookGameAPI(RESTManager.Instance, FB.AppId, FB.AccessToken);
+        Await<bool>(cb => facebook.UpdateScore(5000, () => cb(true), e => cb(false)));
+        GameStorageManager.Instance.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 3000 });
+
+        OpenRankingScreen();
+
+        Assert.Equal(new[] { "1", "PLAYER 1", "5000" }, FirstRow());
+    }
+
+    [Fact]
+    public void FacebookErrorsReachTheErrorCallbackByTheirCode()
+    {
+        FB.Login(FacebookGameAPI.ApplicationPermissions, r => { });
+        var facebook = new FacebookGameAPI(RESTManager.Instance, FB.AppId, FB.AccessToken);
+        const string achievement = "http://game-site.example/achievements/first";
+        Assert.True(Await<bool>(cb => facebook.PublishPlayerAchievement(achievement, () => cb(true), e => cb(false))));
+
+        Assert.Equal(FacebookGameAPI.ErrorType.UserAlreadyEarnedAchievement, Await<FacebookGameAPI.ErrorType>(cb => facebook.PublishPlayerAchievement(achievement, null, cb)));
+        FB.Logout();
+        Assert.Equal(FacebookGameAPI.ErrorType.TokenExpired, Await<FacebookGameAPI.ErrorType>(cb => facebook.GetPlayerScore(null, cb)));
+    }
+}
