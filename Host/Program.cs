@@ -14,6 +14,7 @@ public static class Program
     public static void Main()
     {
         Scenes.Register();
+        Device.Register();
         Application.LoadLevel("Splash");
         Frame();
         Console.Write(Show());
