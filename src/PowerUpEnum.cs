@@ -5,5 +5,6 @@ public enum PowerUpEnum
 {
 	TimeFreeze,
 	DoublePoints,
-	DoubleCoin
+	DoubleCoin,
+	Magnet
 }

@@ -61,6 +61,7 @@ public class PowerUpsManager : MonoBehaviour {
 		}
 		
 		MasterAudio.FireCustomEvent("OnShowPowerUpClock");
+		HUDManager.Instance.ShowPowerUpHud(_currentPowerUp);
 		}
 	
 	public void OnPowerUpTimedUp(GameObject powerUp) {

@@ -3,5 +3,6 @@
 /// </summary>
 public enum WaytoDie
 {
-	TimeOut
+	TimeOut,
+	Bomb
 }

@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Storage;
+using Assets.Storage.Models;
+using FacebookGames.Models;
+using UnityEngine;
+using Xunit;
+using ItemType = GameStore.GameStoreManager.StoreItemType;
+using Object = UnityEngine.Object;
+
+/// <summary>The in-run HUD, the consumables offered in a run, the pause screen and game over.</summary>
+public class HudTests : EngineTest, IDisposable
+{
+    public HudTests() { ResetStatics(); }
+
+    void IDisposable.Dispose()
+    {
+        ResetStatics();
+        Dispose();
+    }
+
+    /// <summary>
+    /// What the game keeps in statics across scenes: the storage opened on a test's data folder, the
+    /// sync manager holding it, the event tracker's observers, the head start flag, the Facebook login.
+    /// </summary>
+    static void ResetStatics()
+    {
+        const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(GameStorageManager).GetField("instance", Static).SetValue(null, null);
+        typeof(GameSync.GameSyncManager).GetField("instance", Static).SetValue(null, null);
+        typeof(EventTracker).GetField("_instance", Static).SetValue(null, null);
+        HomeGUIManager.useHeadStart = false;
+        FB.Logout();
+    }
+
+    /// <summary>
+    /// The gameplay scene, with what other areas bring standing in where missing: sprite button input
+    /// on the GUI camera and a player. The player holds the items.
+    /// </summary>
+    static void LoadGamePlay(bool tutorialPlayed, params ItemType[] items)
+    {
+        GameStorageManager.Instance.Settings = new Settings { HasPlayedTutorial = tutorialPlayed, SoundEnabled = true };
+        foreach (ItemType type in items) GameStorageManager.Instance.AddStoreItem(new StoreItem { Type = (int)type });
+        Load("GamePlay");
+        GameObject gui = GameObject.FindGameObjectWithTag(Tags.GUICamera);
+        if (gui.GetComponent<GUILayerManager>() == null) gui.AddComponent<GUILayerManager>();
+        if (GameObject.FindGameObjectWithTag(Tags.Player_Controller) == null)
+        {
+            var player = new GameObject("Player") { tag = Tags.Player_Controller };
+            var sprite = new GameObject("Sprite") { tag = Tags.Player_Sprite };
+            sprite.AddComponent<SpriteRenderer>();
+            sprite.transform.parent = player.transform;
+        }
+        Assert.NotNull(GameManager.Instance.GetPlayer());
+    }
+
+    static void LoadGamePlay(params ItemType[] items) { LoadGamePlay(true, items); }
+
+    /// <summary>A run as the home menu starts it: the HUD at once, the clock when the countdown is over.</summary>
+    static void StartRun()
+    {
+        GameManager.Instance.GameState = GameState.Play;
+        HUDManager.Instance.StartHUD();
+        EngineLoop.Run(5f);
+        GameManager.Instance.RunClock = true;
+    }
+
+    /// <summary>Lets the clock run out; the wait text ends with game over or the continue offer.</summary>
+    static void RunOutOfTime()
+    {
+        GameManager.Instance.RemainingTime = 0.05f;
+        EngineLoop.Run(3f);
+    }
+
+    /// <summary>
+    /// Presses and releases on the object through the GUI camera, then lets the click go through (for
+    /// 0.4 s, or until the frame the condition holds).
+    /// </summary>
+    static void Tap(Component target, Func<bool> until = null)
+    {
+        Vector3 screen = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera.WorldToScreenPoint(target.transform.position);
+        Input.SetPointer(screen, true);
+        EngineLoop.Step();
+        Input.SetPointer(screen, false);
+        for (int i = 0; i < 13 && (until == null || !until()); i++) EngineLoop.Step();
+    }
+
+    static bool LoadingScreenLoaded() { return Application.loadedLevelName == "LoadingScreen"; }
+
+    static float ViewportY(Component c)
+    {
+        return GameObject.FindGameObjectWithTag(Tags.GUICamera).camera.WorldToViewportPoint(c.transform.position).y;
+    }
+
+    static int Count(ItemType type) { return GameStorageManager.Instance.GetTotalItemCount(type); }
+
+    static ConsumableButtonController[] Offers() { return Object.FindObjectsOfType<ConsumableButtonController>(); }
+
+    [Fact]
+    public void ClockRunningOutShowsTimeIsUpThenTheGameOverBoard()
+    {
+        LoadGamePlay();
+        StartRun();
+        HUDManager hud = HUDManager.Instance;
+        Assert.Equal("15", hud.clockLabel.Text);
+        GameManager.Instance.RemainingTime = 2f;
+        EngineLoop.Run(1.1f);
+        Assert.Equal("1", hud.clockLabel.Text);
+
+        EngineLoop.Run(1.1f);
+        Assert.Equal(0f, Time.timeScale);
+        WaitTextController wait = Object.FindObjectOfType<WaitTextController>();
+        Assert.Equal("time_is_up", wait.GetComponent<SpriteRenderer>().sprite.name);
+
+        EngineLoop.Run(3f);
+        Assert.True(wait == null);
+        Assert.Equal(GameState.GameOver, GameManager.Instance.GameState);
+        Assert.Equal(0.6f, ViewportY(GameOverManager.Instance.gameOverBoard.transform), 2);
+    }
+
+    [Fact]
+    public void CountdownShowsFiveToOneThenGoAndGoes()
+    {
+        LoadGamePlay();
+        GameObject countdown = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/GUI/StartCountdown"));
+        countdown.transform.parent = GameObject.FindGameObjectWithTag(Tags.GUICamera).transform;
+        var shown = new List<string>();
+        for (int i = 0; i < 180 && countdown != null; i++)
+        {
+            EngineLoop.Step();
+            if (countdown != null) shown.Add(countdown.transform.GetChild(countdown.transform.childCount - 1).name);
+        }
+        Assert.Equal(new[] { "countdown_5", "countdown_4", "countdown_3", "countdown_2", "countdown_1", "go" }, shown.Distinct());
+        Assert.True(countdown == null);
+    }
+
+    [Fact]
+    public void CollectedPowerUpShowsItsClockUntilItsTimeIsOver()
+    {
+        LoadGamePlay();
+        StartRun();
+        GameManager.Instance.RemainingTime = 60f;
+        HUDManager hud = HUDManager.Instance;
+        SpriteRenderer icon = hud.powerUpsClock.transform.GetChild(1).GetComponent<SpriteRenderer>();
+
+        PowerUpsManager.Instance.OnPlayerCollectPowerUp(new GameObject("FrozenClock") { tag = Tags.PowerUps_FrozenClock });
+        Assert.True(hud.powerUpsClock.gameObject.activeSelf);
+        Assert.True(hud.frozen.activeSelf);
+        Assert.Equal("hud_powerup_time_freeze", icon.sprite.name);
+
+        EngineLoop.Run(5f);
+        PowerUpsManager.Instance.OnPlayerCollectPowerUp(new GameObject("DoubleCoins") { tag = Tags.PowerUps_DoubleCoins });
+        Assert.False(hud.frozen.activeSelf);
+        Assert.Equal("hud_powerup_double_coins", icon.sprite.name);
+
+        // The double coins last 10 s at the first upgrade level, counted from their pick-up.
+        EngineLoop.Run(9.8f);
+        Assert.True(hud.powerUpsClock.gameObject.activeSelf);
+        EngineLoop.Run(0.4f);
+        Assert.False(hud.powerUpsClock.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ContinueWithAStoredSecondChanceRestartsTheRunOncePerRun()
+    {
+        LoadGamePlay(ItemType.SecondChanceConsumable, ItemType.SecondChanceConsumable);
+        StartRun();
+        HUDManager hud = HUDManager.Instance;
+        Assert.Equal("x2", hud.livesText.text);
+        Assert.True(hud.lives.activeSelf);
+
+        RunOutOfTime();
+        ConsumableButtonController offer = Offers().Single();
+        Assert.Equal("Continue x2", offer.countText.text);
+        Tap(offer.button);
+        EngineLoop.Run(0.5f);
+
+        Assert.True(offer == null);
+        Assert.Equal((1f, GameState.Play), (Time.timeScale, GameManager.Instance.GameState));
+        Assert.InRange(GameManager.Instance.RemainingTime, 14f, 15f);
+        Assert.Equal(1, Count(ItemType.SecondChanceConsumable));
+        Assert.False(hud.lives.activeSelf);
+
+        // One continue a run, though one is still held.
+        RunOutOfTime();
+        Assert.Empty(Offers());
+        Assert.Equal(GameState.GameOver, GameManager.Instance.GameState);
+    }
+
+    [Fact]
+    public void HeadStartAndDoubleScoreAreOfferedWhileTheCountdownRunsAndUsedOneAtATime()
+    {
+        LoadGamePlay(ItemType.PointsMultiplierConsumable, ItemType.PointsMultiplierConsumable, ItemType.HeadStartConsumable);
+        GameManager.Instance.GameState = GameState.Play;
+        HUDManager.Instance.StartHUD();
+        EngineLoop.Step();
+        ConsumableButtonController[] offers = Offers();
+        Assert.Equal(new[] { "Head Start x1", "Points Multiplier x2" }, offers.Select(o => o.countText.text).OrderBy(t => t));
+        ConsumableButtonController headStart = offers.Single(o => o.countText.text.StartsWith("Head"));
+        ConsumableButtonController doubleScore = offers.Single(o => o != headStart);
+
+        Tap(headStart.button);
+        Assert.True(HomeGUIManager.useHeadStart);
+        Assert.False(CollectiblesManager.Instance.IsUsing2xScore);
+        Tap(doubleScore.button);
+        Assert.True(CollectiblesManager.Instance.IsUsing2xScore);
+        Assert.Equal((0, 1), (Count(ItemType.HeadStartConsumable), Count(ItemType.PointsMultiplierConsumable)));
+        EngineLoop.Run(0.3f);
+        Assert.Empty(Offers());
+    }
+
+    [Fact]
+    public void OffersNotTakenInTimeGoAndSpendNothing()
+    {
+        LoadGamePlay(ItemType.HeadStartConsumable, ItemType.SecondChanceConsumable);
+        StartRun();
+        Assert.Empty(Offers());
+        Assert.False(HomeGUIManager.useHeadStart);
+
+        RunOutOfTime();
+        Assert.Single(Offers());
+        EngineLoop.Run(4.5f);
+        Assert.Empty(Offers());
+        Assert.Equal(GameState.GameOver, GameManager.Instance.GameState);
+        Assert.Equal((1, 1), (Count(ItemType.HeadStartConsumable), Count(ItemType.SecondChanceConsumable)));
+    }
+
+    [Fact]
+    public void PauseShowsTheMissionsAndResumeRestoresTime()
+    {
+        LoadGamePlay();
+        StartRun();
+        Tap(HUDManager.Instance.pauseButton);
+        Assert.Equal((0f, GameState.Pause, false), (Time.timeScale, GameManager.Instance.GameState, GameManager.Instance.RunClock));
+
+        EngineLoop.Run(1.5f);
+        PauseScreenManager pause = PauseScreenManager.Instance;
+        Assert.Equal(0.6f, ViewportY(pause.board), 2);
+        Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
+            new[] { pause.mission1, pause.mission2, pause.mission3 }.Select(m => m.Description));
+        float remaining = GameManager.Instance.RemainingTime;
+
+        Tap(pause.playButton);
+        Assert.Equal((1f, GameState.Play, true), (Time.timeScale, GameManager.Instance.GameState, GameManager.Instance.RunClock));
+        EngineLoop.Run(1f);
+        Assert.True(ViewportY(pause.board) > 1f);
+        Assert.True(GameManager.Instance.RemainingTime < remaining);
+    }
+
+    [Fact]
+    public void PauseIsRefusedUnlessTheGameIsPlaying()
+    {
+        LoadGamePlay();
+        StartRun();
+        PauseScreenManager pause = PauseScreenManager.Instance;
+        GameManager.Instance.OnShowFullScreenAd();
+        Tap(HUDManager.Instance.pauseButton);
+        EngineLoop.Run(1f);
+        Assert.Equal(GameState.FullScreenAd, GameManager.Instance.GameState);
+        Assert.True(ViewportY(pause.board) > 1f);
+
+        GameManager.Instance.OnFullScreenAdResult();
+        GameManager.Instance.RemainingTime = 0.05f;
+        EngineLoop.Run(0.3f);
+        Tap(HUDManager.Instance.pauseButton);
+        EngineLoop.Run(1f);
+        Assert.True(ViewportY(pause.board) > 1f);
+    }
+
+    [Fact]
+    public void PauseSoundToggleIsStoredAndHomeReloadsWithoutQuickRestart()
+    {
+        LoadGamePlay();
+        GameManager.Instance.MuteOrUnmuteSound();
+        StartRun();
+        Tap(HUDManager.Instance.pauseButton);
+        EngineLoop.Run(1.5f);
+        PauseScreenManager pause = PauseScreenManager.Instance;
+
+        Tap(pause.soundButton);
+        Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
+        Assert.Equal(0f, AudioListener.volume);
+
+        Tap(pause.homeButton, LoadingScreenLoaded);
+        Assert.True(LoadingScreenLoaded());
+        Assert.False(PlayerPrefs.HasKey("TEST_RESTART"));
+    }
+
+    [Fact]
+    public void GameOverBoardCountsUpPointsAndCoinsAndKeepsThemThenRestarts()
+    {
+        LoadGamePlay();
+        StartRun();
+        ScoreManager.Instance.totalScore = 1234;
+        ScoreManager.Instance.totalCoinsCollected = 56;
+        RunOutOfTime();
+        GameOverBoard board = GameOverManager.Instance.gameOverBoard.GetComponent<GameOverBoard>();
+        EngineLoop.Run(0.5f);
+        Assert.InRange(int.Parse(board.pointsLabel.Text), 1, 1233);
+
+        EngineLoop.Run(3f);
+        Assert.Equal(("1234", "56"), (board.pointsLabel.Text, board.coinsLabel.Text));
+        Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
+            new[] { board.mission1, board.mission2, board.mission3 }.Select(m => m.Description));
+        Assert.Equal(56, GameStorageManager.Instance.Player.Coins);
+        // The upload's answer has not come, so the score stays in the local history.
+        Assert.Equal(1234, GameStorageManager.Instance.Scores.Single().Score);
+
+        Tap(board.restartButton, LoadingScreenLoaded);
+        Assert.True(LoadingScreenLoaded());
+        Assert.True(PlayerPrefs.HasKey("TEST_RESTART"));
+    }
+
+    [Fact]
+    public void FacebookScoreIsRaisedOnlyByAHigherScore()
+    {
+        FB.Login("publish_actions", r => { });
+        LoadGamePlay();
+        StartRun();
+        var facebook = new FacebookGames.FacebookGameAPI(Assets.Scripts.Managers.RESTManager.Instance, FB.AppId, FB.AccessToken);
+        Func<int> highscore = () =>
+        {
+            int found = -1;
+            facebook.GetPlayerScore(s => found = s.Highscore, null);
+            EngineLoop.Run(0.2f);
+            return found;
+        };
+        ScoreManager.Instance.totalScore = 900;
+        RunOutOfTime();
+        Assert.Equal(900, highscore());
+
+        Func<int, int> gameOverWith = score =>
+        {
+            ScoreManager.Instance.totalScore = score;
+            GameOverManager.Instance.OnGameOver();
+            EngineLoop.Run(0.2f);
+            return highscore();
+        };
+        Assert.Equal(900, gameOverWith(500));
+        Assert.Equal(1500, gameOverWith(1500));
+    }
+
+    [Fact]
+    public void TutorialRunHidesTheHudAndOffersNothingUntilTheClockStep()
+    {
+        LoadGamePlay(false, ItemType.HeadStartConsumable);
+        Assert.True(GameManager.Instance.isOnTutorial);
+        GameManager.Instance.GameState = GameState.Play;
+        HUDManager hud = HUDManager.Instance;
+        hud.StartHUD();
+        hud.HideHUD();
+        EngineLoop.Step();
+        Assert.Empty(Offers());
+        Assert.False(hud.clock.activeSelf || hud.coins.activeSelf || hud.pauseButton.gameObject.activeSelf);
+
+        hud.ShowClockForTutorial();
+        Assert.True(hud.clock.activeSelf && GameManager.Instance.RunClock);
+        Assert.False(hud.coins.activeSelf);
+
+        hud.ShowHud();
+        Assert.True(hud.coins.activeSelf && hud.pauseButton.gameObject.activeSelf);
+        Assert.False(hud.lives.activeSelf);
+    }
+}
