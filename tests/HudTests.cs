@@ -58,13 +58,28 @@ public class HudTests : EngineTest, IDisposable
 
     static void LoadGamePlay(params ItemType[] items) { LoadGamePlay(true, items); }
 
-    /// <summary>A run as the home menu starts it: the HUD at once, the clock when the countdown is over.</summary>
-    static void StartRun()
+    /// <summary>
+    /// A run started by the home menu when it is in the scene, else by the steps it takes for the
+    /// HUD: the HUD shown, the countdown running.
+    /// </summary>
+    static void BeginRun()
     {
+        if (HomeGUIManager.Instance != null)
+        {
+            HomeGUIManager.Instance.StartGame();
+            EngineLoop.Run(0.8f);
+            return;
+        }
         GameManager.Instance.GameState = GameState.Play;
         HUDManager.Instance.StartHUD();
+    }
+
+    /// <summary>A run begun and its countdown over: the clock runs.</summary>
+    static void StartRun()
+    {
+        BeginRun();
         EngineLoop.Run(5f);
-        GameManager.Instance.RunClock = true;
+        if (HomeGUIManager.Instance == null) GameManager.Instance.RunClock = true;
     }
 
     /// <summary>Lets the clock run out; the wait text ends with game over or the continue offer.</summary>
@@ -193,9 +208,7 @@ public class HudTests : EngineTest, IDisposable
     public void HeadStartAndDoubleScoreAreOfferedWhileTheCountdownRunsAndUsedOneAtATime()
     {
         LoadGamePlay(ItemType.PointsMultiplierConsumable, ItemType.PointsMultiplierConsumable, ItemType.HeadStartConsumable);
-        GameManager.Instance.GameState = GameState.Play;
-        HUDManager.Instance.StartHUD();
-        EngineLoop.Step();
+        BeginRun();
         ConsumableButtonController[] offers = Offers();
         Assert.Equal(new[] { "Head Start x1", "Points Multiplier x2" }, offers.Select(o => o.countText.text).OrderBy(t => t));
         ConsumableButtonController headStart = offers.Single(o => o.countText.text.StartsWith("Head"));
@@ -293,20 +306,21 @@ public class HudTests : EngineTest, IDisposable
     {
         LoadGamePlay();
         StartRun();
-        ScoreManager.Instance.totalScore = 1234;
+        ScoreManager.Instance.totalScore += 1234;
         ScoreManager.Instance.totalCoinsCollected = 56;
         RunOutOfTime();
+        int points = ScoreManager.Instance.totalScore;
         GameOverBoard board = GameOverManager.Instance.gameOverBoard.GetComponent<GameOverBoard>();
         EngineLoop.Run(0.5f);
-        Assert.InRange(int.Parse(board.pointsLabel.Text), 1, 1233);
+        Assert.InRange(int.Parse(board.pointsLabel.Text), 1, points - 1);
 
         EngineLoop.Run(3f);
-        Assert.Equal(("1234", "56"), (board.pointsLabel.Text, board.coinsLabel.Text));
+        Assert.Equal((points.ToString(), "56"), (board.pointsLabel.Text, board.coinsLabel.Text));
         Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
             new[] { board.mission1, board.mission2, board.mission3 }.Select(m => m.Description));
         Assert.Equal(56, GameStorageManager.Instance.Player.Coins);
         // The upload's answer has not come, so the score stays in the local history.
-        Assert.Equal(1234, GameStorageManager.Instance.Scores.Single().Score);
+        Assert.Equal(points, GameStorageManager.Instance.Scores.Single().Score);
 
         Tap(board.restartButton, LoadingScreenLoaded);
         Assert.True(LoadingScreenLoaded());
@@ -327,9 +341,10 @@ public class HudTests : EngineTest, IDisposable
             EngineLoop.Run(0.2f);
             return found;
         };
-        ScoreManager.Instance.totalScore = 900;
+        ScoreManager.Instance.totalScore += 900;
         RunOutOfTime();
-        Assert.Equal(900, highscore());
+        int first = ScoreManager.Instance.totalScore;
+        Assert.Equal(first, highscore());
 
         Func<int, int> gameOverWith = score =>
         {
@@ -338,8 +353,8 @@ public class HudTests : EngineTest, IDisposable
             EngineLoop.Run(0.2f);
             return highscore();
         };
-        Assert.Equal(900, gameOverWith(500));
-        Assert.Equal(1500, gameOverWith(1500));
+        Assert.Equal(first, gameOverWith(first - 400));
+        Assert.Equal(first + 600, gameOverWith(first + 600));
     }
 
     [Fact]
