@@ -56,7 +56,12 @@ public class ConsumableButtonController : MonoBehaviour
 		{
 			CollectiblesManager.Instance.IsUsing2xScore = true;
 		}
-		LeanTween.scale(gameObject, Vector3.zero, 0.3f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDestroyOnComplete(true);
+		LeanTween.scale(gameObject, Vector3.zero, 0.3f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setOnComplete(Remove);
+	}
+
+	void Remove()
+	{
+		Destroy(gameObject);
 	}
 
 	void OnTimeOut()
