@@ -2,14 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The gameplay scene's menus: the home menu with its button prefabs, the missions screen with its
-/// three mission rows, the notifications layer and the GUI camera's sprite button input.
+/// three mission rows, and the notifications layer.
 /// </summary>
 public static partial class Scenes
 {
     static partial void Menus()
     {
         GameObject guiCamera = GameObject.FindGameObjectWithTag(Tags.GUICamera);
-        guiCamera.AddComponent<GUILayerManager>();
         // Up from the start, so its message box pool is ready before the first box is asked for.
         NotificationsManager.Instantiate();
 

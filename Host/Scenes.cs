@@ -43,7 +43,7 @@ public static partial class Scenes
         Menus();
     }
 
-    /// <summary>The camera of the GUI layer, with the screen fade under it.</summary>
+    /// <summary>The camera of the GUI layer, with its button input and the screen fade under it.</summary>
     static GameObject GUICamera()
     {
         var go = new GameObject("GUI Camera") { tag = Tags.GUICamera, layer = LayerMask.NameToLayer(Layers.GUI) };
@@ -53,6 +53,8 @@ public static partial class Scenes
         camera.depth = 1;
         camera.clearFlags = CameraClearFlags.Depth;
         go.AddComponent<GUICameraManager>();
+        // Hands the GUI layer's presses to its sprite buttons.
+        go.AddComponent<GUILayerManager>();
         SelveFenUtils.InstantiatePrefab(Resources.Load<GameObject>("Prefabs/GUI/Fade"), go.transform.position + new Vector3(0, 0, 1), go.transform);
         return go;
     }

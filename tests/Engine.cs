@@ -1,20 +1,41 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts a fresh engine with the start's scene table and its own data folder.</summary>
+/// <summary>
+/// Each test is a new start: a fresh engine with the start's scene table, its own data folder, and
+/// the game's static state (its singletons) as a program starting anew has it.
+/// </summary>
 public abstract class EngineTest : IDisposable
 {
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     protected EngineTest()
     {
-        EngineLoop.Reset();
+        NewStart();
         Application.persistentDataPath = DataPath;
         Scenes.Register();
+    }
+
+    // The game's static fields as a program starting anew has them, read before any test ran.
+    static readonly (FieldInfo field, object value)[] fresh = typeof(GameManager).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .Select(f => (f, f.GetValue(null))).ToArray();
+
+    static void NewStart()
+    {
+        EngineLoop.Reset();
+        foreach (var (field, value) in fresh) field.SetValue(null, value);
+        FB.Logout();
+        AdColony.StandInVideoAvailable = false;
+        Prime31.IAP.PaidOrderId = null;
     }
 
     protected static void Load(string scene)
@@ -25,7 +46,7 @@ public abstract class EngineTest : IDisposable
 
     public void Dispose()
     {
-        EngineLoop.Reset();
+        NewStart();
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
     }
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
                 if (position.HasValue) copy.transform.localPosition = position.Value;
                 if (rotation.HasValue) copy.transform.localRotation = rotation.Value;
                 foreach (var pair in map) if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+                foreach (var pair in map) if (pair.Key is Behaviour b) ((Behaviour)pair.Value).enabled = b.enabled;
             });
             EngineLoop.WakeHierarchy(copy);
             return copy;

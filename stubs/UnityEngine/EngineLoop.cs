@@ -62,7 +62,7 @@ namespace UnityEngine
             foreach (GameObject g in objects.ToList()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); pendingDestroys.Clear(); pendingLevel = null;
             Time.Reset(); Input.Reset(); Physics2D.Reset(); LeanTween.reset(); GUI.Begin(); GUI.EndFrame();
-            AndroidJavaClass.Calls.Clear(); AndroidJavaClass.Reply = null;
+            AndroidJavaClass.Calls.Clear(); AndroidJavaClass.Reply = null; Application.quitRequested = false;
         }
 
         internal static IEnumerable<GameObject> AllObjects() { return objects.Where(g => !g.destroyed).ToList(); }
