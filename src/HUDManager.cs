@@ -172,9 +172,19 @@ public class HUDManager : MonoBehaviour
 		frozen.SetActive(false);
 	}
 
+	/// <summary>
+	/// The power-up clock ran out: the power-up ends, and a frozen clock lets the clock run again.
+	/// </summary>
 	public void RemovePowerUpHud()
 	{
 		RemoveFrozen();
 		powerUpsClock.gameObject.SetActive(false);
+		GameObject powerUp = PowerUpsManager.Instance.GetCurrentActivePowerUp();
+		if (powerUp.CompareTag(Tags.PowerUps_FrozenClock))
+		{
+			GameManager.Instance.RunClock = true;
+		}
+		EventTracker.Instance.SetEvent(PlayerController.PowerUpEvent(powerUp, false), 1);
+		PowerUpsManager.Instance.OnPowerUpTimedUp(powerUp);
 	}
 }

@@ -262,8 +262,8 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Bombs end the game, the speed ring counts, a pole is a tree the player stumbles through, and
-	/// the side of an island stops it.
+	/// Bombs end the game, the speed ring counts, a pole is a tree the player stumbles through, the
+	/// side of an island stops it, and a power-up is collected.
 	/// </summary>
 	void OnTriggerEnter2D(Collider2D other)
 	{
@@ -288,6 +288,48 @@ public class PlayerController : MonoBehaviour
 			Tell("OnPlayerCollidedWithIsland");
 			Tumble();
 		}
+		else if (other.CompareTag(Tags.PowerUps_Magnet) || other.CompareTag(Tags.PowerUps_FrozenClock) || other.CompareTag(Tags.PowerUps_DoubleCoins))
+		{
+			CollectPowerUp(other.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// A power-up touched ends the one before it and takes effect; a frozen clock stops the clock. It
+	/// is hidden and taken out of its chunk, so that recycling the chunk does not pool it, until the
+	/// HUD's power-up clock times it out.
+	/// </summary>
+	private void CollectPowerUp(GameObject powerUp)
+	{
+		powerUp.SetActive(false);
+		powerUp.transform.parent = transform;
+		GameObject replaced = PowerUpsManager.Instance.GetCurrentActivePowerUp();
+		if (replaced != null)
+		{
+			EventTracker.Instance.SetEvent(PowerUpEvent(replaced, false), 1);
+		}
+		PowerUpsManager.Instance.OnPlayerCollectPowerUp(powerUp);
+		EventTracker.Instance.SetEvent(PowerUpEvent(powerUp, true), 1);
+		if (powerUp.CompareTag(Tags.PowerUps_FrozenClock))
+		{
+			GameManager.Instance.RunClock = false;
+		}
+	}
+
+	/// <summary>
+	/// The events the score keeper hears when a power-up takes effect and when it ends.
+	/// </summary>
+	public static string PowerUpEvent(GameObject powerUp, bool active)
+	{
+		if (powerUp.CompareTag(Tags.PowerUps_Magnet))
+		{
+			return active ? Constants.Events.MagnetActive : Constants.Events.MagnetDeactivated;
+		}
+		if (powerUp.CompareTag(Tags.PowerUps_FrozenClock))
+		{
+			return active ? Constants.Events.TimeFreezeActive : Constants.Events.TimeFreezeDeactivated;
+		}
+		return active ? Constants.Events.DoubleCoinActive : Constants.Events.DoubleCoinDeactivated;
 	}
 
 	/// <summary>

@@ -157,6 +157,8 @@ public class HudTests : EngineTest, IDisposable
         LoadGamePlay();
         StartRun();
         GameManager.Instance.RemainingTime = 60f;
+        // The head start's coin run in place of the level: no bomb ends the run before the clock does.
+        LevelChunksManager.Instance.RemoveChunksAndAddHeadStart();
         HUDManager hud = HUDManager.Instance;
         SpriteRenderer icon = hud.powerUpsClock.transform.GetChild(1).GetComponent<SpriteRenderer>();
 

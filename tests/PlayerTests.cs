@@ -89,13 +89,15 @@ public class PlayerTests : EngineTest
         Assert.Equal(4f, player.rigidbody2D.velocity.x, 3);
         Assert.True(player.GetComponentInChildren<WaterSprayController>().GetComponent<Animator>().GetBool("IsOnWater"));
 
+        // As the home menu does it: the head start's coin run takes the level's place.
         player.SendMessage("BeginHeadStartSpeed");
         player.transform.parent.BroadcastMessage("ShowTrail");
+        LevelChunksManager.Instance.RemoveChunksAndAddHeadStart();
         TrailRenderer trail = player.GetComponentInChildren<TrailRenderer>();
         EngineLoop.Run(4f);
         Assert.Equal(12f, player.rigidbody2D.velocity.x, 3);
         Assert.True(trail.time > 0);
-        EngineLoop.Run(3f);
+        EngineLoop.Run(2.5f);
         Assert.Equal(4f, player.rigidbody2D.velocity.x, 3);
         Assert.Equal(0f, trail.time);
         Assert.Equal(0f, Y);

@@ -8,58 +8,53 @@ using Xunit;
 
 /// <summary>
 /// The run's world: level chunks, elements, background, water, checkpoints, power-ups, head start
-/// and tutorial, with a plain stand-in for the player (the player's own object is another area's).
+/// and tutorial, with the scene's player, placed or pressed on where a test needs it.
 /// </summary>
 public class WorldTests : EngineTest
 {
-    /// <summary>Takes the messages the world sends the player.</summary>
-    class PlayerMessages : MonoBehaviour
+    /// <summary>Hears the forces the world pushes the player with, beside the player's own code.</summary>
+    class ForceListener : MonoBehaviour
     {
         public readonly List<Vector2> Forces = new List<Vector2>();
         void AddExternalForce(Vector2 force) { Forces.Add(force); }
-        void PlayBoxSmokeFX() { }
     }
 
-    GameObject player;
-    List<Vector2> Forces { get { return player.GetComponent<PlayerMessages>().Forces; } }
+    PlayerController player;
+    List<Vector2> forces;
+
+    float Y { get { return player.transform.position.y; } }
 
     /// <summary>
-    /// A new start on a fresh save (the storage and event singletons reset), with the stand-in
-    /// player: a body moved only by its velocity, the collect target, the default and water colliders.
+    /// The gameplay scene on a fresh save (the storage and event singletons reset), its objects
+    /// started and the game manager's level begun; the scene's player floats at x 0.
     /// </summary>
-    void NewStart(bool tutorialPlayed = true)
+    void Play(bool tutorialPlayed = true)
     {
         typeof(GameStorageManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(EventTracker).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         var settings = GameStorageManager.Instance.Settings;
         settings.HasPlayedTutorial = tutorialPlayed;
         GameStorageManager.Instance.Settings = settings;
-        player = new GameObject("Player") { tag = Tags.Player_Controller };
-        player.transform.position = new Vector3(0, 0.5f, 0);
-        player.AddComponent<Rigidbody2D>().isKinematic = true;
-        player.AddComponent<PlayerController>();
-        player.AddComponent<PlayerMessages>();
-        player.AddComponent<CollectibleTargetController>().radius = 0.5f;
-        Part("DefaultCollider", Tags.Player_DefaultCollider).AddComponent<CircleCollider2D>().radius = 0.5f;
-        Part("WaterCollider", Tags.Player_WaterCollider).AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-    }
-
-    GameObject Part(string name, string tag)
-    {
-        var go = new GameObject(name) { tag = tag };
-        go.transform.parent = player.transform;
-        go.transform.localPosition = Vector3.zero;
-        return go;
-    }
-
-    /// <summary>The gameplay scene loaded, its objects started and the game manager's level begun.</summary>
-    void Play(bool tutorialPlayed = true)
-    {
-        NewStart(tutorialPlayed);
-        Object.DontDestroyOnLoad(player);
         Load("GamePlay");
         EngineLoop.Step();
         EngineLoop.Step();
+        player = GameManager.Instance.GetPlayer().GetComponent<PlayerController>();
+        forces = player.gameObject.AddComponent<ForceListener>().Forces;
+    }
+
+    /// <summary>Puts the player, still, at a place.</summary>
+    void Put(float x, float y)
+    {
+        player.transform.position = new Vector3(x, y, 0);
+        player.rigidbody2D.velocity = Vector2.zero;
+    }
+
+    static void Press(bool down) { Input.SetPointer(new Vector3(640, 360, 0), down); }
+
+    static void Until(System.Func<bool> condition)
+    {
+        for (int i = 0; i < 150 && !condition(); i++) EngineLoop.Step();
+        Assert.True(condition());
     }
 
     static LevelChunkController[] Chunks()
@@ -84,15 +79,20 @@ public class WorldTests : EngineTest
         for (int i = 1; i < chunks.Length; i++) Assert.Equal(chunks[i - 1].RightMargin.position.x, chunks[i].LeftMargin.position.x, 3);
         Assert.All(chunks, c => Assert.True(c.transform.childCount > 2));
 
-        // As the menu starts a run: the camera follows the player, who rides through the first coin.
+        // As the menu starts a run the camera follows the player, who touches the first coin, then
+        // is carried right over the level at 10 units a second.
         GameManager.Instance.GameState = GameState.Play;
         var follow = Camera.main.GetComponent<SmoothFollowCamera>();
-        follow.followTarget = player;
+        follow.followTarget = player.gameObject;
         follow.enabled = true;
         Transform coin = chunks[0].GetComponentsInChildren<BasicCoinController>().OrderBy(c => c.transform.position.x).First().transform;
-        player.transform.position = new Vector3(0, coin.position.y, 0);
-        player.rigidbody2D.velocity = new Vector2(10, 0);
-        Run(20);
+        Put(coin.position.x, coin.position.y - 0.5f);
+        EngineLoop.Step();
+        for (int i = 0; i < 600; i++)
+        {
+            Put(i / 3f, 20);
+            EngineLoop.Step();
+        }
 
         Assert.InRange(ScoreManager.Instance.totalDistanceTravelled, 199, 200);
         Assert.True(ScoreManager.Instance.totalCoinsCollected >= 1);
@@ -108,23 +108,19 @@ public class WorldTests : EngineTest
     {
         Play();
         GameManager.Instance.RemainingTime = 4;
-        FromPool("Checkpoint", 3, 0);
-        player.rigidbody2D.velocity = new Vector2(10, 0);
-        Run(1);
+        FromPool("Checkpoint", 0, 0);
+        Run(0.5f);
         Assert.Equal(15, GameManager.Instance.RemainingTime);
         Assert.Equal(200, ScoreManager.Instance.totalScore);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("RideThroughCheckpoint"));
 
-        player.transform.position = new Vector3(3, 0.5f, 0);
-        player.rigidbody2D.velocity = Vector2.zero;
         GameManager.Instance.RemainingTime = 2;
         Run(0.5f);
         Assert.Equal(2, GameManager.Instance.RemainingTime);
 
         GameManager.Instance.isOnTutorial = true;
-        FromPool("Checkpoint", 6, 0);
-        player.rigidbody2D.velocity = new Vector2(10, 0);
-        Run(1);
+        FromPool("Checkpoint", 0, 0);
+        Run(0.5f);
         Assert.Equal(15, GameManager.Instance.RemainingTime);
         Assert.Equal(200, ScoreManager.Instance.totalScore);
     }
@@ -147,7 +143,7 @@ public class WorldTests : EngineTest
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("HeadStartUsed"));
     }
 
-    [Fact(Skip = "The tutorial's clock step and its end call HUDManager.Instance, null in the HUD skeleton: unskip once the HUD area is in")]
+    [Fact]
     public void TheFirstRunIsTheTutorialItsStepsAdvanceByDistanceThenRandomGenerationStarts()
     {
         Play(tutorialPlayed: false);
@@ -155,7 +151,7 @@ public class WorldTests : EngineTest
         LevelChunkController tutorial = Assert.Single(Chunks());
         Assert.Equal(260, tutorial.RightMargin.position.x - tutorial.LeftMargin.position.x, 3);
 
-        GameManager.Instance.GameState = GameState.Play;
+        // The player, not running, is put past each step's distance (clear of the tutorial's bombs).
         TutorialManager.Instance.StartTutorial();
         Run(6.2f);
         var steps = new[] { ("Tap to jump", 51f), ("You can jump\nin midair", 107f), ("Tap and hold\nto dive", 174f), ("This is your\ntime clock", 197f), ("Reset it with\ncheckpoints", 248f) };
@@ -163,7 +159,7 @@ public class WorldTests : EngineTest
         {
             Assert.Equal(text, Assert.Single(Object.FindObjectsOfType<TutorialText>()).GetComponentInChildren<TextMesh>().text);
             Assert.False(GameStorageManager.Instance.Settings.HasPlayedTutorial);
-            player.transform.position = new Vector3(x, 0.5f, 0);
+            Put(x, 0.5f);
             Run(4);
         }
 
@@ -177,7 +173,7 @@ public class WorldTests : EngineTest
     [Fact]
     public void TheGeneratorKeepsToTheDifficultyOfTheDistanceAndPutsACheckpointWithinEachBudget()
     {
-        NewStart();
+        Play();
         LevelChunkData Chunk(int difficulty, float width, bool checkpoint = false)
         {
             var elements = new ArrayList();
@@ -211,15 +207,16 @@ public class WorldTests : EngineTest
         GameObject magnet = FromPool("PowerUp_Magnet", 0, 0.5f);
         Run(0.1f);
         Assert.Same(magnet, PowerUpsManager.Instance.GetCurrentActivePowerUp());
+        Assert.False(magnet.activeSelf);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("MagnetActive"));
         Run(1.5f);
         Assert.Equal(1, ScoreManager.Instance.totalCoinsCollected);
-        Assert.True((near.transform.position - player.transform.position).magnitude <= 1);
+        Assert.True(near.transform.position.x < 1.1f);
 
         // Double coins replace the magnet: a coin out of the default reach stays, one touched counts two.
         FromPool("PowerUp_DoubleCoins", 0, 0.5f);
         Run(0.1f);
-        Assert.False(magnet.activeSelf);
+        Assert.Same(GameElementsPoolManager.Instance.transform, magnet.transform.parent);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("MagnetDeactived"));
         GameObject far = FromPool("Coin", 1.2f, 0.5f);
         FromPool("Coin", 0.5f, 0.5f);
@@ -244,22 +241,25 @@ public class WorldTests : EngineTest
     {
         Play();
         GameManager.Instance.GameState = GameState.Play;
-        GameObject box = FromPool("Box_Wood", 0, 0.5f);
-        player.transform.position = new Vector3(0, 1.9f, 0);
-        player.rigidbody2D.velocity = new Vector2(0, -8);
-        Run(0.1f);
-        player.rigidbody2D.velocity = Vector2.zero;
-        Run(0.5f);
+        GameObject box = FromPool("Box_Wood", 1, 1.5f);
+        Put(0, 3);
+        Until(() => player.isOnPlatform);
+        Assert.Equal(2, Y, 3);
         Assert.All(box.GetComponents<Collider2D>(), c => Assert.True(c.enabled));
         Assert.Equal(0, EventTracker.Instance.VerifyEvent("BoxCrashed"));
 
-        player.rigidbody2D.velocity = new Vector2(0, 8);
+        // From the water below, a tap jumps the player into it.
+        Put(1, 0);
         EngineLoop.Step();
+        Press(true);
+        EngineLoop.Step();
+        Press(false);
+        Until(() => !box.collider2D.enabled);
         Assert.All(box.GetComponents<Collider2D>(), c => Assert.False(c.enabled));
         Assert.Equal(0, box.GetComponent<SpriteRenderer>().color.a);
         Assert.True(box.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("BoxCrashed"));
-        Assert.Equal(new Vector2(-1000, 0), Assert.Single(Forces));
+        Assert.Equal(new Vector2(-1000, 0), Assert.Single(forces, f => f.x != 0));
 
         box.SetActive(false);
         box.SetActive(true);
@@ -271,13 +271,21 @@ public class WorldTests : EngineTest
     public void TheWaterPushesUpByDepthClampedAndHarderWhileRising()
     {
         Play();
-        foreach (var (y, vy, force) in new[] { (-1f, 0f, 750f), (-3f, 0f, 1250f), (-1f, 0.01f, 990.5f), (0.5f, 0f, 0f) })
-        {
-            player.transform.position = new Vector3(0, y, 0);
-            player.rigidbody2D.velocity = new Vector2(0, vy);
-            Forces.Clear();
-            Run(0.1f);
-            Assert.InRange(Forces.Count == 0 ? 0 : Forces.Last().y, force - 1, force + 1);
-        }
+        GameManager.Instance.GameState = GameState.Play;
+        // Held, a press dives: shallow the push is at its least, deep at its most.
+        Press(true);
+        Until(() => Y < -0.5f);
+        Assert.Equal(750, forces.Last().y, 1);
+        Until(() => Y < -3);
+        Assert.Equal(1250, forces.Last().y, 1);
+
+        // Let go, the water lifts the player, pushing by depth and harder while it rises.
+        Press(false);
+        Until(() => Y > -1.2f);
+        Assert.InRange(forces.Last().y, 50 * (10 - 9.81f * Y) - 1, 50 * (10 - 9.81f * Y) + 1);
+        Until(() => player.isOnWater);
+        forces.Clear();
+        EngineLoop.Step();
+        Assert.Empty(forces);
     }
 }
