@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Storage;
 using Assets.Storage.Models;
 using FacebookGames.Models;
@@ -11,30 +10,8 @@ using ItemType = GameStore.GameStoreManager.StoreItemType;
 using Object = UnityEngine.Object;
 
 /// <summary>The in-run HUD, the consumables offered in a run, the pause screen and game over.</summary>
-public class HudTests : EngineTest, IDisposable
+public class HudTests : EngineTest
 {
-    public HudTests() { ResetStatics(); }
-
-    void IDisposable.Dispose()
-    {
-        ResetStatics();
-        Dispose();
-    }
-
-    /// <summary>
-    /// What the game keeps in statics across scenes: the storage opened on a test's data folder, the
-    /// sync manager holding it, the event tracker's observers, the head start flag, the Facebook login.
-    /// </summary>
-    static void ResetStatics()
-    {
-        const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
-        typeof(GameStorageManager).GetField("instance", Static).SetValue(null, null);
-        typeof(GameSync.GameSyncManager).GetField("instance", Static).SetValue(null, null);
-        typeof(EventTracker).GetField("_instance", Static).SetValue(null, null);
-        HomeGUIManager.useHeadStart = false;
-        FB.Logout();
-    }
-
     /// <summary>
     /// The gameplay scene, with what other areas bring standing in where missing: sprite button input
     /// on the GUI camera and a player. The player holds the items.

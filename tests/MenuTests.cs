@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.Storage;
 using Assets.Storage.Models;
 using GameSync;
@@ -12,18 +11,8 @@ using Object = UnityEngine.Object;
 /// <summary>The home menu, missions, settings and notifications, played through the gameplay scene.</summary>
 public class MenuTests : EngineTest
 {
-    const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
-
     public MenuTests()
     {
-        // The game's singletons that outlive a scene, as a new start of the game finds them.
-        typeof(GameStorageManager).GetField("instance", Statics).SetValue(null, null);
-        typeof(GameSyncManager).GetField("instance", Statics).SetValue(null, null);
-        typeof(EventTracker).GetField("_instance", Statics).SetValue(null, null);
-        typeof(NotificationsManager).GetField("isShown", Statics).SetValue(null, false);
-        typeof(Application).GetProperty("quitRequested").SetValue(null, false);
-        AdColony.StandInVideoAvailable = false;
-        FB.Logout();
         // Not the first run, so missions count.
         GameStorageManager.Instance.Settings = new Settings { HasPlayedTutorial = true };
     }

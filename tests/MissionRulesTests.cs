@@ -6,8 +6,6 @@ public class MissionRulesTests : EngineTest
 {
     public MissionRulesTests()
     {
-        // Observers left in the tracker by earlier tests' scenes (until Engine.cs resets it).
-        typeof(EventTracker).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         MissionEvent.Setup();
     }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,12 +19,9 @@ public class PlayerTests : EngineTest
         public void ReceiveEvent(string eventName, float eventValue) { Names.Add(eventName); }
     }
 
-    /// <summary>Game singletons kept in statics are reset, then cameras, water and the player are built.</summary>
+    /// <summary>Cameras, water and the player are built.</summary>
     PlayerController Begin(GameState state = GameState.Play)
     {
-        typeof(EventTracker).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(ManeuverTextStackController).GetField("textControllerList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(Assets.Storage.GameStorageManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         new GameObject("Main Camera") { tag = Tags.MainCamera }.AddComponent<Camera>();
         new GameObject("GUI Camera") { tag = Tags.GUICamera, layer = LayerMask.NameToLayer(Layers.GUI) }.AddComponent<Camera>();
         // The water's top at y 0, as PrefabsSpecifics places things on it.

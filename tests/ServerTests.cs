@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Leaderboards;
 using Assets.Scripts.Library;
 using Assets.Scripts.Managers;
@@ -16,31 +15,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The game's server sync, ranking screen and Facebook games API, answered by the service and Graph stand-ins.</summary>
-public class ServerTests : EngineTest, IDisposable
+public class ServerTests : EngineTest
 {
     readonly ServerHandler server = new ServerHandler();
 
     public ServerTests()
     {
-        ResetSingletons();
-        FB.Logout();
         Device.Register();
-    }
-
-    /// <summary>
-    /// GameStorageManager and GameSyncManager are singletons holding the data folder of the test that made them;
-    /// EventTracker keeps the observers (missions) of the scenes built here, so it is left clean for later tests.
-    /// </summary>
-    static void ResetSingletons()
-    {
-        foreach (var (type, field) in new[] { (typeof(GameStorageManager), "instance"), (typeof(GameSyncManager), "instance"), (typeof(EventTracker), "_instance") })
-            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
-    public new void Dispose()
-    {
-        base.Dispose();
-        ResetSingletons();
     }
 
     /// <summary>Runs frames until the call has answered.</summary>

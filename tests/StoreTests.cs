@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Assets.Storage;
 using Assets.Storage.Models;
 using Prime31;
@@ -9,11 +8,6 @@ using ItemType = GameStore.GameStoreManager.StoreItemType;
 
 public class StoreTests : EngineTest
 {
-    public StoreTests()
-    {
-        typeof(GameStorageManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     /// <summary>The store as its callers open it: a new object given the screen, then one drawn frame.</summary>
     static GameStoreScreen OpenStore(int coins, params (ItemType type, int level)[] items)
     {
@@ -94,12 +88,8 @@ public class StoreTests : EngineTest
         Assert.Equal(100, Coins);
         Assert.True(Shown("label", "Purchase not completed: Purchase cancelled"));
 
-        try
-        {
-            IAP.PaidOrderId = "12999763169054705758.1371079406387615";
-            Click("8.440 Coins $1.99");
-            Assert.Equal(100 + 8440, Coins);
-        }
-        finally { IAP.PaidOrderId = null; }
+        IAP.PaidOrderId = "12999763169054705758.1371079406387615";
+        Click("8.440 Coins $1.99");
+        Assert.Equal(100 + 8440, Coins);
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Storage;
 using UnityEngine;
 using Xunit;
@@ -25,13 +24,11 @@ public class WorldTests : EngineTest
     float Y { get { return player.transform.position.y; } }
 
     /// <summary>
-    /// The gameplay scene on a fresh save (the storage and event singletons reset), its objects
+    /// The gameplay scene on a fresh save, its objects
     /// started and the game manager's level begun; the scene's player floats at x 0.
     /// </summary>
     void Play(bool tutorialPlayed = true)
     {
-        typeof(GameStorageManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(EventTracker).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         var settings = GameStorageManager.Instance.Settings;
         settings.HasPlayedTutorial = tutorialPlayed;
         GameStorageManager.Instance.Settings = settings;
