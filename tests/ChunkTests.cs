@@ -159,4 +159,35 @@ public class ChunkTests : EngineTest
         LevelChunkData headStart = Assert.Single(Shipped("HeadStart"));
         Assert.All(headStart.gameElements.Cast<GameElementData>(), e => Assert.Equal(Elements + "Collectibles/Coin", e.prefabPath));
     }
+
+    [Fact]
+    public void DraggingTheSelectionFollowsTheMouseKeepsIslandsOnTheWaterAndAClickDropsAndDeselects()
+    {
+        new GameObject("Main Camera") { tag = Tags.MainCamera }.AddComponent<Camera>();
+        var editor = new GameObject("LevelEditor");
+        editor.AddComponent<LevelEditorManager>();
+        PrefabsManager prefabs = editor.AddComponent<PrefabsManager>();
+        var island = new GameObject(Elements + "Obstacles/Isles/Island_Short(Clone)");
+        island.transform.position = new Vector3(2, 3, 10);
+        island.AddComponent<DragObject>();
+        prefabs.selectedObjects.Add(island);
+        EngineLoop.Step();
+
+        Vector3 from = new Vector3(400, 300, 0), to = new Vector3(560, 380, 0);
+        Input.SetPointer(from, false);
+        Input.PressKey(KeyCode.M);
+        EngineLoop.Step();
+        Input.SetPointer(to, false);
+        EngineLoop.Step();
+        float moved = (Camera.main.ScreenToWorldPoint(to) - Camera.main.ScreenToWorldPoint(from)).x;
+        Assert.Equal(new Vector3(2 + moved, PrefabsSpecifics.PrefabOnWaterPosY(island.name), 10), island.transform.position);
+
+        Input.SetPointer(to, true);
+        EngineLoop.Step();
+        Input.SetPointer(from, true);
+        EngineLoop.Step();
+        Assert.False(DragObject.isDragging);
+        Assert.Empty(prefabs.selectedObjects);
+        Assert.Equal(2 + moved, island.transform.position.x, 4);
+    }
 }

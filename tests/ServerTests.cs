@@ -53,7 +53,11 @@ public class ServerTests : EngineTest
     }
 
     /// <summary>Position, name and score of the first row shown in the list (each is drawn twice, shadow and colour).</summary>
-    static string[] FirstRow() { return GUI.Drawn.Where(d => d.kind == "label" && d.rect.y > 200).Select(d => d.text).Distinct().ToArray(); }
+    static string[] FirstRow()
+    {
+        var rows = GUI.Drawn.Where(d => d.kind == "label" && d.rect.y > 200).ToArray();
+        return rows.Where(d => d.rect.y < rows.Min(r => r.rect.y) + 10).Select(d => d.text).Distinct().ToArray();
+    }
 
     static Rect Drawn(string text) { return GUI.Drawn.First(d => d.text == text).rect; }
 
@@ -103,6 +107,8 @@ public class ServerTests : EngineTest
         // The unsynced player is synced first, the queued 2050 makes row 60, and the page starts 25 rows above it.
         OpenRankingScreen();
         Assert.Equal(new[] { "35", "PLAYER 45", "4500" }, FirstRow());
+        // The tabs and the rows' texts lie on the screen.
+        Assert.All(GUI.Drawn.Where(d => d.kind == "label" && d.rect.y < 300), d => Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(d.rect.center), d.text));
 
         // A drag down at the top of the list asks for the rows before the first one loaded.
         foreach (float y in new[] { 300f, 330f, 360f })
@@ -206,8 +212,7 @@ public class ServerTests : EngineTest
         // The global best beat the Facebook score (none), so it was posted and the friends fetched again, highest first.
         Assert.Equal(new[] { "1", "PLAYER ONE", "3000" }, FirstRow());
         Assert.Contains(GUI.Drawn, d => d.text == LibraryManager.Instance.GetLeagueForScore(3000).ToString().ToLower());
-        // The row is taller than the list: its share button is tapped near the list's top.
-        Tap(new Vector2(Drawn("facebook_bt").center.x, Drawn("facebook_bt").y + 50));
+        Tap(Drawn("facebook_bt").center);
         Assert.Equal(("Player One", FB.UserId), (GameStorageManager.Instance.Player.Name, GameStorageManager.Instance.Player.FacebookId));
     }
 

@@ -9,8 +9,9 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width { get; set; } = 64;
-        public int height { get; set; } = 64;
+        // The placeholder art's size: as wide as the ranking screen's art lays out on a 1280 x 720 screen, one list row high.
+        public int width { get; set; } = 1024;
+        public int height { get; set; } = 128;
     }
     public class Texture2D : Texture
     {
