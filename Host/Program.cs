@@ -86,7 +86,8 @@ public static class Program
 
     static void Line(System.Text.StringBuilder text, string what, Transform t)
     {
-        if (t.renderer != null && !t.renderer.enabled) return;
+        // Hidden, or faded out through its material's colour (the home menu's logo).
+        if (t.renderer != null && (!t.renderer.enabled || t.renderer.material.color.a == 0)) return;
         string at = Viewport(t);
         if (at != null) text.AppendLine(what + at);
     }

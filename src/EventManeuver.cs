@@ -28,7 +28,7 @@ public class EventManeuver : ScoringManeuver
 
     protected override bool IdentifyManeuverStart()
     {
-        return EventTracker.Instance.IsEventActivated(_eventName, 0);
+        return EventTracker.Instance.IsEventActivated(_eventName, 1);
     }
 
     protected override bool IdentifyManeuverCancel()

@@ -118,6 +118,7 @@ public class MenuTests : EngineTest
         Assert.Equal(GameState.Play, GameManager.Instance.GameState);
         Assert.True(Camera.main.GetComponent<SmoothFollowCamera>().enabled);
         Assert.All(HomeButtons, b => Assert.Equal(1.1f, Viewport(b).y, 2));
+        Assert.DoesNotContain("SelveFenLogo", Program.Show());
     }
 
     [Fact]

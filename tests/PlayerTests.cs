@@ -255,8 +255,11 @@ public class PlayerTests : EngineTest
         Assert.Equal(1f, EventTracker.Instance.VerifyEvent(Constants.Events.JumpOverRamp));
         Assert.Equal(1f, EventTracker.Instance.VerifyEvent(Constants.Events.JumpThroughRingSpeed));
         Assert.True(EventTracker.Instance.VerifyEvent(Constants.Events.SpinAfterJumpOverRamp) > 0);
-        Until(() => Points("Speed Ring Bonus") > 0, 10f);
-        Assert.Equal(3, Points("Speed Ring Bonus"));
+        int ring = 0, ramp = 0;
+        // The ramp is seen by the trackers' tick, after the maneuvers' Update of that frame.
+        Until(() => (ring = Math.Max(ring, Points("Speed Ring Bonus"))) > 0 & (ramp = Math.Max(ramp, Points("Ramp Jump Bonus"))) > 0, 10f);
+        Assert.Equal(3, ring);
+        Assert.Equal(2, ramp);
     }
 
     [Fact]

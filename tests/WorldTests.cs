@@ -168,6 +168,23 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
+    public void SandbanksAndIslandsStandOutOfTheWaterAndStopARunnerThatDoesNotJump()
+    {
+        Play();
+        GameManager.Instance.GameState = GameState.Play;
+        Bounds sandbank = FromPool("Island_Short", 4, PrefabsSpecifics.PrefabOnWaterPosY("Island_Short")).collider2D.bounds;
+        Bounds island = FromPool("Island", 14, PrefabsSpecifics.PrefabOnWaterPosY("Island")).collider2D.bounds;
+        Until(() => player.isTumbling);
+        Assert.True(player.transform.position.x < sandbank.min.x);
+
+        Until(() => !player.isTumbling);
+        Put(sandbank.max.x + 1, 0);
+        Until(() => player.isTumbling);
+        Assert.True(player.transform.position.x < island.min.x);
+        Assert.Equal(0, EventTracker.Instance.VerifyEvent(Constants.Events.JumpOverIsland) + EventTracker.Instance.VerifyEvent(Constants.Events.JumpOverSandBanks));
+    }
+
+    [Fact]
     public void TheGeneratorKeepsToTheDifficultyOfTheDistanceAndPutsACheckpointWithinEachBudget()
     {
         Play();
