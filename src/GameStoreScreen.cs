@@ -70,8 +70,13 @@ public class GameStoreScreen : MonoBehaviour
 		if (message != null) {
 			GUILayout.Label(message);
 		}
-		if (GUILayout.Button("Close") && onCloseCallback != null) {
-			onCloseCallback(gameObject);
+		if (GUILayout.Button("Close")) {
+			// Opened from a mission's skip, the store has no close callback and closes itself.
+			if (onCloseCallback != null) {
+				onCloseCallback(gameObject);
+			} else {
+				Destroy(gameObject);
+			}
 		}
 		GUILayout.EndVertical();
 		GUILayout.EndArea();

@@ -117,6 +117,9 @@ public class HUDManager : MonoBehaviour
 
 	void ShowText(WaytoDie typeOfDeath, Action callback)
 	{
+		// The run has ended: no pause button is left over the screens that follow (the ranking's
+		// close button sits in the same corner).
+		pauseButton.gameObject.SetActive(false);
 		Vector3 position = guiCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.6f, 10f));
 		GameObject text = SelveFenUtils.InstantiatePrefab(waitTextPrefab, position);
 		text.GetComponent<WaitTextController>().Show(position, typeOfDeath, callback);
@@ -131,10 +134,12 @@ public class HUDManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once the run has gone on with its continue, there is no life left to show for it.
+	/// Once the run has gone on with its continue, there is no life left to show for it; its pause
+	/// button is back.
 	/// </summary>
 	public void DeleteContinueIfNeeded()
 	{
+		pauseButton.gameObject.SetActive(true);
 		hasLife = false;
 		lives.SetActive(false);
 	}

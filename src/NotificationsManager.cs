@@ -210,7 +210,7 @@ public class NotificationsManager : MonoBehaviour {
 		
 		size.FitToWidth(2f);
 		
-		_messageBox.GetComponentInChildren<RoundTweenButton>().onClickedHandler += delegate() {
+		_messageBox.GetComponentInChildren<RoundTweenButton>().onClickedHandler = delegate() {
 			// The click is handed to InputManager instead of being handled inside the button
 			// callback.
 			InputManager.Instance.AddInputAction(() => {
@@ -252,7 +252,7 @@ public class NotificationsManager : MonoBehaviour {
 			Debug.LogWarning("onClicked - Get next");
 
 			MessageBoxStruct mbs = _messageBoxQueue.Dequeue();
-			mbs.callback = _okButtonClicked;
+			if(_okButtonClicked != null) _okButtonClicked();
 			LeanTween.scale(messageBox, Vector3.zero, 0.5f).setEase(LeanTweenType.easeOutCubic).setUseEstimatedTime(true).setOnComplete(delegate() {
 				GameElementsPoolManager.Instance.PoolObject(messageBox, true);
 				CreateMessageBox(mbs.message, mbs.callback);

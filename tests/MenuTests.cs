@@ -121,6 +121,27 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
+    public void TheRankingOpenedFromTheGameOverBoardClosesBackToIt()
+    {
+        // The phone answers, so the ranking's sync and first page load.
+        Device.Register();
+        LoadHome();
+        TapAt(new Vector3(0.4f, 0.4f));
+        EngineLoop.Run(5f);
+        GameManager.Instance.RemainingTime = 0.05f;
+        EngineLoop.Run(6f);
+        GameOverBoard board = GameOverManager.Instance.gameOverBoard.GetComponent<GameOverBoard>();
+        Tap(board.rankingButton.gameObject);
+        EngineLoop.Run(3f);
+
+        // Its close button sits in the corner where the HUD's pause button was during the run.
+        Tap(Object.FindObjectsOfType<RoundTweenButton>().Single(b => b.name == "CloseButton" && b.transform.parent == null).gameObject);
+        EngineLoop.Run(4f);
+        Assert.Null(Object.FindObjectOfType<LeaderbordsScreen>());
+        Assert.Equal(0.6f, Viewport(board.gameObject).y, 2);
+    }
+
+    [Fact]
     public void HomeInputWaitsForTheButtonsToLandAndForMessageBoxesToClose()
     {
         Load("GamePlay");
@@ -271,6 +292,13 @@ public class MenuTests : EngineTest
         Tap(MessageBoxOk());
         EngineLoop.Run(1.5f);
         Assert.True(Object.FindObjectOfType<GameStoreScreen>().CoinsPacksScreenEnabled);
+
+        // Opened from the row, the store has no close callback and closes itself; the purchase button is still there.
+        GUI.Click("Close");
+        EngineLoop.Step();
+        Assert.Null(Object.FindObjectOfType<GameStoreScreen>());
+        Tap(screen.mission2.buttonPurchase.gameObject);
+        Assert.Equal(new[] { "Sorry! Not enough coins! Go to Store and buy more coins!" }, MessageBoxTexts());
     }
 
     // Settings
@@ -322,11 +350,13 @@ public class MenuTests : EngineTest
     // Notifications
 
     [Fact]
-    public void AMessageBoxAskedForWhileAnotherIsOpenShowsAfterOk()
+    public void MessageBoxesAskedForWhileAnotherIsOpenShowAfterOkEachRunningItsOwnCallbackOnce()
     {
         LoadRun();
-        NotificationsManager.Instance.MessageBox("First");
-        NotificationsManager.Instance.MessageBox("Second");
+        var oks = new System.Collections.Generic.List<string>();
+        // Four boxes: the fourth reuses the first box of the pool of three.
+        foreach (string text in new[] { "First", "Second", "Third", "Fourth" })
+            NotificationsManager.Instance.MessageBox(text, () => oks.Add(text));
         EngineLoop.Step();
         Assert.Equal(new[] { "First" }, MessageBoxTexts());
         Assert.Equal(0f, Time.timeScale);
@@ -335,12 +365,17 @@ public class MenuTests : EngineTest
         EngineLoop.Run(0.6f);
         Assert.Equal(new[] { "Second" }, MessageBoxTexts());
         Assert.True(NotificationsManager.IsShown);
+        Assert.Equal(new[] { "First" }, oks);
 
-        Tap(MessageBoxOk());
-        EngineLoop.Run(0.6f);
+        for (int i = 0; i < 3; i++)
+        {
+            Tap(MessageBoxOk());
+            EngineLoop.Run(0.6f);
+        }
         Assert.Empty(MessageBoxTexts());
         Assert.False(NotificationsManager.IsShown);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(new[] { "First", "Second", "Third", "Fourth" }, oks);
     }
 
     [Fact]
