@@ -105,7 +105,8 @@ namespace Bitrave.Azure
                     player = tables.Players.FirstOrDefault(p => p.UserId == (string)args["userId"]);
                     if (player == null)
                     {
-                        player = new PlayerRow { Id = tables.Players.Select(p => p.Id).DefaultIfEmpty().Max() + 1, UserId = (string)args["userId"] };
+                        // A new player gets notifications, as the game turns them on at its first start.
+                        player = new PlayerRow { Id = tables.Players.Select(p => p.Id).DefaultIfEmpty().Max() + 1, UserId = (string)args["userId"], NotificationEnabled = true };
                         player.Name = "Player " + player.Id;
                         tables.Players.Add(player);
                     }
