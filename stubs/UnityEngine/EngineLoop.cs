@@ -200,10 +200,8 @@ namespace UnityEngine
         static float _timeScale = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float fixedDeltaTime { get { return EngineLoop.FrameStep; } set { } }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return _timeScale; } set { _timeScale = Math.Max(0f, value); } }
         internal static void Advance(float step)

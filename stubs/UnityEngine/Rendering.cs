@@ -21,7 +21,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
         public void SetPixel(int x, int y, Color color) { Pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return Pixels[y * width + x]; }
         public void Apply() { }
         /// <summary>Nothing is drawn here, so the screen reads as black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -82,20 +81,8 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
         /// <summary>Bounds come from the transform: a unit square scaled by it.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(1, 1, 0))); } }
-        public bool isVisible
-        {
-            get
-            {
-                Camera cam = Camera.main;
-                if (cam == null) return false;
-                Vector3 v = cam.WorldToViewportPoint(transform.position);
-                return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
-            }
-        }
     }
 
     public class SpriteRenderer : Renderer
