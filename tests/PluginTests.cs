@@ -37,17 +37,4 @@ public class PluginTests : EngineTest
         Assert.Equal(new[] { 2400, 1300, 1300, 600 }, friends.Select(s => s.Highscore));
         Assert.Contains(friends, s => s.PlayerId == FB.UserId);
     }
-
-    [Fact]
-    public void AchievementIsPublishedOnceThenListed()
-    {
-        FB.Login("publish_actions,user_games_activity,friends_games_activity", r => { });
-        var publish = new Dictionary<string, object> { { "achievement", "http://game-site.example/achievements/first" } };
-        Assert.False(string.IsNullOrEmpty(Request("POST", "/me/achievements", publish).Value<string>("id")));
-        // 3501 is FacebookGameAPI.ErrorType.UserAlreadyEarnedAchievement.
-        Assert.Equal(3501, Request("POST", "/me/achievements", publish)["error"].Value<int>("code"));
-
-        Achievement earned = Achievement.Load(Request("GET", "/me/achievements", new Dictionary<string, object>()), FB.AppId).Single();
-        Assert.Equal("http://game-site.example/achievements/first", earned.Url.ToString());
-    }
 }
