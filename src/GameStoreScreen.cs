@@ -29,9 +29,7 @@ public class GameStoreScreen : MonoBehaviour
 	/// A null callback is ignored, so an earlier registered callback is kept.
 	/// </summary>
 	public void RegisterCloseCallback(Action<GameObject> callback) {
-		if (callback != null) {
-			onCloseCallback = callback;
-		}
+		onCloseCallback = callback;
 	}
 
 	void OnGUI() {

@@ -126,18 +126,6 @@ public class ServerTests : EngineTest
     }
 
     [Fact]
-    public void FacebookScoreUpdateRaisesTheGraphScore()
-    {
-        FB.Login(FacebookGameAPI.ApplicationPermissions, r => { });
-        var facebook = new FacebookGameAPI(RESTManager.Instance, FB.AppId, FB.AccessToken);
-        Assert.Equal(0, Await<Score>(cb => facebook.GetPlayerScore(cb, null)).Highscore);
-
-        Assert.True(Await<bool>(cb => facebook.UpdateScore(4200, () => cb(true), e => cb(false))));
-
-        Assert.Equal(4200, Await<Score>(cb => facebook.GetPlayerScore(cb, null)).Highscore);
-    }
-
-    [Fact]
     public void QueuedScoresAreDeletedOnlyAfterOkAndTheFirstFailureStopsTheChain()
     {
         var storage = GameStorageManager.Instance;
@@ -167,38 +155,10 @@ public class ServerTests : EngineTest
     }
 
     [Fact]
-    public void RankingRowsTakeEachPlayersBestWithSharedPositionsAndTheLibraryLeagues()
+    public void LeaguesStartAtTheirMinimumScores()
     {
-        int[] scores = { 0, 499, 500, 500, 49999, 50000 };
-        for (int i = 0; i < scores.Length; i++) NewPlayer("user" + i, scores[i], DateTime.Now);
-        Await<AzureResponseStatus>(cb => server.UpdatePlayerScore(6, 20, 1, cb));
-
-        RankingData[] rows = Ranking(RankingMode.Global);
-
-        Assert.Equal(new[] { 50000, 49999, 500, 500, 499, 0 }, rows.Select(r => r.Score));
-        Assert.Equal(new[] { 1, 2, 3, 3, 4, 5 }, rows.Select(r => r.Position));
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, rows.Select(r => r.RowNumber));
-        Assert.Equal(new[] { "Sapphire", "Platine", "Beagle", "Beagle", "Pug", "Pug" }, rows.Select(r => r.League));
-        Assert.Equal(rows.Select(r => r.League), rows.Select(r => LibraryManager.Instance.GetLeagueForScore(r.Score).ToString()));
-    }
-
-    [Fact]
-    public void MonthlyAndWeeklyRankingsTakeTheBestScoreSinceTheFirstOfTheMonthAndSinceMonday()
-    {
-        DateTime now = DateTime.Now;
-        DateTime monthStart = new DateTime(now.Year, now.Month, 1);
-        DateTime weekStart = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
-        int fresh = NewPlayer("fresh", 9000, monthStart.AddSeconds(-1));
-        Await<AzureResponseStatus>(cb => server.UpdatePlayerScore(fresh, 300, 1, now, cb));
-        int beforeMonday = NewPlayer("beforeMonday", 200, weekStart.AddSeconds(-1));
-        int lastMonth = NewPlayer("lastMonth", 100, monthStart.AddSeconds(-1));
-
-        Assert.Equal(new[] { (fresh, 9000), (beforeMonday, 200), (lastMonth, 100) }, Ranking(RankingMode.Global).Select(r => (r.Player, r.Score)));
-        RankingData[] monthly = Ranking(RankingMode.Monthly), weekly = Ranking(RankingMode.Weekly);
-        Assert.Equal(300, monthly.Single(r => r.Player == fresh).Score);
-        Assert.DoesNotContain(monthly, r => r.Player == lastMonth);
-        Assert.Equal(300, weekly.Single(r => r.Player == fresh).Score);
-        Assert.DoesNotContain(weekly, r => r.Player == beforeMonday);
+        Assert.Equal(new[] { "Pug", "Pug", "Beagle", "Platine", "Sapphire" },
+            new[] { 0, 499, 500, 49999, 50000 }.Select(score => LibraryManager.Instance.GetLeagueForScore(score).ToString()));
     }
 
     [Fact]

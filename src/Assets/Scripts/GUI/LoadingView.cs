@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.GUI
 {
+  using GUI = UnityEngine.GUI;
   public class LoadingView
   {
     public LoadingView()
@@ -19,9 +20,9 @@ namespace Assets.Scripts.GUI
       var screenWidth = Screen.width;
       var screenHeight = Screen.height;
       var screenAspectRatio = screenWidth * 1f / screenHeight;
-      var originalMatrix = UnityEngine.GUI.matrix;
+      var originalMatrix = GUI.matrix;
 
-      UnityEngine.GUI.DrawTexture(new Rect(0, 0, screenWidth, screenHeight), backgroundLayerTexture,
+      GUI.DrawTexture(new Rect(0, 0, screenWidth, screenHeight), backgroundLayerTexture,
         ScaleMode.StretchToFill, true);
       // Width scales with the screen aspect ratio, so a 100 px texture on a 16:9 screen draws
       // about 53 px wide.
@@ -35,9 +36,9 @@ namespace Assets.Scripts.GUI
       // 81, which keeps the background unrotated.
       GUIUtility.RotateAroundPivot(loadingAngle, new Vector2((loadingTextureRect.xMin + loadingTextureRect.width * 0.525f),
         loadingTextureRect.yMin + loadingTextureRect.height / 2.0f)); // x-pivot: slightly right of center for the center of a loading spinner
-      UnityEngine.GUI.DrawTexture(loadingTextureRect, loadingTexture,
+      GUI.DrawTexture(loadingTextureRect, loadingTexture,
         ScaleMode.StretchToFill, true, loadingTextureWidth / loadingTextureHeight);
-      UnityEngine.GUI.matrix = originalMatrix;
+      GUI.matrix = originalMatrix;
       // The angle advances 5 degrees per OnGUI call, not per second, so spin speed depends on how
       // often OnGUI runs. The modulo keeps it within 0 to 360.
       loadingAngle = (loadingAngle + loadingSpinVelocity) % 360;
