@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class PrefabsManager : MonoBehaviour
 {
-	public List<GameObject> selectedObjects = new List<GameObject>();
+	private List<GameObject> selectedObjects = new List<GameObject>();
 
 	public List<GameObject> GetSelectedObjects()
 	{

@@ -170,7 +170,7 @@ public class ChunkTests : EngineTest
         var island = new GameObject(Elements + "Obstacles/Isles/Island_Short(Clone)");
         island.transform.position = new Vector3(2, 3, 10);
         island.AddComponent<DragObject>();
-        prefabs.selectedObjects.Add(island);
+        prefabs.GetSelectedObjects().Add(island);
         EngineLoop.Step();
 
         Vector3 from = new Vector3(400, 300, 0), to = new Vector3(560, 380, 0);
@@ -187,7 +187,7 @@ public class ChunkTests : EngineTest
         Input.SetPointer(from, true);
         EngineLoop.Step();
         Assert.False(DragObject.isDragging);
-        Assert.Empty(prefabs.selectedObjects);
+        Assert.Empty(prefabs.GetSelectedObjects());
         Assert.Equal(2 + moved, island.transform.position.x, 4);
     }
 }

@@ -72,7 +72,8 @@ public class HudTests : EngineTest
     /// </summary>
     static void Tap(Component target, Func<bool> until = null)
     {
-        Vector3 screen = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera.WorldToScreenPoint(target.transform.position);
+        Vector3 v = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera.WorldToViewportPoint(target.transform.position);
+        var screen = new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         Input.SetPointer(screen, true);
         EngineLoop.Step();
         Input.SetPointer(screen, false);

@@ -216,7 +216,7 @@ public class MenuTests : EngineTest
         EventTracker.Instance.SetEvent("OpenGameStore", 1);
         EngineLoop.Run(1.1f);
         Assert.Equal(2, missions.Level);
-        Assert.Equal(2, PlayerPrefs.GetInt("PlayerMissionLevelKey"));
+        Assert.Equal(2, PlayerPrefs.GetInt("PlayerMissionLevelKey", 0));
         Assert.Equal("Collect 200 coins in a single run.  200 coins left.", missions.runnerMissions[0].GetDescriptionText());
         Assert.All(missions.runnerMissions, m => Assert.False(m.IsFinished));
     }

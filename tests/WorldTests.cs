@@ -259,7 +259,7 @@ public class WorldTests : EngineTest
         Put(0, 3);
         Until(() => player.isOnPlatform);
         Assert.Equal(2, Y, 3);
-        Assert.All(box.GetComponents<Collider2D>(), c => Assert.True(c.enabled));
+        Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.True(c.enabled));
         Assert.Equal(0, EventTracker.Instance.VerifyEvent("BoxCrashed"));
 
         // From the water below, a tap jumps the player into it.
@@ -269,7 +269,7 @@ public class WorldTests : EngineTest
         EngineLoop.Step();
         Press(false);
         Until(() => !box.collider2D.enabled);
-        Assert.All(box.GetComponents<Collider2D>(), c => Assert.False(c.enabled));
+        Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
         Assert.Equal(0, box.GetComponent<SpriteRenderer>().color.a);
         Assert.True(box.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("BoxCrashed"));
@@ -277,7 +277,7 @@ public class WorldTests : EngineTest
 
         box.SetActive(false);
         box.SetActive(true);
-        Assert.All(box.GetComponents<Collider2D>(), c => Assert.True(c.enabled));
+        Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.True(c.enabled));
         Assert.Equal(1, box.GetComponent<SpriteRenderer>().color.a);
     }
 

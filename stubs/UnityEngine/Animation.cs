@@ -14,13 +14,11 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, int> triggers = new Dictionary<string, int>();
         string state = "";
-        public float speed { get; set; } = 1f;
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { Settle(); return triggers.ContainsKey(name) || (bools.TryGetValue(name, out bool b) && b); }
         public void SetTrigger(string name) { triggers[name] = Time.frameCount; }
         public void ResetTrigger(string name) { triggers.Remove(name); }
-        public void Play(string stateName) { state = stateName.Contains(".") ? stateName : "Base." + stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { Settle(); return new AnimatorStateInfo { nameHash = StringToHash(state) }; }
 
         /// <summary>Triggers set in an earlier frame are used up: the latest one names the state.</summary>

@@ -38,6 +38,5 @@ namespace UnityEngine
             return new Vector3((world.x - p.x) / (2f * w) + 0.5f, (world.y - p.y) / (2f * h) + 0.5f, world.z - p.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
-        public Vector3 WorldToScreenPoint(Vector3 w) { Vector3 v = WorldToViewportPoint(w); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
     }
 }

@@ -5,27 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct Matrix4x4
-    {
-        // Row-major: m[row * 4 + column].
-        float[] m;
-        float[] M { get { return m ?? new float[16]; } }
-        public static Matrix4x4 identity { get { return new Matrix4x4 { m = new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 } }; } }
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            var r = new float[16];
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                    for (int k = 0; k < 4; k++) r[i * 4 + j] += a.M[i * 4 + k] * b.M[k * 4 + j];
-            return new Matrix4x4 { m = r };
-        }
-        /// <summary>A turn by angle degrees in the screen plane about pivot.</summary>
-        internal static Matrix4x4 RotationAbout(float angle, Vector2 pivot)
-        {
-            float c = Mathf.Cos(angle * Mathf.Deg2Rad), s = Mathf.Sin(angle * Mathf.Deg2Rad);
-            return new Matrix4x4 { m = new[] { c, -s, 0, pivot.x - c * pivot.x + s * pivot.y, s, c, 0, pivot.y - s * pivot.x - c * pivot.y, 0, 0, 1, 0, 0, 0, 0, 1 } };
-        }
-    }
+    /// <summary>Nothing is drawn, so the GUI matrix is only a value the game stores and restores.</summary>
+    public struct Matrix4x4 { }
 
     public class GUIStyleState
     {
@@ -45,7 +26,8 @@ namespace UnityEngine
 
     public static class GUIUtility
     {
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { GUI.matrix = Matrix4x4.RotationAbout(angle, pivotPoint) * GUI.matrix; }
+        /// <summary>Nothing is drawn, so there is nothing to turn.</summary>
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
     }
 
     public static class GUI
@@ -59,9 +41,9 @@ namespace UnityEngine
         /// <summary>Stand-in only: the next frame's button with this text returns true once.</summary>
         public static void Click(string text) { clicks.Add(text); }
 
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static Matrix4x4 matrix { get; set; }
 
-        internal static void Begin() { drawn = new List<(string, string, Rect)>(); scrolls.Clear(); GUILayout.Reset(); matrix = Matrix4x4.identity; }
+        internal static void Begin() { drawn = new List<(string, string, Rect)>(); scrolls.Clear(); GUILayout.Reset(); }
         internal static void EndFrame() { clicks.Clear(); }
 
         /// <summary>Records a drawn thing, moved by the scroll views it is in and left out where they clip it.</summary>

@@ -27,14 +27,12 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
-        public bool isKinematic { get; set; }
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-        public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force / mass * (mode == ForceMode2D.Force ? Time.deltaTime : 1f); }
+        public void AddForce(Vector2 force) { velocity += force / mass * Time.deltaTime; }
 
-        /// <summary>One fixed step: gravity, then the move by velocity. Kinematic bodies keep their velocity.</summary>
+        /// <summary>One fixed step: gravity, then the move by velocity.</summary>
         internal void Integrate(float dt)
         {
-            if (!isKinematic) velocity += Physics2D.gravity * gravityScale * dt;
+            velocity += Physics2D.gravity * gravityScale * dt;
             transform.position += (Vector3)(velocity * dt);
         }
     }
@@ -145,7 +143,6 @@ namespace UnityEngine
     {
         public Vector2 size { get; set; } = Vector2.one;
         public Vector2 center { get; set; }
-        public Vector2 offset { get { return center; } set { center = value; } }
         public override Bounds bounds
         {
             get
@@ -175,7 +172,6 @@ namespace UnityEngine
     {
         public float radius { get; set; } = 0.5f;
         public Vector2 center { get; set; }
-        public Vector2 offset { get { return center; } set { center = value; } }
         internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
         internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); } }
         public override Bounds bounds { get { float r = WorldRadius; return new Bounds(WorldCenter, new Vector3(2 * r, 2 * r, 0)); } }

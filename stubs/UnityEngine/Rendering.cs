@@ -33,7 +33,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; set; } = new Texture2D();
-        public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(1, 1, 0)); } }
     }
     public class Font : Object { }
@@ -109,7 +108,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
-        public TextAlignment alignment { get; set; }
         public float characterSize { get; set; } = 1f;
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }

@@ -3,7 +3,6 @@
 // the next frame.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -71,32 +70,8 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<(string name, byte[] value, string fileName)> fields = new List<(string, byte[], string)>();
-        const string Boundary = "WWWFormBoundary";
 
         public void AddField(string fieldName, string value) { fields.Add((fieldName, Encoding.UTF8.GetBytes(value), null)); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName) { fields.Add((fieldName, contents, fileName)); }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + Boundary } }; }
-        }
-
-        /// <summary>The fields as a multipart/form-data body.</summary>
-        public byte[] data
-        {
-            get
-            {
-                var body = new MemoryStream();
-                void Write(string s) { byte[] b = Encoding.UTF8.GetBytes(s); body.Write(b, 0, b.Length); }
-                foreach (var (name, value, fileName) in fields)
-                {
-                    Write("--" + Boundary + "\r\nContent-Disposition: form-data; name=\"" + name + "\"" + (fileName == null ? "" : "; filename=\"" + fileName + "\"") + "\r\n\r\n");
-                    body.Write(value, 0, value.Length);
-                    Write("\r\n");
-                }
-                Write("--" + Boundary + "--\r\n");
-                return body.ToArray();
-            }
-        }
     }
 }
