@@ -32,7 +32,6 @@ public abstract class EngineTest : IDisposable
     static void NewStart()
     {
         EngineLoop.Reset();
-        UnityEngine.Random.InitState(0);
         foreach (var (field, value) in fresh) field.SetValue(null, value);
         FB.Logout();
         AdColony.StandInVideoAvailable = false;

@@ -56,12 +56,12 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        /// <summary>Destroys every object, scene-kept ones too, and clears time: a fresh engine for a new start.</summary>
+        /// <summary>Destroys every object, scene-kept ones too, clears time and starts the random numbers anew: a fresh engine for a new start.</summary>
         public static void Reset()
         {
             foreach (GameObject g in objects.ToList()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); pendingDestroys.Clear(); pendingLevel = null;
-            Time.Reset(); Input.Reset(); Physics2D.Reset(); LeanTween.reset(); GUI.Begin(); GUI.EndFrame();
+            Time.Reset(); Random.Reset(); Input.Reset(); Physics2D.Reset(); LeanTween.reset(); GUI.Begin(); GUI.EndFrame();
             AndroidJavaClass.Calls.Clear(); AndroidJavaClass.Reply = null; Application.quitRequested = false;
         }
 
