@@ -1,3 +1,4 @@
+// Stand-in for the phone (a device): answers the push notification plug-in's Java calls.
 using System;
 using Assets.PushNotification;
 using Newtonsoft.Json.Linq;
