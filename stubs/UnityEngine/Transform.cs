@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -75,8 +73,8 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
-        public void Translate(Vector3 t, Space space) { position += space == Space.World ? t : TransformDirection(t); }
+        /// <summary>Moves along the transform's own axes.</summary>
+        public void Translate(Vector3 t) { position += TransformDirection(t); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 target)
         {
