@@ -104,7 +104,6 @@ public class NotificationsManager : MonoBehaviour {
 	}
 	void Start()
 	{
-		GameElementsPoolManager.Instance.CreatePool("Prefabs/GUI/MessageBox", 3);
 		_notificationsCamera.clearFlags = CameraClearFlags.Nothing;
 		_notificationsCamera.cullingMask = SelveFenUtils.LayerMaskFromLayerName(Layers.Notifications);
 
@@ -199,6 +198,11 @@ public class NotificationsManager : MonoBehaviour {
 		IsShown = true;
 		
 		_messageBox = GameElementsPoolManager.Instance.GetObjectOfPrefabType("MessageBox", transform, Vector3.zero);
+		// The pool manager belongs to the scene, so each level load takes the pool with it.
+		if(_messageBox == null) {
+			GameElementsPoolManager.Instance.CreatePool("Prefabs/GUI/MessageBox", 3);
+			_messageBox = GameElementsPoolManager.Instance.GetObjectOfPrefabType("MessageBox", transform, Vector3.zero);
+		}
 		_messageBox.transform.position = this.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0.5f));
 		_messageBox.transform.parent = this.transform;
 		_messageBox.layer = LayerMask.NameToLayer(Layers.Notifications);
