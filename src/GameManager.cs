@@ -126,7 +126,9 @@ public class GameManager : MonoBehaviour {
 			StartingTime = 15f;
 			LevelChunksManager.Instance.StartGeneratingTutorial();
 		}
-		else LevelChunksManager.Instance.StartGeneratingRandomly();
+		else {
+			LevelChunksManager.Instance.StartGeneratingRandomly();
+		}
 
 		Time.timeScale = 1;
 

@@ -256,7 +256,9 @@ public class NotificationsManager : MonoBehaviour {
 			Debug.LogWarning("onClicked - Get next");
 
 			MessageBoxStruct mbs = _messageBoxQueue.Dequeue();
-			if(_okButtonClicked != null) _okButtonClicked();
+			if(_okButtonClicked != null) {
+				_okButtonClicked();
+			}
 			LeanTween.scale(messageBox, Vector3.zero, 0.5f).setEase(LeanTweenType.easeOutCubic).setUseEstimatedTime(true).setOnComplete(delegate() {
 				GameElementsPoolManager.Instance.PoolObject(messageBox, true);
 				CreateMessageBox(mbs.message, mbs.callback);

@@ -124,12 +124,9 @@ public static class XMLGenerator
 				posElem.SetAttribute("Y",actual.transform.position.y.ToString());
 				posElem.SetAttribute("Z",actual.transform.position.z.ToString());
 				
-				// These are the x, y and z parts of the quaternion, not Euler angles, and w is
-				// dropped. The extension overload below writes eulerAngles under the same element
-				// names.
-				rotElem.SetAttribute("X",actual.transform.rotation.x.ToString());
-				rotElem.SetAttribute("Y",actual.transform.rotation.y.ToString());
-				rotElem.SetAttribute("Z",actual.transform.rotation.z.ToString());
+				rotElem.SetAttribute("X",actual.transform.eulerAngles.x.ToString());
+				rotElem.SetAttribute("Y",actual.transform.eulerAngles.y.ToString());
+				rotElem.SetAttribute("Z",actual.transform.eulerAngles.z.ToString());
 				
 				// lossyScale is the world scale, so a parent layer's scale gets baked into each
 				// object's value.
@@ -333,9 +330,9 @@ public static class XMLGenerator
 				posElem.SetAttribute("Y",actual.transform.position.y.ToString());
 				posElem.SetAttribute("Z",actual.transform.position.z.ToString());
 				
-				rotElem.SetAttribute("X",actual.transform.rotation.x.ToString());
-				rotElem.SetAttribute("Y",actual.transform.rotation.y.ToString());
-				rotElem.SetAttribute("Z",actual.transform.rotation.z.ToString());
+				rotElem.SetAttribute("X",actual.transform.eulerAngles.x.ToString());
+				rotElem.SetAttribute("Y",actual.transform.eulerAngles.y.ToString());
+				rotElem.SetAttribute("Z",actual.transform.eulerAngles.z.ToString());
 
 				scaleElem.SetAttribute("X",actual.transform.lossyScale.x.ToString());
 				scaleElem.SetAttribute("Y",actual.transform.lossyScale.y.ToString());

@@ -59,10 +59,11 @@ public class ChunkTests : EngineTest
                 var child = new GameObject(Elements + "Obstacles/Boxes/Box_Wood(Clone)");
                 child.transform.parent = layer.transform;
                 child.transform.position = new Vector3(x, 0.5f, 0);
+                child.transform.eulerAngles = new Vector3(0, 0, 15 * n);
             }
         }
         var expected = GameObject.FindGameObjectsWithTag(Tags.Layer).SelectMany((l, i) => Enumerable.Range(0, l.transform.childCount).Select(c => l.transform.GetChild(c))
-            .Select(t => (Elements + "Obstacles/Boxes/Box_Wood", i + 1, t.position, Vector3.zero, t.lossyScale))).ToArray();
+            .Select(t => (Elements + "Obstacles/Boxes/Box_Wood", i + 1, t.position, t.eulerAngles, t.lossyScale))).ToArray();
 
         string before = Directory.GetCurrentDirectory();
         Directory.CreateDirectory(Path.Combine(DataPath, "LevelEditorData", "LevelChunks"));
