@@ -18,7 +18,6 @@ public class HUDManager : MonoBehaviour
 	public TextMesh livesText;
 	public SpriteButton pauseButton;
 	public PowerUpsClock powerUpsClock;
-	public Sprite magnetSprite;
 	public GameObject waitTextPrefab;
 
 	private Camera guiCamera;
@@ -167,8 +166,6 @@ public class HUDManager : MonoBehaviour
 		else
 		{
 			powerUpsClock.StartClock(data.magnetDurationForLevel[data.magnetUpgradeLevel], PowerUpEnum.Magnet);
-			// The clock sets the icons of the other power-ups itself.
-			powerUpsClock.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = magnetSprite;
 		}
 	}
 

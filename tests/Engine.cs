@@ -44,6 +44,13 @@ public abstract class EngineTest : IDisposable
         EngineLoop.Step();
     }
 
+    /// <summary>Runs frames for that many seconds of unscaled time.</summary>
+    protected static void Run(float seconds)
+    {
+        int frames = Mathf.RoundToInt(seconds / EngineLoop.FrameStep);
+        for (int i = 0; i < frames; i++) EngineLoop.Step();
+    }
+
     public void Dispose()
     {
         NewStart();

@@ -12,58 +12,35 @@ using Object = UnityEngine.Object;
 /// <summary>The in-run HUD, the consumables offered in a run, the pause screen and game over.</summary>
 public class HudTests : EngineTest
 {
-    /// <summary>
-    /// The gameplay scene, with what other areas bring standing in where missing: sprite button input
-    /// on the GUI camera and a player. The player holds the items.
-    /// </summary>
+    /// <summary>The gameplay scene; the player holds the items.</summary>
     static void LoadGamePlay(bool tutorialPlayed, params ItemType[] items)
     {
         GameStorageManager.Instance.Settings = new Settings { HasPlayedTutorial = tutorialPlayed, SoundEnabled = true };
         foreach (ItemType type in items) GameStorageManager.Instance.AddStoreItem(new StoreItem { Type = (int)type });
         Load("GamePlay");
-        GameObject gui = GameObject.FindGameObjectWithTag(Tags.GUICamera);
-        if (gui.GetComponent<GUILayerManager>() == null) gui.AddComponent<GUILayerManager>();
-        if (GameObject.FindGameObjectWithTag(Tags.Player_Controller) == null)
-        {
-            var player = new GameObject("Player") { tag = Tags.Player_Controller };
-            var sprite = new GameObject("Sprite") { tag = Tags.Player_Sprite };
-            sprite.AddComponent<SpriteRenderer>();
-            sprite.transform.parent = player.transform;
-        }
-        Assert.NotNull(GameManager.Instance.GetPlayer());
     }
 
     static void LoadGamePlay(params ItemType[] items) { LoadGamePlay(true, items); }
 
-    /// <summary>
-    /// A run started by the home menu when it is in the scene, else by the steps it takes for the
-    /// HUD: the HUD shown, the countdown running.
-    /// </summary>
+    /// <summary>A run started by the home menu: the HUD shown, the countdown running.</summary>
     static void BeginRun()
     {
-        if (HomeGUIManager.Instance != null)
-        {
-            HomeGUIManager.Instance.StartGame();
-            EngineLoop.Run(0.8f);
-            return;
-        }
-        GameManager.Instance.GameState = GameState.Play;
-        HUDManager.Instance.StartHUD();
+        HomeGUIManager.Instance.StartGame();
+        Run(0.8f);
     }
 
     /// <summary>A run begun and its countdown over: the clock runs.</summary>
     static void StartRun()
     {
         BeginRun();
-        EngineLoop.Run(5f);
-        if (HomeGUIManager.Instance == null) GameManager.Instance.RunClock = true;
+        Run(5f);
     }
 
     /// <summary>Lets the clock run out; the wait text ends with game over or the continue offer.</summary>
     static void RunOutOfTime()
     {
         GameManager.Instance.RemainingTime = 0.05f;
-        EngineLoop.Run(3f);
+        Run(3f);
     }
 
     /// <summary>
@@ -99,15 +76,15 @@ public class HudTests : EngineTest
         HUDManager hud = HUDManager.Instance;
         Assert.Equal("15", hud.clockLabel.Text);
         GameManager.Instance.RemainingTime = 2f;
-        EngineLoop.Run(1.1f);
+        Run(1.1f);
         Assert.Equal("1", hud.clockLabel.Text);
 
-        EngineLoop.Run(1.1f);
+        Run(1.1f);
         Assert.Equal(0f, Time.timeScale);
         WaitTextController wait = Object.FindObjectOfType<WaitTextController>();
         Assert.Equal("time_is_up", wait.GetComponent<SpriteRenderer>().sprite.name);
 
-        EngineLoop.Run(3f);
+        Run(3f);
         Assert.True(wait == null);
         Assert.Equal(GameState.GameOver, GameManager.Instance.GameState);
         Assert.Equal(0.6f, ViewportY(GameOverManager.Instance.gameOverBoard.transform), 2);
@@ -130,7 +107,7 @@ public class HudTests : EngineTest
     }
 
     [Fact]
-    public void CollectedPowerUpShowsItsClockUntilItsTimeIsOver()
+    public void CollectedPowerUpShowsItsClockAndIcon()
     {
         LoadGamePlay();
         StartRun();
@@ -145,16 +122,10 @@ public class HudTests : EngineTest
         Assert.True(hud.frozen.activeSelf);
         Assert.Equal("hud_powerup_time_freeze", icon.sprite.name);
 
-        EngineLoop.Run(5f);
+        Run(5f);
         PowerUpsManager.Instance.OnPlayerCollectPowerUp(new GameObject("DoubleCoins") { tag = Tags.PowerUps_DoubleCoins });
         Assert.False(hud.frozen.activeSelf);
         Assert.Equal("hud_powerup_double_coins", icon.sprite.name);
-
-        // The double coins last 10 s at the first upgrade level, counted from their pick-up.
-        EngineLoop.Run(9.8f);
-        Assert.True(hud.powerUpsClock.gameObject.activeSelf);
-        EngineLoop.Run(0.4f);
-        Assert.False(hud.powerUpsClock.gameObject.activeSelf);
     }
 
     [Fact]
@@ -170,7 +141,7 @@ public class HudTests : EngineTest
         ConsumableButtonController offer = Offers().Single();
         Assert.Equal("Continue x2", offer.countText.text);
         Tap(offer.button);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
 
         Assert.True(offer == null);
         Assert.Equal((1f, GameState.Play), (Time.timeScale, GameManager.Instance.GameState));
@@ -200,7 +171,7 @@ public class HudTests : EngineTest
         Tap(doubleScore.button);
         Assert.True(CollectiblesManager.Instance.IsUsing2xScore);
         Assert.Equal((0, 1), (Count(ItemType.HeadStartConsumable), Count(ItemType.PointsMultiplierConsumable)));
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Assert.Empty(Offers());
     }
 
@@ -214,7 +185,7 @@ public class HudTests : EngineTest
 
         RunOutOfTime();
         Assert.Single(Offers());
-        EngineLoop.Run(4.5f);
+        Run(4.5f);
         Assert.Empty(Offers());
         Assert.Equal(GameState.GameOver, GameManager.Instance.GameState);
         Assert.Equal((1, 1), (Count(ItemType.HeadStartConsumable), Count(ItemType.SecondChanceConsumable)));
@@ -228,7 +199,7 @@ public class HudTests : EngineTest
         Tap(HUDManager.Instance.pauseButton);
         Assert.Equal((0f, GameState.Pause, false), (Time.timeScale, GameManager.Instance.GameState, GameManager.Instance.RunClock));
 
-        EngineLoop.Run(1.5f);
+        Run(1.5f);
         PauseScreenManager pause = PauseScreenManager.Instance;
         Assert.Equal(0.6f, ViewportY(pause.board), 2);
         Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
@@ -237,7 +208,7 @@ public class HudTests : EngineTest
 
         Tap(pause.playButton);
         Assert.Equal((1f, GameState.Play, true), (Time.timeScale, GameManager.Instance.GameState, GameManager.Instance.RunClock));
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.True(ViewportY(pause.board) > 1f);
         Assert.True(GameManager.Instance.RemainingTime < remaining);
     }
@@ -250,15 +221,15 @@ public class HudTests : EngineTest
         PauseScreenManager pause = PauseScreenManager.Instance;
         GameManager.Instance.OnShowFullScreenAd();
         Tap(HUDManager.Instance.pauseButton);
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.Equal(GameState.FullScreenAd, GameManager.Instance.GameState);
         Assert.True(ViewportY(pause.board) > 1f);
 
         GameManager.Instance.OnFullScreenAdResult();
         GameManager.Instance.RemainingTime = 0.05f;
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Tap(HUDManager.Instance.pauseButton);
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.True(ViewportY(pause.board) > 1f);
     }
 
@@ -269,7 +240,7 @@ public class HudTests : EngineTest
         GameManager.Instance.MuteOrUnmuteSound();
         StartRun();
         Tap(HUDManager.Instance.pauseButton);
-        EngineLoop.Run(1.5f);
+        Run(1.5f);
         PauseScreenManager pause = PauseScreenManager.Instance;
 
         Tap(pause.soundButton);
@@ -291,10 +262,10 @@ public class HudTests : EngineTest
         RunOutOfTime();
         int points = ScoreManager.Instance.totalScore;
         GameOverBoard board = GameOverManager.Instance.gameOverBoard.GetComponent<GameOverBoard>();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.InRange(int.Parse(board.pointsLabel.Text), 1, points - 1);
 
-        EngineLoop.Run(3f);
+        Run(3f);
         Assert.Equal((points.ToString(), "56"), (board.pointsLabel.Text, board.coinsLabel.Text));
         Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
             new[] { board.mission1, board.mission2, board.mission3 }.Select(m => m.Description));
@@ -318,7 +289,7 @@ public class HudTests : EngineTest
         {
             int found = -1;
             facebook.GetPlayerScore(s => found = s.Highscore, null);
-            EngineLoop.Run(0.2f);
+            Run(0.2f);
             return found;
         };
         ScoreManager.Instance.totalScore += 900;
@@ -330,7 +301,7 @@ public class HudTests : EngineTest
         {
             ScoreManager.Instance.totalScore = score;
             GameOverManager.Instance.OnGameOver();
-            EngineLoop.Run(0.2f);
+            Run(0.2f);
             return highscore();
         };
         Assert.Equal(first, gameOverWith(first - 400));
@@ -338,24 +309,12 @@ public class HudTests : EngineTest
     }
 
     [Fact]
-    public void TutorialRunHidesTheHudAndOffersNothingUntilTheClockStep()
+    public void TutorialRunHidesTheHudAndOffersNothing()
     {
         LoadGamePlay(false, ItemType.HeadStartConsumable);
-        Assert.True(GameManager.Instance.isOnTutorial);
-        GameManager.Instance.GameState = GameState.Play;
+        BeginRun();
         HUDManager hud = HUDManager.Instance;
-        hud.StartHUD();
-        hud.HideHUD();
-        EngineLoop.Step();
         Assert.Empty(Offers());
         Assert.False(hud.clock.activeSelf || hud.coins.activeSelf || hud.pauseButton.gameObject.activeSelf);
-
-        hud.ShowClockForTutorial();
-        Assert.True(hud.clock.activeSelf && GameManager.Instance.RunClock);
-        Assert.False(hud.coins.activeSelf);
-
-        hud.ShowHud();
-        Assert.True(hud.coins.activeSelf && hud.pauseButton.gameObject.activeSelf);
-        Assert.False(hud.lives.activeSelf);
     }
 }

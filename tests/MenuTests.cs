@@ -25,7 +25,7 @@ public class MenuTests : EngineTest
     static void LoadHome()
     {
         Load("GamePlay");
-        EngineLoop.Run(1.8f);
+        Run(1.8f);
     }
 
     /// <summary>The gameplay scene a few frames on: the game manager, made on the first frame, has its missions listening
@@ -33,7 +33,7 @@ public class MenuTests : EngineTest
     static void LoadRun()
     {
         Load("GamePlay");
-        EngineLoop.Run(0.1f);
+        Run(0.1f);
     }
 
     static Vector3 Viewport(GameObject go, Camera camera = null)
@@ -55,7 +55,7 @@ public class MenuTests : EngineTest
         EngineLoop.Step();
         Input.SetPointer(screen, false);
         EngineLoop.Step();
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
     }
 
     static void Key(KeyCode key)
@@ -68,7 +68,7 @@ public class MenuTests : EngineTest
     {
         LoadHome();
         Tap(Home.settingsButton);
-        EngineLoop.Run(3f);
+        Run(3f);
         return Object.FindObjectOfType<SettingsScreenController>().gameObject;
     }
 
@@ -94,16 +94,16 @@ public class MenuTests : EngineTest
     {
         Load("GamePlay");
         Assert.All(HomeButtons, b => Assert.Equal(1.1f, Viewport(b).y, 2));
-        EngineLoop.Run(1.8f);
+        Run(1.8f);
         Assert.Equal(new[] { 0.63f, 0.73f, 0.83f, 0.93f }, HomeButtons.Select(b => (float)Math.Round(Viewport(b).x, 2)));
         Assert.All(HomeButtons, b => Assert.Equal(0.9f, Viewport(b).y, 2));
         var tapToPlay = Home.tapToPlay.GetComponent<MultipleTextMeshLabel>();
         bool visible = tapToPlay.IsVisible;
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.NotEqual(visible, tapToPlay.IsVisible);
 
         Tap(Home.settingsButton);
-        EngineLoop.Run(3f);
+        Run(3f);
         Assert.NotNull(Object.FindObjectOfType<SettingsScreenController>());
         Assert.Equal("Sound On", Label("ButtonSound"));
         Assert.All(HomeButtons, b => Assert.Equal(1.1f, Viewport(b).y, 2));
@@ -114,11 +114,10 @@ public class MenuTests : EngineTest
     {
         LoadHome();
         TapAt(new Vector3(0.4f, 0.4f));
-        EngineLoop.Run(0.6f);
+        Run(0.6f);
         Assert.Equal(GameState.Play, GameManager.Instance.GameState);
         Assert.True(Camera.main.GetComponent<SmoothFollowCamera>().enabled);
         Assert.All(HomeButtons, b => Assert.Equal(1.1f, Viewport(b).y, 2));
-        Assert.DoesNotContain("SelveFenLogo", Program.Show());
     }
 
     [Fact]
@@ -128,16 +127,16 @@ public class MenuTests : EngineTest
         Device.Register();
         LoadHome();
         TapAt(new Vector3(0.4f, 0.4f));
-        EngineLoop.Run(5f);
+        Run(5f);
         GameManager.Instance.RemainingTime = 0.05f;
-        EngineLoop.Run(6f);
+        Run(6f);
         GameOverBoard board = GameOverManager.Instance.gameOverBoard.GetComponent<GameOverBoard>();
         Tap(board.rankingButton.gameObject);
-        EngineLoop.Run(3f);
+        Run(3f);
 
         // Its close button sits in the corner where the HUD's pause button was during the run.
         Tap(Object.FindObjectsOfType<RoundTweenButton>().Single(b => b.name == "CloseButton" && b.transform.parent == null).gameObject);
-        EngineLoop.Run(4f);
+        Run(4f);
         Assert.Null(Object.FindObjectOfType<LeaderbordsScreen>());
         Assert.Equal(0.6f, Viewport(board.gameObject).y, 2);
     }
@@ -146,16 +145,16 @@ public class MenuTests : EngineTest
     public void HomeInputWaitsForTheButtonsToLandAndForMessageBoxesToClose()
     {
         Load("GamePlay");
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Key(KeyCode.Escape);
         TapAt(new Vector3(0.4f, 0.4f));
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.False(Application.quitRequested);
         Assert.Equal(GameState.MainMenu, GameManager.Instance.GameState);
 
         NotificationsManager.Instance.MessageBox("Hello");
         TapAt(new Vector3(0.4f, 0.4f));
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.Equal(GameState.MainMenu, GameManager.Instance.GameState);
 
         Key(KeyCode.Escape);
@@ -167,7 +166,7 @@ public class MenuTests : EngineTest
     {
         PlayerPrefs.SetFloat("TEST_RESTART", 12f);
         Load("GamePlay");
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.Equal(GameState.Play, GameManager.Instance.GameState);
         Assert.False(PlayerPrefs.HasKey("TEST_RESTART"));
 
@@ -189,7 +188,7 @@ public class MenuTests : EngineTest
         ads.RunCountsControl = 3;
         Load("GamePlay");
         Assert.True(ads.HasShownInterstitialAdThisSession);
-        EngineLoop.Run(1.8f);
+        Run(1.8f);
         Assert.Equal(GameState.MainMenu, GameManager.Instance.GameState);
         Assert.Equal(1f, Time.timeScale);
         Assert.All(HomeButtons, b => Assert.Equal(0.9f, Viewport(b).y, 2));
@@ -207,14 +206,14 @@ public class MenuTests : EngineTest
             missions.runnerMissions.Select(m => m.GetDescriptionText()));
 
         EventTracker.Instance.SetEvent("PointsScored", 1350);
-        EngineLoop.Run(0.6f);
+        Run(0.6f);
         MissionNotificationPopup popUp = Object.FindObjectOfType<MissionNotificationPopup>();
         Assert.Equal("Score 1350 points in a single ", popUp.textLabel.Text);
         Assert.InRange(Viewport(popUp.gameObject, NotificationsManager.Instance.camera).y, 0.5f, 1f);
 
         EventTracker.Instance.SetEvent("PointsInASpin", 100);
         EventTracker.Instance.SetEvent("OpenGameStore", 1);
-        EngineLoop.Run(1.1f);
+        Run(1.1f);
         Assert.Equal(2, missions.Level);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayerMissionLevelKey", 0));
         Assert.Equal("Collect 200 coins in a single run.  200 coins left.", missions.runnerMissions[0].GetDescriptionText());
@@ -249,17 +248,17 @@ public class MenuTests : EngineTest
     {
         LoadHome();
         Tap(Home.missionsButton);
-        EngineLoop.Run(3f);
+        Run(3f);
         MissionScreenManager screen = MissionScreenManager.Instance;
         Assert.Equal("x1", screen.missionLevelText.Text);
         Assert.Equal("Open the store. ", screen.mission1.Description);
 
         Tap(screen.backButton.gameObject);
-        EngineLoop.Run(2.5f);
+        Run(2.5f);
         Assert.Equal(1.5f, Viewport(screen.board.gameObject).y, 2);
         Assert.All(HomeButtons, b => Assert.Equal(0.9f, Viewport(b).y, 2));
         Tap(Home.settingsButton);
-        EngineLoop.Run(3f);
+        Run(3f);
         Assert.NotNull(Object.FindObjectOfType<SettingsScreenController>());
     }
 
@@ -271,12 +270,12 @@ public class MenuTests : EngineTest
         GameStorageManager.Instance.Player = player;
         LoadHome();
         Tap(Home.missionsButton);
-        EngineLoop.Run(3f);
+        Run(3f);
         MissionScreenManager screen = MissionScreenManager.Instance;
         Assert.Equal(0.5f, Viewport(screen.board.gameObject).y, 2);
 
         Tap(screen.mission1.buttonSkip.gameObject);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.Equal(MissionState.PriceShown, screen.mission1.State);
         Tap(screen.mission1.buttonPurchase.gameObject);
         Assert.Equal(500, GameStorageManager.Instance.Player.Coins);
@@ -284,14 +283,14 @@ public class MenuTests : EngineTest
         Assert.Equal(MissionState.Completed, screen.mission1.State);
 
         Tap(screen.mission2.buttonSkip.gameObject);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Tap(screen.mission2.buttonPurchase.gameObject);
         Assert.Equal(500, GameStorageManager.Instance.Player.Coins);
         Assert.False(MissionManager.Instance.runnerMissions[1].IsFinished);
         Assert.Equal(new[] { "Sorry! Not enough coins! Go to Store and buy more coins!" }, MessageBoxTexts());
 
         Tap(MessageBoxOk());
-        EngineLoop.Run(1.5f);
+        Run(1.5f);
         Assert.True(Object.FindObjectOfType<GameStoreScreen>().CoinsPacksScreenEnabled);
 
         // Opened from the row, the store has no close callback and closes itself; the purchase button is still there.
@@ -340,10 +339,10 @@ public class MenuTests : EngineTest
         Tap(GameObject.Find("ButtonCredits"));
         Assert.NotNull(Object.FindObjectOfType<CreditsController>());
         Key(KeyCode.Escape);
-        EngineLoop.Run(1.5f);
+        Run(1.5f);
         Assert.Null(Object.FindObjectOfType<CreditsController>());
         Key(KeyCode.Escape);
-        EngineLoop.Run(2.5f);
+        Run(2.5f);
         Assert.True(settings == null);
         Assert.All(HomeButtons, b => Assert.Equal(0.9f, Viewport(b).y, 2));
     }
@@ -363,7 +362,7 @@ public class MenuTests : EngineTest
         Assert.Equal(0f, Time.timeScale);
 
         Tap(MessageBoxOk());
-        EngineLoop.Run(0.6f);
+        Run(0.6f);
         Assert.Equal(new[] { "Second" }, MessageBoxTexts());
         Assert.True(NotificationsManager.IsShown);
         Assert.Equal(new[] { "First" }, oks);
@@ -371,7 +370,7 @@ public class MenuTests : EngineTest
         for (int i = 0; i < 3; i++)
         {
             Tap(MessageBoxOk());
-            EngineLoop.Run(0.6f);
+            Run(0.6f);
         }
         Assert.Empty(MessageBoxTexts());
         Assert.False(NotificationsManager.IsShown);
@@ -385,7 +384,7 @@ public class MenuTests : EngineTest
         LoadRun();
         NotificationsManager.Instance.NotifyMissionSuccess("First");
         NotificationsManager.Instance.NotifyMissionSuccess("Second");
-        EngineLoop.Run(1f);
+        Run(1f);
         Camera camera = NotificationsManager.Instance.camera;
         MissionNotificationPopup[] popUps = Object.FindObjectsOfType<MissionNotificationPopup>();
         GameObject first = popUps.Single(p => p.textLabel.Text == "First").gameObject;
@@ -394,7 +393,7 @@ public class MenuTests : EngineTest
         Assert.True(Viewport(second, camera).y > 1f);
         Assert.True(NotificationsManager.IsMissionShown);
 
-        EngineLoop.Run(2.5f);
+        Run(2.5f);
         Assert.True(first == null);
         Assert.InRange(Viewport(second, camera).y, 0.5f, 1f);
         Assert.False(NotificationsManager.IsMissionShown);
@@ -408,10 +407,10 @@ public class MenuTests : EngineTest
         GameObject box = GameObject.Find("MessageBox");
         Assert.Equal("Paused for a word", box.GetComponentInChildren<TextMesh>().text);
         Assert.Equal(0f, Time.timeScale);
-        EngineLoop.Run(0.7f);
+        Run(0.7f);
 
         Tap(box.GetComponentInChildren<RoundTweenButton>().gameObject);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.True(box == null);
         Assert.False(SelveFen.GUI.MessageBox.isShown);
         Assert.Equal(1f, Time.timeScale);

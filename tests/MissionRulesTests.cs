@@ -53,7 +53,7 @@ public class MissionRulesTests : EngineTest
     public void AnActivatedEventCountsForThreeFramesAfter()
     {
         EventTracker.Instance.ActivateEvent("Test.Activated");
-        EngineLoop.Run(3 * EngineLoop.FrameStep);
+        Run(3 * EngineLoop.FrameStep);
         Assert.True(EventTracker.Instance.IsEventActivated("Test.Activated"));
         EngineLoop.Step();
         Assert.False(EventTracker.Instance.IsEventActivated("Test.Activated"));

@@ -72,16 +72,16 @@ public class PlayerTests : EngineTest
     public void FloatsStillUntilTheRunThenRunsRightFasterOnAHeadStart()
     {
         Begin(GameState.MainMenu);
-        EngineLoop.Run(1f);
+        Run(1f);
         GameManager.Instance.GameState = GameState.Play;
         GameManager.Instance.InitialCountdown = true;
-        EngineLoop.Run(1f);
+        Run(1f);
         Assert.Equal(0f, X, 3);
         Assert.True(player.isOnWater && player.canJump);
         Assert.Equal(0f, Y);
 
         GameManager.Instance.InitialCountdown = false;
-        EngineLoop.Run(2f);
+        Run(2f);
         Assert.Equal(4f, player.rigidbody2D.velocity.x, 3);
         Assert.True(player.GetComponentInChildren<WaterSprayController>().GetComponent<Animator>().GetBool("IsOnWater"));
 
@@ -90,10 +90,10 @@ public class PlayerTests : EngineTest
         player.transform.parent.BroadcastMessage("ShowTrail");
         LevelChunksManager.Instance.RemoveChunksAndAddHeadStart();
         TrailRenderer trail = player.GetComponentInChildren<TrailRenderer>();
-        EngineLoop.Run(4f);
+        Run(4f);
         Assert.Equal(12f, player.rigidbody2D.velocity.x, 3);
         Assert.True(trail.time > 0);
-        EngineLoop.Run(2.5f);
+        Run(2.5f);
         Assert.Equal(4f, player.rigidbody2D.velocity.x, 3);
         Assert.Equal(0f, trail.time);
         Assert.Equal(0f, Y);
@@ -103,12 +103,12 @@ public class PlayerTests : EngineTest
     public void TapJumpsAndASecondTapInTheAirSpinsScoredWithAFloatingText()
     {
         Begin();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Tap();
         Assert.True(player.rigidbody2D.velocity.y > 0 && !player.canJump && !player.isOnWater);
         Assert.False(player.GetComponentInChildren<WaterSprayController>().GetComponent<Animator>().GetBool("IsOnWater"));
 
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Tap();
         Assert.True(player.isRolling && player.isDoubleJumping);
         Assert.Contains(Constants.Events.SpinStarted, events);
@@ -126,9 +126,9 @@ public class PlayerTests : EngineTest
     public void HoldDivesUnderTheWaterAndAnUnderwaterSpinDeepDownScoresOnceTheWaterLiftsThePlayerBack()
     {
         Begin();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Pointer(true);
-        EngineLoop.Run(0.1f);
+        Run(0.1f);
         Assert.True(player.isOnWater);
         Until(() => player.isUnderWater, 0.3f);
         ParticleSystem bubbles = player.GetComponentInChildren<JalremexOnDiveTrailController>().particleSystem;
@@ -170,7 +170,7 @@ public class PlayerTests : EngineTest
         Tap();
         Assert.True(player.isOnWater);
 
-        EngineLoop.Run(1.5f);
+        Run(1.5f);
         Assert.False(player.isTumbling);
         Assert.True(X < island.collider2D.bounds.min.x);
         Tap();
@@ -183,9 +183,9 @@ public class PlayerTests : EngineTest
     {
         Begin();
         Obstacle("Platform", Tags.Obstacle_Platform, 20, 2.5f, 8, 0.5f);
-        EngineLoop.Run(0.2f);
+        Run(0.2f);
         Tap();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Tap();
         Until(() => player.canJump);
         Assert.True(player.isOnWater && Points("Spinning") > 0);
@@ -204,7 +204,7 @@ public class PlayerTests : EngineTest
     public void TapsDoNotJumpWhileInputIsBlockedOnASpriteButtonOrOutsideARun()
     {
         Begin(GameState.MainMenu);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Tap();
         Assert.True(player.isOnWater);
 
@@ -248,7 +248,7 @@ public class PlayerTests : EngineTest
         Until(() => player.isOnPlatform);
         Until(() => !player.isOnPlatform);
         Assert.True(player.rigidbody2D.velocity.y > 8);
-        EngineLoop.Run(0.4f);
+        Run(0.4f);
         Tap();
         Until(() => player.canJump);
 
@@ -266,30 +266,30 @@ public class PlayerTests : EngineTest
     public void TwoTimesScoreDoublesATrickAndATreeHitCancelsOneInRed()
     {
         Begin();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Tap();
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Tap();
         Until(() => player.canJump);
         int single = Points("Spinning");
-        EngineLoop.Run(3f);
+        Run(3f);
 
         CollectiblesManager.Instance.IsUsing2xScore = true;
         Tap();
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Tap();
         Until(() => player.canJump);
         Assert.Equal(2 * single, Points("Spinning"));
-        EngineLoop.Run(3f);
+        Run(3f);
 
         float spinPoints = EventTracker.Instance.VerifyEvent(Constants.Events.PointsInASpin);
         Tap();
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Tap();
         Obstacle("Pole", Tags.Untagged, X + 4f, Y, 0.5f, 6).layer = 0;
         Until(() => player.isTumbling);
         Assert.Equal(1f, EventTracker.Instance.VerifyEvent(Constants.Events.HitTree));
-        EngineLoop.Run(0.4f);
+        Run(0.4f);
         TextMesh cancelled = UnityEngine.Object.FindObjectsOfType<TextMesh>().Single(t => t.text.StartsWith("Spinning"));
         Assert.True(cancelled.color.g < 0.9f);
         Until(() => player.canJump);

@@ -12,9 +12,9 @@ public class SceneTests : EngineTest
         Assert.All(clouds, c => Assert.NotNull(c.GetComponent<SpriteRenderer>().sprite));
         Assert.Equal(new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, clouds.Select(c => Camera.main.WorldToViewportPoint(c.transform.position).x), new FloatEq());
 
-        EngineLoop.Run(1.9f);
+        Run(1.9f);
         Assert.Equal("Splash", Application.loadedLevelName);
-        EngineLoop.Run(0.2f);
+        Run(0.2f);
         Assert.Equal("GamePlay", Application.loadedLevelName);
         Assert.Null(GameObject.Find("cloud1"));
     }
@@ -29,7 +29,7 @@ public class SceneTests : EngineTest
         EngineLoop.Step();
         Assert.Equal("GamePlay", Application.loadedLevelName);
         Assert.True(kept != null);
-        EngineLoop.Run(0.3f);
+        Run(0.3f);
         Assert.True(kept == null);
     }
 

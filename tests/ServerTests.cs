@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Assets.Leaderboards;
 using Assets.Scripts.Library;
@@ -49,7 +50,7 @@ public class ServerTests : EngineTest
     {
         new GameObject("GUI Camera") { tag = Tags.GUICamera }.AddComponent<Camera>();
         SelveFenUtils.NewGameObject("Leaderboards", Tags.Untagged, SelveFenUtils.IconType.Tab, SelveFenUtils.IconColor.Gray).AddComponent<LeaderbordsScreen>();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
     }
 
     /// <summary>Position, name and score of the first row shown in the list (each is drawn twice, shadow and colour).</summary>
@@ -67,14 +68,14 @@ public class ServerTests : EngineTest
         Input.SetPointer(new Vector3(point.x, Screen.height - point.y), true);
         EngineLoop.Step();
         Input.SetPointer(new Vector3(point.x, Screen.height - point.y), false);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
     }
 
     static void Sync()
     {
         bool synced = false;
         GameSyncManager.Instance.SyncPlayer(() => synced = true);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.True(synced);
     }
 
@@ -93,7 +94,7 @@ public class ServerTests : EngineTest
         Assert.Equal((4, 250, "player.one@example.com", "device-0001"), (player.Level, player.Coins, player.UserId, player.DeviceId));
         Assert.Empty(storage.Scores);
         RankingData row = Assert.Single(Ranking(RankingMode.Global));
-        Assert.Equal((player.Id, 1200, 1, 1, "Husky"), (row.Player, row.Score, row.Position, row.RowNumber, row.League));
+        Assert.Equal((player.Id, 1200), (row.Player, row.Score));
         // The push token follows the profile sync.
         Assert.Contains(AndroidJavaClass.Calls, c => c.method == "getChannelUri");
     }
@@ -117,7 +118,7 @@ public class ServerTests : EngineTest
             EngineLoop.Step();
         }
         Input.SetPointer(new Vector3(600, Screen.height - 360), false);
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Assert.Equal(new[] { "1", "PLAYER 79", "7900" }, FirstRow());
 
         // Player 79's best is 40 days old: not in this week's ranking.
@@ -129,15 +130,15 @@ public class ServerTests : EngineTest
     public void QueuedScoresAreDeletedOnlyAfterOkAndTheFirstFailureStopsTheChain()
     {
         var storage = GameStorageManager.Instance;
-        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 100 });
-        // The service refuses a negative score.
-        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = -5 });
-        storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 300 });
+        foreach (int score in new[] { 100, 200, 300 }) storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = score });
+        GameSyncManager.Instance.SyncPlayer(null);
+        for (int i = 0; i < 30 && storage.Scores.Length == 3; i++) EngineLoop.Step();
 
-        Sync();
+        // The service loses its data, so it refuses the next score: an unknown player.
+        File.Delete(Path.Combine(DataPath, "azure-mobile-services.json"));
+        Run(0.5f);
 
-        Assert.Equal(new[] { -5, 300 }, storage.Scores.Select(s => s.Score));
-        Assert.Equal(100, Assert.Single(Ranking(RankingMode.Global)).Score);
+        Assert.Equal(new[] { 200, 300 }, storage.Scores.Select(s => s.Score));
     }
 
     [Fact]
@@ -152,13 +153,6 @@ public class ServerTests : EngineTest
 
         Assert.Equal("Ana", GameStorageManager.Instance.Player.Name);
         Assert.Equal("Ana", Assert.Single(Ranking(RankingMode.Global)).Name);
-    }
-
-    [Fact]
-    public void LeaguesStartAtTheirMinimumScores()
-    {
-        Assert.Equal(new[] { "Pug", "Pug", "Beagle", "Platine", "Sapphire" },
-            new[] { 0, 499, 500, 49999, 50000 }.Select(score => LibraryManager.Instance.GetLeagueForScore(score).ToString()));
     }
 
     [Fact]

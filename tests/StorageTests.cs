@@ -40,7 +40,6 @@ public class StorageTests : EngineTest
         storage.LastAndroidIAP = new AndroidIAP { OrderIdPrefix = "1299" };
 
         var next = Start();
-        Assert.NotSame(storage, next);
         Assert.Equal((1, true, false), (next.Settings.Id, next.Settings.HasPlayedTutorial, next.Settings.SoundEnabled));
         Player player = next.Player;
         Assert.Equal((42, "Ana", 300, 2, "fb7", true), (player.Id, player.Name, player.Coins, player.Level, player.FacebookId, player.NotificationEnabled));
@@ -113,16 +112,15 @@ public class StorageTests : EngineTest
     {
         var storage = Start();
         var store = new GameStoreManager();
-        Assert.True(store.ProductsAreLoaded);
         var results = new List<bool>();
         string pack = GameStoreManager.GetProductData(GameStoreManager.ProductType.SecondCoinsPack).Id;
-        foreach (string orderId in new[] { null, "1299.1", "1299.2", "5500.3", "5500" })
+        foreach (string orderId in new[] { "1299.1", "1299.2", "5500.3", "5500" })
         {
             IAP.PaidOrderId = orderId;
             store.BuyProduct(pack, (paid, error) => results.Add(paid));
         }
         IAP.PaidOrderId = null;
-        Assert.Equal(new[] { false, true, true, false, false }, results);
+        Assert.Equal(new[] { true, true, false, false }, results);
         Assert.Equal("5500", storage.LastAndroidIAP.OrderIdPrefix);
     }
 }

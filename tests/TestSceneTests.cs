@@ -34,7 +34,7 @@ public class TestSceneTests : EngineTest
     public void SpriteScoreLabelCountsFiftyPointsASecond()
     {
         var label = new GameObject("Score").AddComponent<SpriteScoreLabel>();
-        EngineLoop.Run(3.1f);
+        Run(3.1f);
         Assert.Equal(150, label.Score);
     }
 

@@ -64,8 +64,6 @@ public class WorldTests : EngineTest
         return GameElementsPoolManager.Instance.GetObjectOfPrefabType(name, null, new Vector3(x, y, 0));
     }
 
-    static void Run(float seconds) { EngineLoop.Run(seconds); }
-
     [Fact]
     public void ARunStreamsChunksAheadRecyclesThemBehindAndCountsDistanceAndCoins()
     {

@@ -94,7 +94,7 @@ namespace Bitrave.Azure
             });
         }
 
-        /// <summary>Runs one custom API on the tables; false when the service refuses it (an unknown player, a negative score, an unknown API).</summary>
+        /// <summary>Runs one custom API on the tables; false when the service refuses it (an unknown player, an unknown API).</summary>
         static bool Answer(Tables tables, string request, JObject args, out JToken data)
         {
             data = null;
@@ -118,7 +118,7 @@ namespace Bitrave.Azure
                     tables.Players[tables.Players.IndexOf(player)] = args.ToObject<PlayerRow>();
                     return true;
                 case "POST score":
-                    if (player == null || (int)args["score"] < 0) return false;
+                    if (player == null) return false;
                     tables.Scores.Add(args.ToObject<ScoreRow>());
                     return true;
                 case "POST notificationtoken":

@@ -36,7 +36,8 @@ public static class FB
         callback(new FBResult(text, error == null ? null : (string)error["message"]));
     }
 
-    public static void API(string query, HttpMethod method, Action<FBResult> callback, WWWForm form) { API(query, method, callback); }
+    // Only the game over board's screenshot posts a form, and nothing starts it.
+    public static void API(string query, HttpMethod method, Action<FBResult> callback, WWWForm form) { throw new NotSupportedException(); }
 
     public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture)
     {

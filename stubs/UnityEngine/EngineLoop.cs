@@ -49,13 +49,6 @@ namespace UnityEngine
             EndFrame?.Invoke();
         }
 
-        /// <summary>Runs frames for that many seconds of unscaled time.</summary>
-        public static void Run(float seconds)
-        {
-            int frames = Mathf.RoundToInt(seconds / FrameStep);
-            for (int i = 0; i < frames; i++) Step();
-        }
-
         /// <summary>Destroys every object, scene-kept ones too, clears time and starts the random numbers anew: a fresh engine for a new start.</summary>
         public static void Reset()
         {

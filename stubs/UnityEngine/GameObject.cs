@@ -82,8 +82,6 @@ namespace UnityEngine
         public void BroadcastMessage(string m, object v) { Broadcast(m, v, true, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string m, SendMessageOptions o) { Broadcast(m, null, false, o); }
         public void BroadcastMessage(string m, object v, SendMessageOptions o) { Broadcast(m, v, true, o); }
-        public void SendMessageUpwards(string m) { Upwards(m, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string m, object v) { Upwards(m, v, true, SendMessageOptions.RequireReceiver); }
         public void SendMessageUpwards(string m, object v, SendMessageOptions o) { Upwards(m, v, true, o); }
 
         bool Deliver(string m, object v, bool withArg)

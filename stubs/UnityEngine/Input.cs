@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static bool pressed, pressedNow, releasedNow, moved;
         static Vector3 pointer;
 
@@ -33,17 +33,14 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            up.Clear();
-            up.UnionWith(down);
             down.Clear();
             pressedNow = releasedNow = moved = false;
         }
 
-        internal static void Reset() { EndFrame(); up.Clear(); pressed = false; pointer = Vector3.zero; }
+        internal static void Reset() { EndFrame(); pressed = false; pointer = Vector3.zero; }
 
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
         public static bool GetMouseButton(int button) { return button == 0 && pressed; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressedNow; }

@@ -50,8 +50,6 @@ namespace UnityEngine
             return copy.components[index];
         }
 
-        internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
-
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
@@ -88,8 +86,6 @@ namespace UnityEngine
         public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
         public void BroadcastMessage(string m, object v, SendMessageOptions o) { go.BroadcastMessage(m, v, o); }
         public void BroadcastMessage(string m, SendMessageOptions o) { go.BroadcastMessage(m, o); }
-        public void SendMessageUpwards(string m) { go.SendMessageUpwards(m); }
-        public void SendMessageUpwards(string m, object v) { go.SendMessageUpwards(m, v); }
         public void SendMessageUpwards(string m, object v, SendMessageOptions o) { go.SendMessageUpwards(m, v, o); }
         public Renderer renderer { get { return go.renderer; } }
         public Camera camera { get { return go.camera; } }

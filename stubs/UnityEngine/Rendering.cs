@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's renderers and art: nothing is drawn; the values set are kept to be read back.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 
 namespace UnityEngine
@@ -22,13 +20,9 @@ namespace UnityEngine
         Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
         public void SetPixel(int x, int y, Color color) { Pixels[y * width + x] = color; }
         public void Apply() { }
-        /// <summary>Nothing is drawn here, so the screen reads as black.</summary>
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height && destY + y < height; y++)
-                for (int x = 0; x < (int)source.width && destX + x < width; x++) SetPixel(destX + x, destY + y, Color.black);
-        }
-        public byte[] EncodeToPNG() { return Png.Encode(width, height, Pixels); }
+        // Only the game over board's screenshot reads the screen, and nothing starts it.
+        public void ReadPixels(Rect source, int destX, int destY) { throw new NotSupportedException(); }
+        public byte[] EncodeToPNG() { throw new NotSupportedException(); }
     }
     public class Sprite : Object
     {
@@ -46,14 +40,12 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Material() { }
         public Material(Material source)
         {
             colors = new Dictionary<string, Color>(source.colors);
             offsets = new Dictionary<string, Vector2>(source.offsets);
-            mainTexture = source.mainTexture;
         }
         public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
@@ -142,48 +134,6 @@ namespace UnityEngine
         {
             get { return _mesh ?? (_mesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0.5f, -0.5f), new Vector3(0.5f, 0.5f) } }); }
             set { _mesh = value; }
-        }
-    }
-
-    /// <summary>Writes pixels as an 8-bit RGBA PNG file.</summary>
-    internal static class Png
-    {
-        internal static byte[] Encode(int width, int height, Color[] pixels)
-        {
-            var raw = new MemoryStream();
-            for (int y = height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    Color c = pixels[y * width + x];
-                    foreach (float f in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255));
-                }
-            }
-            var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            Chunk(png, "IHDR", Be(width).Concat(Be(height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
-            Chunk(png, "IDAT", packed.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static byte[] Be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            byte[] body = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            s.Write(Be(data.Length));
-            s.Write(body);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in body)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            s.Write(Be((int)~crc));
         }
     }
 }

@@ -75,7 +75,6 @@ namespace UnityEngine
 
         /// <summary>Moves along the transform's own axes.</summary>
         public void Translate(Vector3 t) { position += TransformDirection(t); }
-        public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 target)
         {
             Vector3 d = (target - position).normalized;

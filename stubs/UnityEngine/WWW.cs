@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP with HttpClient on a background task, unless an
-// in-process stand-in service registered the address's prefix (WWW.Register); then it answers, done from
-// the next frame.
+// Stand-in for the Unity engine's WWW and WWWForm: the in-process stand-in service registered for the
+// address's prefix (WWW.Register) answers, done from the next frame. Nothing leaves the process: an
+// address no service answers is logged and gets an empty reply, as a failed request has.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using Answer = System.Func<string, string, byte[], System.Collections.Generic.Dictionary<string, string>, string>;
 
 namespace UnityEngine
@@ -14,7 +12,6 @@ namespace UnityEngine
     public class WWW
     {
         static readonly List<(string prefix, Answer answer)> services = new List<(string, Answer)>();
-        static readonly HttpClient http = new HttpClient();
 
         /// <summary>Stand-in only: addresses starting with the prefix are answered in-process by the function of
         /// (url, method, body, headers): its string is the response body; null answers as not found.</summary>
@@ -24,8 +21,7 @@ namespace UnityEngine
             services.Add((urlPrefix, answer));
         }
 
-        readonly Task task;
-        readonly int answeredFrame = -1;
+        readonly int answeredFrame;
         byte[] result;
 
         readonly string url;
@@ -40,25 +36,12 @@ namespace UnityEngine
             {
                 string body = service.answer(url, method, postData, new Dictionary<string, string>());
                 if (body != null) result = Encoding.UTF8.GetBytes(body);
-                answeredFrame = Time.frameCount;
             }
-            else task = Task.Run(() => Fetch(method, postData));
+            else Debug.LogWarning("WWW " + url + ": no service answers this address");
+            answeredFrame = Time.frameCount;
         }
 
-        async Task Fetch(string method, byte[] postData)
-        {
-            try
-            {
-                var request = new HttpRequestMessage(new HttpMethod(method), url);
-                if (postData != null) request.Content = new ByteArrayContent(postData);
-                HttpResponseMessage response = await http.SendAsync(request);
-                if (response.IsSuccessStatusCode) result = await response.Content.ReadAsByteArrayAsync();
-                else Debug.LogWarning("WWW " + url + ": " + (int)response.StatusCode + " " + response.ReasonPhrase);
-            }
-            catch (Exception e) { Debug.LogWarning("WWW " + url + ": " + e.Message); }
-        }
-
-        public bool isDone { get { return task == null ? Time.frameCount > answeredFrame : task.IsCompleted; } }
+        public bool isDone { get { return Time.frameCount > answeredFrame; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public byte[] bytes { get { return isDone && result != null ? result : new byte[0]; } }
         public int bytesDownloaded { get { return bytes.Length; } }
@@ -69,9 +52,8 @@ namespace UnityEngine
 
     public class WWWForm
     {
-        readonly List<(string name, byte[] value, string fileName)> fields = new List<(string, byte[], string)>();
-
-        public void AddField(string fieldName, string value) { fields.Add((fieldName, Encoding.UTF8.GetBytes(value), null)); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { fields.Add((fieldName, contents, fileName)); }
+        // Only the game over board's screenshot posts a form, and nothing starts it.
+        public void AddField(string fieldName, string value) { throw new NotSupportedException(); }
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { throw new NotSupportedException(); }
     }
 }
