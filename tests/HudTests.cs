@@ -44,12 +44,13 @@ public class HudTests : EngineTest
     }
 
     /// <summary>
-    /// Presses and releases on the object through the GUI camera, then lets the click go through (for
-    /// 0.4 s, or until the frame the condition holds).
+    /// Presses and releases on the object through the camera that draws its layer, then lets the click go through
+    /// (for 0.4 s, or until the frame the condition holds).
     /// </summary>
     static void Tap(Component target, Func<bool> until = null)
     {
-        Vector3 v = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera.WorldToViewportPoint(target.transform.position);
+        Camera camera = target.gameObject.layer == LayerMask.NameToLayer(Layers.Notifications) ? NotificationsManager.Instance.camera : GameObject.FindGameObjectWithTag(Tags.GUICamera).camera;
+        Vector3 v = camera.WorldToViewportPoint(target.transform.position);
         var screen = new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         Input.SetPointer(screen, true);
         EngineLoop.Step();
@@ -234,7 +235,7 @@ public class HudTests : EngineTest
     }
 
     [Fact]
-    public void PauseSoundToggleIsStoredAndHomeReloadsWithoutQuickRestart()
+    public void PauseSoundToggleIsStoredAndHomeReloadsWithoutQuickRestartAndMessageBoxesStillShow()
     {
         LoadGamePlay();
         GameManager.Instance.MuteOrUnmuteSound();
@@ -250,6 +251,14 @@ public class HudTests : EngineTest
         Tap(pause.homeButton, LoadingScreenLoaded);
         Assert.True(LoadingScreenLoaded());
         Assert.False(PlayerPrefs.HasKey("TEST_RESTART"));
+
+        // The notifications outlive the load; their message boxes come from a pool of the new scene.
+        Run(1f);
+        bool ok = false;
+        NotificationsManager.Instance.MessageBox("After home", () => ok = true);
+        EngineLoop.Step();
+        Tap(NotificationsManager.Instance.GetComponentInChildren<RoundTweenButton>(), () => ok);
+        Assert.True(ok);
     }
 
     [Fact]

@@ -28,8 +28,7 @@ public class MenuTests : EngineTest
         Run(1.8f);
     }
 
-    /// <summary>The gameplay scene a few frames on: the game manager, made on the first frame, has its missions listening
-    /// and the notifications their message box pool.</summary>
+    /// <summary>The gameplay scene a few frames on: the game manager, made on the first frame, has its missions listening.</summary>
     static void LoadRun()
     {
         Load("GamePlay");
