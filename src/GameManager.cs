@@ -136,6 +136,8 @@ public class GameManager : MonoBehaviour {
 
 		MuteOrUnmuteSound();
 		SetNotificationsOnFirstTime();
+		MuteGameAccordingToSystemMediaPlayer();
+		Assets.PushNotification.AndroidPushNotification.GetMusicIsActive();
 	}
 	
 	// Update is called once per frame

@@ -32,12 +32,14 @@ public class ToggleButton :RoundTweenButton
     {
         base.OnPressed();
 
+        if (blockInput || !enabled)
+            return;
+
         IsToggled = !IsToggled;
     }
 
     private void ChangeImage(bool pressed)
     {
-        // While input is blocked, isToggled still flips but the sprite is left unchanged.
         if (blockInput)
             return;
 

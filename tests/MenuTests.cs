@@ -318,6 +318,22 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
+    public void ASoundTapRefusedDuringTheSlideInDoesNotSpoilTheNextTap()
+    {
+        LoadHome();
+        Tap(Home.settingsButton);
+        EngineLoop.Run(1.8f);
+        GameObject sound = GameObject.Find("ButtonSound");
+        Assert.True(sound.GetComponent<ToggleButton>().blockInput);
+        Tap(sound);
+        Assert.True(GameStorageManager.Instance.Settings.SoundEnabled);
+
+        EngineLoop.Run(2f);
+        Tap(sound);
+        Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
+    }
+
+    [Fact]
     public void FacebookSignsInAndOutAndCreditsPrivacyAndEscapeLeadBackHome()
     {
         GameObject settings = OpenSettings();
@@ -377,6 +393,20 @@ public class MenuTests : EngineTest
         Assert.False(NotificationsManager.IsShown);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(new[] { "First", "Second", "Third", "Fourth" }, oks);
+    }
+
+    [Fact]
+    public void MusicAlreadyPlayingOnThePhoneOffersToBeginWithNoSound()
+    {
+        Environment.SetEnvironmentVariable("DEVICE_MUSIC_PLAYING", "1");
+        try { Device.Register(); }
+        finally { Environment.SetEnvironmentVariable("DEVICE_MUSIC_PLAYING", null); }
+        LoadRun();
+        Assert.Equal(new[] { "The system is already playing a music, your game will begin with no sound" }, MessageBoxTexts());
+
+        Tap(MessageBoxOk());
+        Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
+        Assert.Equal(0f, AudioListener.volume);
     }
 
     [Fact]
