@@ -320,13 +320,13 @@ public class MenuTests : EngineTest
     {
         LoadHome();
         Tap(Home.settingsButton);
-        EngineLoop.Run(1.8f);
+        Run(1.8f);
         GameObject sound = GameObject.Find("ButtonSound");
         Assert.True(sound.GetComponent<ToggleButton>().blockInput);
         Tap(sound);
         Assert.True(GameStorageManager.Instance.Settings.SoundEnabled);
 
-        EngineLoop.Run(2f);
+        Run(2f);
         Tap(sound);
         Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
     }
