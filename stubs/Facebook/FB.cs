@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK's FB and FBResult: a sign-in service with one stand-in user, named by the
-// settings FB_STANDIN_USER_ID / FB_STANDIN_USER_NAME, whose Graph requests the Graph stand-in answers.
+// Stand-in for the Facebook SDK's FB and FBResult: a sign-in service whose user is named by the settings
+// FB_STANDIN_USER_ID / FB_STANDIN_USER_NAME and recorded by the Graph stand-in, which answers its Graph requests.
 using System;
 using Facebook;
 using Newtonsoft.Json.Linq;
@@ -16,7 +16,7 @@ public static class FB
 
     public static void Login(string scope, Action<FBResult> callback)
     {
-        UserId = Graph.StandInUserId;
+        UserId = Graph.SignIn();
         AccessToken = "standin-token-" + UserId;
         Debug.Log("FB.Login " + UserId + " (" + scope + ")");
         callback(new FBResult(null, null));

@@ -1,6 +1,6 @@
 // Stand-in for Facebook's Graph API service: answers, in process, the Graph addresses the game calls
 // (the user, scores, friends' scores, achievements, pictures) from data kept as JSON in the persistent
-// data folder. Its friends are the stand-in users held there, a fixed list written on first use.
+// data folder. It records there each user that signs in; a user's friends are the other users recorded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,32 +16,30 @@ namespace Facebook
         /// <summary>The address prefix the Graph stand-in answers.</summary>
         public const string Address = "https://graph.facebook.com/";
 
-        public static string StandInUserId { get { return Environment.GetEnvironmentVariable("FB_STANDIN_USER_ID") ?? "1000"; } }
+        static string StandInUserId { get { return Environment.GetEnvironmentVariable("FB_STANDIN_USER_ID") ?? "1000"; } }
         static string StandInUserName { get { return Environment.GetEnvironmentVariable("FB_STANDIN_USER_NAME") ?? "Player One"; } }
 
         class Data
         {
-            public Dictionary<string, string> Friends;
-            public Dictionary<string, int> Scores;
-            public Dictionary<string, List<string>> Achievements;
+            public Dictionary<string, string> Users = new Dictionary<string, string>();
+            public Dictionary<string, int> Scores = new Dictionary<string, int>();
+            public Dictionary<string, List<string>> Achievements = new Dictionary<string, List<string>>();
         }
 
         static string DataFile { get { return Path.Combine(Application.persistentDataPath, "facebook-graph.json"); } }
 
-        static Data Load()
-        {
-            if (File.Exists(DataFile)) return JsonConvert.DeserializeObject<Data>(File.ReadAllText(DataFile));
-            var data = new Data
-            {
-                Friends = new Dictionary<string, string> { { "1001", "Ana Friend" }, { "1002", "Ben Friend" }, { "1003", "Cid Friend" } },
-                Scores = new Dictionary<string, int> { { "1001", 2400 }, { "1002", 1300 }, { "1003", 600 } },
-                Achievements = new Dictionary<string, List<string>>(),
-            };
-            Save(data);
-            return data;
-        }
+        static Data Load() { return File.Exists(DataFile) ? JsonConvert.DeserializeObject<Data>(File.ReadAllText(DataFile)) : new Data(); }
 
         static void Save(Data data) { File.WriteAllText(DataFile, JsonConvert.SerializeObject(data, Formatting.Indented)); }
+
+        /// <summary>Records the user the settings name as signed in and answers their id.</summary>
+        public static string SignIn()
+        {
+            Data data = Load();
+            data.Users[StandInUserId] = StandInUserName;
+            Save(data);
+            return StandInUserId;
+        }
 
         /// <summary>Answers a Graph request: a full address or an FB.API path, its method ("GET"/"POST") and form body.</summary>
         public static string Answer(string url, string method, string body)
@@ -62,12 +60,16 @@ namespace Facebook
             bool post = method == "POST";
 
             if (edge == "scores" && id == FB.AppId && !post)
-                return Scores(data, data.Scores.Keys.Where(u => u == FB.UserId || data.Friends.ContainsKey(u)).OrderByDescending(u => data.Scores[u]));
+                return Scores(data, data.Scores.Keys.OrderByDescending(u => data.Scores[u]));
             string name = NameOf(data, id);
             if (name == null) return Error(803, "Some of the aliases you requested do not exist: " + parts[0]);
 
             if (edge == "" && !post) return JsonConvert.SerializeObject(new { id, name });
-            if (edge == "picture" && !post) return "picture of " + name;
+            if (edge == "picture" && !post)
+            {
+                Debug.Log("Facebook Graph stand-in: picture of " + name);
+                return "picture of " + name;
+            }
             if (edge == "scores" && !post) return Scores(data, data.Scores.ContainsKey(id) ? new[] { id } : new string[0]);
             if (edge == "scores" && id == FB.UserId)
             {
@@ -105,7 +107,7 @@ namespace Facebook
         static string NameOf(Data data, string id)
         {
             string name;
-            return id == FB.UserId ? StandInUserName : data.Friends.TryGetValue(id, out name) ? name : null;
+            return data.Users.TryGetValue(id, out name) ? name : null;
         }
 
         static void Parse(string query, Dictionary<string, string> args)
