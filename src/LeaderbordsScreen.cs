@@ -351,7 +351,6 @@ public class LeaderbordsScreen : MonoBehaviour {
 
                     // UPDATE FACEBOOK SCORE
                     this.facebook.UpdateScore(globalPlayerScore, delegate() {
-                        globalPlayerData.Score = facebookPlayerScore.Highscore;
                         this.facebookRankingTab.IsLoading = false;
                         this.isUpdatingPlayerScore = false;
 
@@ -702,6 +701,7 @@ public class LeaderbordsScreen : MonoBehaviour {
                 this.UpdatePlayerScore();
 
                 this.facebookRankingTab.IsLoading = false;
+                Challenge[] challenges = GameStorageManager.Instance.Challenges;
                 foreach (var player in players) {
                     // Facebook scores carry no league, so the league is derived from the score.
                     League league = Assets.Scripts.Library.LibraryManager.Instance.GetLeagueForScore(player.Highscore);
@@ -710,7 +710,9 @@ public class LeaderbordsScreen : MonoBehaviour {
                         League = league,
                         Name = player.Name,
                         Score = player.Highscore,
-                        FacebookAction = FacebookAction.ShareScore,
+                        // The player's own row shares; a friend already challenged stays so until updateFacebookAction frees it.
+                        FacebookAction = player.PlayerId == FB.UserId ? FacebookAction.ShareScore
+                            : challenges.Any(c => player.PlayerId.Equals(c.FacebookId)) ? FacebookAction.Challenged : FacebookAction.Challenger,
                         Color = this.playerDataColor
                         });
                 }

@@ -157,7 +157,7 @@ public class ServerTests : EngineTest
     [Fact]
     public void LeaguesStartAtTheirMinimumScores()
     {
-        Assert.Equal(new[] { "Pug", "Pug", "Beagle", "Platine", "Sapphire" },
+        Assert.Equal(new[] { "None", "Pug", "Beagle", "Platine", "Sapphire" },
             new[] { 0, 499, 500, 49999, 50000 }.Select(score => LibraryManager.Instance.GetLeagueForScore(score).ToString()));
     }
 

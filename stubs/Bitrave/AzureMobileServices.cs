@@ -21,11 +21,11 @@ namespace Bitrave.Azure
         /// <summary>The game names no failure status: a refused request answers this one, which is not OK.</summary>
         const AzureResponseStatus Refused = (AzureResponseStatus)1;
 
-        /// <summary>The leagues by minimum score, from the best down, as the game's LibraryManager holds them.</summary>
+        /// <summary>The leagues by minimum score, from the best down, as the game's LibraryManager holds them; a score under the last has none.</summary>
         static readonly (int minimum, string name)[] leagues =
         {
             (50000, "Sapphire"), (30000, "Platine"), (20000, "Gold"), (15000, "Silver"), (10000, "Bronze"), (7500, "Cooper"),
-            (5000, "Iron"), (3000, "Jalremex"), (2000, "Wolfhound"), (1000, "Husky"), (500, "Beagle"), (0, "Pug"),
+            (5000, "Iron"), (3000, "Jalremex"), (2000, "Wolfhound"), (1000, "Husky"), (500, "Beagle"), (250, "Pug"),
         };
 
         class PlayerRow
@@ -171,7 +171,7 @@ namespace Bitrave.Azure
                 if (i + 1 < first || i + 1 > last) continue;
                 rows.Add(JObject.FromObject(new
                 {
-                    League = leagues.First(l => best[i].Score >= l.minimum).name,
+                    League = leagues.FirstOrDefault(l => best[i].Score >= l.minimum).name ?? "None",
                     best[i].Score,
                     best[i].Player.Name,
                     Position = position,

@@ -12,7 +12,7 @@ namespace Assets.Scripts.Library
 		/// <summary>
 		/// Minimum scores from the best league down; the server ranks its rows with the same table.
 		/// </summary>
-		private static readonly int[] leagueMinimumScores = { 50000, 30000, 20000, 15000, 10000, 7500, 5000, 3000, 2000, 1000, 500, 0 };
+		private static readonly int[] leagueMinimumScores = { 50000, 30000, 20000, 15000, 10000, 7500, 5000, 3000, 2000, 1000, 500, 250 };
 
 		public LeaderbordsScreen.League GetLeagueForScore(int score)
 		{
