@@ -71,6 +71,25 @@ public class ServerTests : EngineTest
         Run(0.5f);
     }
 
+    /// <summary>Another user signs in to Facebook, posts a score and signs out.</summary>
+    static void FriendPosts(string id, string name, int score)
+    {
+        Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", id);
+        Environment.SetEnvironmentVariable("FB_STANDIN_USER_NAME", name);
+        FB.Login(FacebookGameAPI.ApplicationPermissions, r => { });
+        Environment.SetEnvironmentVariable("FB_STANDIN_USER_ID", null);
+        Environment.SetEnvironmentVariable("FB_STANDIN_USER_NAME", null);
+        new FacebookGameAPI(RESTManager.Instance, FB.AppId, FB.AccessToken).UpdateScore(score, null, null);
+        Run(0.5f);
+        FB.Logout();
+    }
+
+    /// <summary>The Facebook button drawn on the row with that name.</summary>
+    static string ButtonOf(string name) { return GUI.Drawn.First(d => d.text.EndsWith("_bt") && d.rect.y == Drawn(name).y).text; }
+
+    /// <summary>The game service's tables as its stand-in keeps them.</summary>
+    JToken Service() { return JToken.Parse(File.ReadAllText(Path.Combine(DataPath, "azure-mobile-services.json"))); }
+
     static void Sync()
     {
         bool synced = false;
@@ -168,6 +187,32 @@ public class ServerTests : EngineTest
         Assert.Contains(GUI.Drawn, d => d.text == LibraryManager.Instance.GetLeagueForScore(3000).ToString().ToLower());
         Tap(Drawn("facebook_bt").center);
         Assert.Equal(("Player One", FB.UserId), (GameStorageManager.Instance.Player.Name, GameStorageManager.Instance.Player.FacebookId));
+
+        // The global row keeps the score pushed to Facebook, and it is not sent back to the service.
+        Tap(Drawn("GLOBAL").center);
+        Assert.Equal("3000", FirstRow().Last());
+        Assert.Single(Service()["Scores"]);
+    }
+
+    [Fact]
+    public void OnTheFriendsTabTheOwnRowSharesAndAFriendIsChallengedOnceAndStaysChallenged()
+    {
+        FriendPosts("1001", "Ana Pal", 2400);
+        GameStorageManager.Instance.AddScore(new ScoreHistory { Date = DateTime.Now, Score = 3000 });
+        OpenRankingScreen();
+        Tap(Drawn("FRIENDS").center);
+        Assert.Equal(("facebook_bt", "challenger_bt"), (ButtonOf("PLAYER ONE"), ButtonOf("ANA PAL")));
+
+        Tap(Drawn("challenger_bt").center);
+        Tap(Drawn("challenged_bt").center);
+
+        Assert.Equal("1001", Assert.Single(GameStorageManager.Instance.Challenges).FacebookId);
+        Assert.Equal("1001", (string)Assert.Single(Service()["Challenges"])["FacebookId"]);
+        // A later visit finds the challenge stored.
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<LeaderbordsScreen>().gameObject);
+        OpenRankingScreen();
+        Tap(Drawn("FRIENDS").center);
+        Assert.Equal("challenged_bt", ButtonOf("ANA PAL"));
     }
 
     [Fact]
