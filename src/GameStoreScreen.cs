@@ -26,7 +26,7 @@ public class GameStoreScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A null callback is ignored, so an earlier registered callback is kept.
+	/// Replaces any earlier callback; a null callback is stored too, and Close then destroys the store.
 	/// </summary>
 	public void RegisterCloseCallback(Action<GameObject> callback) {
 		onCloseCallback = callback;
@@ -110,6 +110,7 @@ public class GameStoreScreen : MonoBehaviour
 			row.LevelIndex = next.Level;
 			GameStorageManager.Instance.UpdatePowerUp(row);
 		}
+		PowerUpsManager.Instance.LoadData();
 		message = null;
 	}
 
