@@ -98,22 +98,22 @@ public class StoreTests : EngineTest
     {
         GameStorageManager.Instance.Settings = new Settings { HasPlayedTutorial = true };
         Load("GamePlay");
-        EngineLoop.Run(1.8f);
+        Run(1.8f);
         OpenStore(1600);
         Click("Upgrade your magnet");
         Click("Close");
 
         HomeGUIManager.Instance.StartGame();
-        EngineLoop.Run(5.8f);
+        Run(5.8f);
         GameManager.Instance.RemainingTime = 60f;
         LevelChunksManager.Instance.RemoveChunksAndAddHeadStart();
         PowerUpsManager.Instance.OnPlayerCollectPowerUp(new GameObject("Magnet") { tag = Tags.PowerUps_Magnet });
 
         // The magnet's first upgrade level lasts 15 s, not the 10 s of none.
         GameObject clock = HUDManager.Instance.powerUpsClock.gameObject;
-        EngineLoop.Run(14.8f);
+        Run(14.8f);
         Assert.True(clock.activeSelf);
-        EngineLoop.Run(0.4f);
+        Run(0.4f);
         Assert.False(clock.activeSelf);
     }
 }
