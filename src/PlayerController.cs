@@ -149,7 +149,9 @@ public class PlayerController : MonoBehaviour
 			}
 			else if (_diving)
 			{
+				// Held, the dive stays at its depth, whatever gravity added in the last step.
 				v.y = p.y > WaterLevel - MaxDiveDepth ? -DiveSpeed : 0f;
+				p.y = Mathf.Max(p.y, WaterLevel - MaxDiveDepth);
 			}
 			else
 			{

@@ -145,6 +145,20 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
+    public void AHeldDiveStaysAtItsDepthAndTheReleaseBringsThePlayerBackUp()
+    {
+        Begin();
+        EngineLoop.Run(0.5f);
+        Pointer(true);
+        EngineLoop.Run(25f);
+        Assert.True(player.isUnderWater);
+        Assert.InRange(Y, -4.1f, -3.9f);
+
+        Pointer(false);
+        Until(() => player.isOnWater);
+    }
+
+    [Fact]
     public void TrackersSeeASpinningJumpOverAnIslandAndItScoresItsBonus()
     {
         Begin();
