@@ -42,7 +42,10 @@ public class CheckpointController : MonoBehaviour
                     // Score scales with the time left. For example, 4 s left with a multiplier of
                     // 1.5 gives floor(4*50*1.5) = 300.
                     int maneuverScore = Mathf.FloorToInt(GameManager.Instance.RemainingTime * 50 * MissionManager.Instance.GetReducedLevelMultiplier());
+                    // The text shows what was paid: twice as much while the 2x score is in use.
+                    int score = ScoreManager.Instance.totalScore;
                     ScoreManager.Instance.totalScore += maneuverScore;
+                    maneuverScore = ScoreManager.Instance.totalScore - score;
 
                     float animationDuration = 0.35f; // 350 milliseconds
 

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Pays the player's maneuvers. A finished maneuver's points, doubled while the 2x score
-/// consumable is in use, go into the score and float up as a text; a cancelled one that had
-/// points flashes its text red.
+/// Pays the player's maneuvers. A finished maneuver's points go into the score (which doubles
+/// them while the 2x score consumable is in use) and what was paid floats up as a text; a
+/// cancelled one that had points flashes its text red.
 /// </summary>
 public class PlayerScoreController : MonoBehaviour
 {
@@ -26,11 +26,10 @@ public class PlayerScoreController : MonoBehaviour
 		{
 			return;
 		}
-		if (CollectiblesManager.Instance.IsUsing2xScore)
-		{
-			points *= 2;
-		}
+		// What the score keeper paid (twice the points while the 2x score is in use).
+		int score = ScoreManager.Instance.totalScore;
 		ScoreManager.Instance.totalScore += points;
+		points = ScoreManager.Instance.totalScore - score;
 		maneuver.OnScorePoints(points);
 
 		// Spins carry their level ("Great ", "Legendary "...), shown before the name; the best

@@ -67,6 +67,11 @@ public class ScoreManager : MonoBehaviour, IEventObserver {
 			return _totalScore;
 		}
 		set {
+			// Every gain is paid twice while the 2x score consumable is in use.
+			if (value > _totalScore && CollectiblesManager.Instance.IsUsing2xScore)
+			{
+				value += value - _totalScore;
+			}
 			if (!GameManager.Instance.isOnTutorial)
 			{
 				int diffScore = value - _totalScore;

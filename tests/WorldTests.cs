@@ -123,6 +123,20 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
+    public void WithTheTwoTimesScoreACheckpointPaysAndShowsTwiceItsPoints()
+    {
+        Play();
+        CollectiblesManager collectibles = CollectiblesManager.Instance;
+        EngineLoop.Step();
+        collectibles.IsUsing2xScore = true;
+        GameManager.Instance.RemainingTime = 4;
+        FromPool("Checkpoint", 0, 0);
+        Run(0.5f);
+        Assert.Equal(400, ScoreManager.Instance.totalScore);
+        Assert.Contains(Object.FindObjectsOfType<TextMesh>(), t => t.text == "Checkpoint +400");
+    }
+
+    [Fact]
     public void AHeadStartReplacesTheChunksWithItsCoinRunThenChainsTheMainChunks()
     {
         Play();
