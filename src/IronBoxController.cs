@@ -12,7 +12,7 @@ public class IronBoxController : MonoBehaviour
     private SpriteRenderer _spriteRenderer;
     private SpriteRenderer[] _childrenRenderers;
 
-    private BoxCollider2D _playerDefaultCollider;
+    private CircleCollider2D _playerDefaultCollider;
     private PlayerController _playerController;
 
     private void Awake()
@@ -20,7 +20,7 @@ public class IronBoxController : MonoBehaviour
         _colliders = GetComponentsInChildren<Collider2D>();
         _spriteRenderer = GetComponent<SpriteRenderer>();
         _childrenRenderers = GetComponentsInChildren<SpriteRenderer>();
-        _playerDefaultCollider = GameManager.Instance.GetPlayerDefaultCollider( ) as BoxCollider2D;
+        _playerDefaultCollider = GameManager.Instance.GetPlayerDefaultCollider( ) as CircleCollider2D;
         _playerController = GameManager.Instance.GetPlayer().GetComponent<PlayerController>();
     }
 
@@ -56,7 +56,7 @@ public class IronBoxController : MonoBehaviour
         }
 
         if ( !_playerDefaultCollider )
-            _playerDefaultCollider = GameManager.Instance.GetPlayerDefaultCollider( ) as BoxCollider2D;
+            _playerDefaultCollider = GameManager.Instance.GetPlayerDefaultCollider( ) as CircleCollider2D;
 
         if ( !_playerController )
             _playerController =  GameManager.Instance.GetPlayer().GetComponent<PlayerController>();
@@ -96,7 +96,7 @@ public class IronBoxController : MonoBehaviour
             return;
 
 	    //Positions helpers
-        float playerBottomYPos = _playerDefaultCollider.transform.position.y + _playerDefaultCollider.center.y - _playerDefaultCollider.size.y / 2;
+        float playerBottomYPos = _playerDefaultCollider.transform.position.y + _playerDefaultCollider.center.y - _playerDefaultCollider.radius;
         // This is the collider centre minus half its height.
         float platformTopYPos  = transform.position.y + _platform.center.y - _platform.size.y / 2;
 

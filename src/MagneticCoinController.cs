@@ -24,12 +24,20 @@ public class MagneticCoinController : MonoBehaviour
     }
 
     /// <summary>
+    /// On unpooling hook: a coin taken from the pool can be pulled again.
+    /// </summary>
+    private void OnUnpoolObject()
+    {
+        _magnetTime = 0;
+    }
+
+    /// <summary>
     /// On triggered by the player
     /// </summary>
     private void OnTriggerExit2D ( Collider2D other )
     {
         // The pull starts when the player collider leaves the trigger, and only once per coin.
-        if ( other.CompareTag(Tags.Player_DefaultCollider) && !_magneticOn)
+        if ( other.CompareTag(Tags.Player_DefaultCollider) && _magnetTime == 0)
         {
             //play spin animation
             _animator.SetTrigger("Spin");

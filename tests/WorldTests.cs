@@ -296,6 +296,39 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
+    public void AnIronBoxHoldsAPlayerLandingOnItAndBreaksUnderOneRisingIntoIt()
+    {
+        Play();
+        GameManager.Instance.GameState = GameState.Play;
+        GameObject box = FromPool("Box_Iron", 1, 1.5f);
+        Put(0, 3);
+        Until(() => player.isOnPlatform);
+        Assert.Equal(2, Y, 3);
+        Assert.Equal(0, EventTracker.Instance.VerifyEvent("BoxCrashed"));
+
+        Put(1, 0);
+        EngineLoop.Step();
+        Press(true);
+        EngineLoop.Step();
+        Press(false);
+        Until(() => !box.collider2D.enabled);
+        Assert.Equal(0, box.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(1, EventTracker.Instance.VerifyEvent("BoxCrashed"));
+    }
+
+    [Fact]
+    public void AMagneticCoinThePlayerPassesIsPulledToItAndCountedOnce()
+    {
+        Play();
+        GameManager.Instance.GameState = GameState.Play;
+        GameObject coin = FromPool("Coin_Magnetic", 2, 1);
+        Until(() => ScoreManager.Instance.totalCoinsCollected == 1);
+        Assert.True((coin.transform.position - player.transform.position).magnitude < 0.1f);
+        Run(1);
+        Assert.Equal(1, ScoreManager.Instance.totalCoinsCollected);
+    }
+
+    [Fact]
     public void TheWaterPushesUpByDepthClampedAndHarderWhileRising()
     {
         Play();
