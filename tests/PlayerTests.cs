@@ -148,9 +148,9 @@ public class PlayerTests : EngineTest
     public void AHeldDiveStaysAtItsDepthAndTheReleaseBringsThePlayerBackUp()
     {
         Begin();
-        EngineLoop.Run(0.5f);
+        Run(0.5f);
         Pointer(true);
-        EngineLoop.Run(25f);
+        Run(25f);
         Assert.True(player.isUnderWater);
         Assert.InRange(Y, -4.1f, -3.9f);
 
