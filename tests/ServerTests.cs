@@ -146,7 +146,7 @@ public class ServerTests : EngineTest
     }
 
     [Fact]
-    public void QueuedScoresAreDeletedOnlyAfterOkAndTheFirstFailureStopsTheChain()
+    public void QueuedScoresAreDeletedOnlyAfterTheServiceTookThem()
     {
         var storage = GameStorageManager.Instance;
         foreach (int score in new[] { 100, 200, 300 }) storage.AddScore(new ScoreHistory { Date = DateTime.Now, Score = score });

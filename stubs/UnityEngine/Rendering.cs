@@ -13,12 +13,11 @@ namespace UnityEngine
     }
     public class Texture2D : Texture
     {
-        Color[] pixels;
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
-        public void SetPixel(int x, int y, Color color) { Pixels[y * width + x] = color; }
+        // Nothing is drawn or read back: the ranking and loading screens' one-pixel backgrounds are not kept.
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
         // Only the game over board's screenshot reads the screen, and nothing starts it.
         public void ReadPixels(Rect source, int destX, int destY) { throw new NotSupportedException(); }
