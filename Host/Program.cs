@@ -75,7 +75,7 @@ public static class Program
         foreach (SpriteRenderer s in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && s.transform.parent == null && s.GetComponent<SpriteButton>() == null))
             Line(text, "sprite " + s.name, s.transform);
         foreach (SpriteButton b in UnityEngine.Object.FindObjectsOfType<SpriteButton>())
-            Line(text, "button " + b.name, b.transform);
+            Line(text, "button " + b.name + " (" + b.GetComponent<SpriteRenderer>().sprite?.name + ")", b.transform);
         foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text.Trim().Length > 0))
             Line(text, "text \"" + t.text.Replace("\n", " ") + "\"", t.transform);
         foreach (var d in GUI.Drawn.Where(d => d.kind != "texture"))

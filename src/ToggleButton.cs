@@ -40,9 +40,6 @@ public class ToggleButton :RoundTweenButton
 
     private void ChangeImage(bool pressed)
     {
-        if (blockInput)
-            return;
-
         if (pressed)
         {
             normalSprite = ToggledSprite;

@@ -319,16 +319,24 @@ public class MenuTests : EngineTest
     public void ASoundTapRefusedDuringTheSlideInDoesNotSpoilTheNextTap()
     {
         LoadHome();
+        var stored = GameStorageManager.Instance.Settings;
+        stored.SoundEnabled = false;
+        GameStorageManager.Instance.Settings = stored;
         Tap(Home.settingsButton);
         Run(1.8f);
         GameObject sound = GameObject.Find("ButtonSound");
-        Assert.True(sound.GetComponent<ToggleButton>().blockInput);
+        ToggleButton toggle = sound.GetComponent<ToggleButton>();
+        Assert.True(toggle.blockInput);
+        // Set by the screen while still locked, the button shows the stored "off".
+        Assert.Equal("Sound Off", Label("ButtonSound"));
+        Assert.Same(toggle.ToggledSprite, sound.GetComponent<SpriteRenderer>().sprite);
         Tap(sound);
-        Assert.True(GameStorageManager.Instance.Settings.SoundEnabled);
+        Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
+        Assert.Same(toggle.ToggledSprite, sound.GetComponent<SpriteRenderer>().sprite);
 
         Run(2f);
         Tap(sound);
-        Assert.False(GameStorageManager.Instance.Settings.SoundEnabled);
+        Assert.True(GameStorageManager.Instance.Settings.SoundEnabled);
     }
 
     [Fact]
