@@ -324,6 +324,17 @@ public class WorldTests : EngineTest
         Assert.True((coin.transform.position - player.transform.position).magnitude < 0.1f);
         Run(1);
         Assert.Equal(1, ScoreManager.Instance.totalCoinsCollected);
+
+        // Given back to the pool and handed out again, the same coin is pulled again before it counts.
+        GameElementsPoolManager.Instance.PoolObject(coin);
+        Put(0, Y);
+        while (FromPool("Coin_Magnetic", -100, 1) != coin) { }
+        coin.transform.position = new Vector3(player.transform.position.x + 2, 1, 0);
+        Until(() => coin.transform.localScale.x < 1 || ScoreManager.Instance.totalCoinsCollected == 2);
+        Assert.Equal(1, ScoreManager.Instance.totalCoinsCollected);
+        Until(() => ScoreManager.Instance.totalCoinsCollected == 2);
+        Run(1);
+        Assert.Equal(2, ScoreManager.Instance.totalCoinsCollected);
     }
 
     [Fact]

@@ -21,6 +21,9 @@ namespace UnityEngine
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { Settle(); return new AnimatorStateInfo { nameHash = StringToHash(state) }; }
 
+        /// <summary>Turned off, it goes back to its default state and drops its pending triggers.</summary>
+        void OnDisable() { state = ""; triggers.Clear(); }
+
         /// <summary>Triggers set in an earlier frame are used up: the latest one names the state.</summary>
         void Settle()
         {
