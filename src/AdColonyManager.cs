@@ -140,12 +140,13 @@ public class AdColonyManager : MonoBehaviour
 		HasShownInterstitialAdThisSession = false;
 		MinRunCountToShowInterstitial = 3;
 		
-		// The store, app ID and zone are always the Android ones, even on iOS.
-		StoreName = googleStoreName;
+		// The store, app ID and zone are the iOS ones on iOS, else the Android ones.
+		bool iOS = Application.platform == RuntimePlatform.IPhonePlayer;
+		StoreName = iOS ? appleStoreName : googleStoreName;
 				
-		AppID = androidAppID;
+		AppID = iOS ? iOSAppID : androidAppID;
 
-		InterstitialZoneID = androidInterstitialZoneID;
+		InterstitialZoneID = iOS ? iOSInterstitialZoneID : androidInterstitialZoneID;
 		
 		AdColony.Configure("version:" + appVersion + ",store:" + StoreName, AppID, new string[] { InterstitialZoneID });
 
@@ -160,8 +161,7 @@ public class AdColonyManager : MonoBehaviour
 	private void OnAdAvailabilityChanged(bool available, string zoneId)
 	{
 		Debug.LogWarning("AdColonyManager::OnAdAvailabilityChanged => available = " + available + ", zoneID = " + zoneId);
-		// The flag is set to true whatever value of available is passed in.
-		HasInterstitialAdAvailable = true;
+		HasInterstitialAdAvailable = available;
 	}
 	
 	/// <summary>

@@ -30,7 +30,7 @@ public class CheckpointController : MonoBehaviour
     /// </summary>
     private void Update ()
     {
-        if (!_triggered)
+        if (!_triggered && _player != null)
         {
 			if(Mathf.Abs(_player.transform.position.x - transform.position.x) <= 0.5f)
 			{

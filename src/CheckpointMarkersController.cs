@@ -65,15 +65,15 @@ public class CheckpointMarkersController : MonoBehaviour
                      
 			// The markers move 0.6 toward each other. OnCheckpointTriggered moves them 0.6 apart
 			// again.
-			LeanTween.moveLocal( topMarker.gameObject,     
+			_currentTweens.Add( LeanTween.moveLocal( topMarker.gameObject,     
 									topMarker.transform.localPosition - Vector3.up * 0.6f,  // target value
 									0.2f                                                   // duration
-				   );
+				   ));
 			
-			LeanTween.moveLocal( bottomMarker.gameObject,   
+			_currentTweens.Add( LeanTween.moveLocal( bottomMarker.gameObject,   
 									bottomMarker.transform.localPosition + Vector3.up * 0.6f,  
 									0.2f       
-			       );
+			       ));
 		}
 	}
 	
@@ -87,15 +87,15 @@ public class CheckpointMarkersController : MonoBehaviour
 		clockColorAnimator.AnimateColor(        highlightColor, 0.3f );
 		secondsColorAnimator.AnimateColor(      highlightColor,     0.3f );
 		
-		LeanTween.moveLocal( topMarker.gameObject,
+		_currentTweens.Add( LeanTween.moveLocal( topMarker.gameObject,
 								topMarker.transform.localPosition + Vector3.up * 0.6f,  // target value
 								0.2f                                                    // duration
-			);
+			));
 		
-		LeanTween.moveLocal( bottomMarker.gameObject,
+		_currentTweens.Add( LeanTween.moveLocal( bottomMarker.gameObject,
 								bottomMarker.transform.localPosition - Vector3.up * 0.6f,    // target value
 								0.2f                                                         // duration 
-			);
+			));
 	}
 	
 	private void OnUnpoolObject()

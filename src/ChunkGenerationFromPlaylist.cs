@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ChunkGenerationFromPlaylist : ChunkGenerationMethod {
 
-  	private int _playlistIndex;
+  	private int _playlistIndex = -1;
 
     public ChunkGenerationFromPlaylist(LevelChunkData[] levelChunksData)
            : base(levelChunksData, 0)

@@ -325,7 +325,9 @@ public class GameManager : MonoBehaviour {
 
 	public void OnFullScreenAdResult() {
 		MasterAudio.FireCustomEvent("OnPauseGame");
-		ResumeGame();
+		if(this._preAdState != GameState.Pause) {
+			ResumeGame();
+		}
 		this.GameState = this._preAdState;
 	}
 }

@@ -60,6 +60,7 @@ public class GameOverBoard : MonoBehaviour
     StoreTransform _mission3StartTransform;
 
     List<LTDescr> _activeAnimations;
+    LTDescr _missionTitleAnimation;
     Material _coinGlowMaterial;
     bool hasPressedRestart = false;
     bool canUseBackKey = false;
@@ -138,6 +139,8 @@ public class GameOverBoard : MonoBehaviour
     void HideMissions()
     {
         missionTitle.gameObject.SetActive(false);
+        if (_missionTitleAnimation != null)
+            _missionTitleAnimation.cancel();
         mission1.gameObject.transform.localScale = Vector3.zero;
         mission2.gameObject.transform.localScale = Vector3.zero;
         mission3.gameObject.transform.localScale = Vector3.zero;
@@ -265,14 +268,14 @@ public class GameOverBoard : MonoBehaviour
 
         _activeAnimations.Add(LeanTween.scale(mission2.gameObject, _mission2StartTransform.localScale, 0.5f)
                 .setEase(LeanTweenType.easeOutBounce)
-                .setFrom(_mission1StartTransform.localScale * 1.5f)
+                .setFrom(_mission2StartTransform.localScale * 1.5f)
                 .setUseEstimatedTime(true)
                 .setDelay(0.5f)
             );
 
         _activeAnimations.Add(LeanTween.scale(mission3.gameObject, _mission3StartTransform.localScale, 0.5f)
                 .setEase(LeanTweenType.easeOutBounce)
-                .setFrom(_mission1StartTransform.localScale * 1.5f)
+                .setFrom(_mission3StartTransform.localScale * 1.5f)
                 .setUseEstimatedTime(true)
                 .setDelay(0.9f)
                 .setOnComplete(UnblockMissions)
@@ -327,7 +330,7 @@ public class GameOverBoard : MonoBehaviour
 
         _activeAnimations.Add(LeanTween.scale(mission3.gameObject, Vector3.zero, 0.2f)
                 .setEase(LeanTweenType.easeOutBounce)
-                .setFrom(_mission2StartTransform.localScale * 1.5f)
+                .setFrom(_mission3StartTransform.localScale * 1.5f)
                 .setUseEstimatedTime(true)
                 .setDelay(baseDelay + 0.2f)
                 .setOnComplete(AnimateButtons)
@@ -486,8 +489,8 @@ public class GameOverBoard : MonoBehaviour
     {
         missionTitle.gameObject.SetActive(true);
 
-        // Pulses the title alpha between 1 and 0, one second each way, with no end set.
-        LeanTween.value(gameObject, AnimateMissionLevelUpColor, 1f, 0f, 1f)
+        // Pulses the title alpha between 1 and 0, one second each way, until the title is hidden.
+        _missionTitleAnimation = LeanTween.value(gameObject, AnimateMissionLevelUpColor, 1f, 0f, 1f)
             .setLoopPingPong()
             .setUseEstimatedTime(true);
     }

@@ -304,7 +304,7 @@ public class HomeGUIManager : TimeScaleIndependentUpdate {
     /// <summary>
     /// The callback goes to the button whose delay is strictly largest, so it fires after the last
     /// button has left the screen. If two delays tie for the largest, no button gets it and the
-    /// callback never runs. Each tween is marked to be destroyed on completion.
+    /// callback never runs. The buttons are kept, to be shown again.
     /// </summary>
     private void HideHomeButtons(float delay1, float delay2, float delay3, float delay4, System.Action callback) {
         tapToPlay.SetActive(false);
@@ -333,10 +333,10 @@ public class HomeGUIManager : TimeScaleIndependentUpdate {
         if (delay4 > delay3 && delay4 > delay2 && delay4 > delay1) {
             startSettingsScreen = callback;
         }
-        LeanTween.move(missionsButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(missionsX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay1).setOnComplete(startMissionScreen).setDestroyOnComplete(true);
-        LeanTween.move(rankingButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(rankingX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay2).setOnComplete(startRankingScreen).setDestroyOnComplete(true);
-        LeanTween.move(storeButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(storeX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay3).setOnComplete(startStoreScreen).setDestroyOnComplete(true);
-        LeanTween.move(settingsButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(settingsX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay4).setOnComplete(startSettingsScreen).setDestroyOnComplete(true);
+        LeanTween.move(missionsButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(missionsX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay1).setOnComplete(startMissionScreen).setDestroyOnComplete(false);
+        LeanTween.move(rankingButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(rankingX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay2).setOnComplete(startRankingScreen).setDestroyOnComplete(false);
+        LeanTween.move(storeButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(storeX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay3).setOnComplete(startStoreScreen).setDestroyOnComplete(false);
+        LeanTween.move(settingsButton, guiCamera.camera.ViewportToWorldPoint(new Vector3(settingsX, initialY, 1f)), 0.35f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true).setDelay(delay4).setOnComplete(startSettingsScreen).setDestroyOnComplete(false);
     }
 
     private void HideButtons() {

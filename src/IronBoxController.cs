@@ -97,8 +97,8 @@ public class IronBoxController : MonoBehaviour
 
 	    //Positions helpers
         float playerBottomYPos = _playerDefaultCollider.transform.position.y + _playerDefaultCollider.center.y - _playerDefaultCollider.radius;
-        // This is the collider centre minus half its height.
-        float platformTopYPos  = transform.position.y + _platform.center.y - _platform.size.y / 2;
+        // This is the collider centre plus half its height.
+        float platformTopYPos  = transform.position.y + _platform.center.y + _platform.size.y / 2;
 
         //Check whether the collider must be enabled or not
         bool ignoreCollision = _playerController.isRolling || _playerController.rigidbody2D.velocity.y > 0 && !_playerController.isOnPlatform ? true: (playerBottomYPos < platformTopYPos);

@@ -22,10 +22,10 @@ public class JumpOverRampTracker : ObjectTracker
             FinishOverRamp();
             return;
         }
-        // The same ramp cannot start twice in a row. Hitting it again ends the current tracking
-        // instead.
+        // The same ramp cannot start twice in a row; while it is tracked, hitting it again goes on
+        // tracking it.
         if (hit2D.collider.gameObject.CompareTag(Tags.Obstacle_Ramp)
-            && hit2D.collider.gameObject != lastRamp)
+            && (isOverRamp || hit2D.collider.gameObject != lastRamp))
         {
             StartOverRamp(hit2D);
         }

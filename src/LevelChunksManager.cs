@@ -272,7 +272,7 @@ public class LevelChunksManager : MonoBehaviour {
 
             // enable a new chunk
             LevelChunkController[] allChunks = _loadedChunks.ToArray();
-            CreateLevelChunks(1, allChunks[allChunks.Length - 1].RightMargin);
+            CreateLevelChunks(1, allChunks.Length > 0 ? allChunks[allChunks.Length - 1].RightMargin : chunk.RightMargin);
         }
     }
 

@@ -76,7 +76,7 @@ public class MissionEvent  {
 		missionDescriptionByEvent["UpgradePowerupToLv2"] = new MissionCategoryDescription{ Description = "Upgrade a power up to level 2", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};
 		missionDescriptionByEvent["UpgradePowerupToLv3"] = new MissionCategoryDescription{ Description = "Upgrade a power up to level 3", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};
 		missionDescriptionByEvent["UseAContinue"] = new MissionCategoryDescription{ Description = "Use a continue {0}", DescriptionCount = "time"};
-		missionDescriptionByEvent["SpinPerformed"] = new MissionCategoryDescription{ Description = "Perform a spin after a ramp jump", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};
+		missionDescriptionByEvent["SpinPerformed"] = new MissionCategoryDescription{ Description = "Perform a spin", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};
 
 		missionDescriptionByEvent["GreatUnderwaterYoyoSpinning"] = new MissionCategoryDescription{ Description = "Make a great yoyo spinning", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};
 		missionDescriptionByEvent["LegendarySpinTrick"] = new MissionCategoryDescription{ Description = "Make a legendary spin trick", CategoryType = MissionType.SingleEvent, RunningDescription = string.Empty};

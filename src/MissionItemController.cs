@@ -239,12 +239,11 @@ public class MissionItemController : MonoBehaviour
   // Update is called once per frame
   void Update () {
     if (NotificationsManager.IsShown) {
-      // While a notification is shown, both buttons are blocked every frame. This also overrides
-      // any block a state set, so Update unblocks both buttons whenever no notification is up,
-      // even a completed row's.
+      // While a notification is shown, both buttons are blocked every frame; otherwise both are
+      // unblocked, except on a completed row, whose buttons stay blocked.
       BlockInput();
     }
-    else {
+    else if (_state != MissionState.Completed) {
       UnblockInput();
     }
   }

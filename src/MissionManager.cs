@@ -68,6 +68,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 
 	
 	void Update () {
+		if(!debugMode) return;
 		if(Input.GetKeyDown(KeyCode.M))
 		{
 			PlayerPrefs.DeleteAll();

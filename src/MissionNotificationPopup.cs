@@ -16,6 +16,6 @@ public class MissionNotificationPopup : MonoBehaviour
 
   public void TrimDescription() {
     // Runs on Start as well, so text set in the editor is also cut to 30 characters.
-    textLabel.Text = SelveFenUtils.TrimString(textLabel.Text, textMaxLength);
+    textLabel.Text = SelveFenUtils.TrimString(textLabel.Text ?? textLabel.GetComponentInChildren<TextMesh>().text, textMaxLength);
   }
 }

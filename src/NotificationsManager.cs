@@ -110,7 +110,7 @@ public class NotificationsManager : MonoBehaviour {
 		GameObject fadePrefab = Resources.Load("Prefabs/GUI/Fade") as GameObject;
 		GameObject fadeGO = SelveFenUtils.InstantiatePrefab(fadePrefab, GUICameraManager.GUICamera.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f)), this.transform);
 		fadeGO.layer = this.gameObject.layer;
-		fadeGO.renderer.sortingLayerID = LayerMask.NameToLayer(Layers.Notifications);
+		fadeGO.renderer.sortingLayerName = Layers.Notifications;
 		fade = fadeGO.GetComponent<FadeSprite>();
 	}
 
@@ -241,11 +241,14 @@ public class NotificationsManager : MonoBehaviour {
 			IsShown = false;
 			LeanTween.scale(messageBox, Vector3.zero, 0.5f).setEase(LeanTweenType.easeOutCubic).setUseEstimatedTime(true).setOnComplete(() => {
 				GameElementsPoolManager.Instance.PoolObject(messageBox, true);
-				// Game over and pause keep the game frozen after the box closes.
-				if (GameManager.Instance.GameState != GameState.GameOver && GameManager.Instance.GameState != GameState.Pause) {
+				// Game over and pause keep the game frozen after the box closes, as does a box the
+				// callback opened.
+				if (!IsShown && GameManager.Instance.GameState != GameState.GameOver && GameManager.Instance.GameState != GameState.Pause) {
 					Time.timeScale = 1f;
 				}				
-				FadeOut();
+				if (!IsShown) {
+					FadeOut();
+				}
 			});
 			
 			if(_okButtonClicked != null) {

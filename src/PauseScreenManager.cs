@@ -176,8 +176,8 @@ public class PauseScreenManager : MonoBehaviour
 
         // Missions shrink from 1.5 times their rest scale down to it, giving a pop-in.
         _activeAnimations.Add (LeanTween.scale(mission1.gameObject, _mission1StartTransform.localScale, 0.2f).setFrom(_mission1StartTransform.localScale * 1.5f).setEase(LeanTweenType.easeOutBounce).setUseEstimatedTime(true));
-		_activeAnimations.Add (LeanTween.scale(mission2.gameObject, _mission2StartTransform.localScale, 0.2f).setEase(LeanTweenType.easeOutBounce).setFrom(_mission1StartTransform.localScale * 1.5f).setUseEstimatedTime(true).setDelay(0.1f));
-		_activeAnimations.Add (LeanTween.scale(mission3.gameObject, _mission3StartTransform.localScale, 0.2f).setEase(LeanTweenType.easeOutBounce).setFrom(_mission1StartTransform.localScale * 1.5f).setUseEstimatedTime(true).setDelay(0.2f));
+		_activeAnimations.Add (LeanTween.scale(mission2.gameObject, _mission2StartTransform.localScale, 0.2f).setEase(LeanTweenType.easeOutBounce).setFrom(_mission2StartTransform.localScale * 1.5f).setUseEstimatedTime(true).setDelay(0.1f));
+		_activeAnimations.Add (LeanTween.scale(mission3.gameObject, _mission3StartTransform.localScale, 0.2f).setEase(LeanTweenType.easeOutBounce).setFrom(_mission3StartTransform.localScale * 1.5f).setUseEstimatedTime(true).setDelay(0.2f));
     }
 
 	/// <summary>
@@ -328,6 +328,9 @@ public class PauseScreenManager : MonoBehaviour
         if (canButtonBePressed ())
         {
             StopAllAnimations ();
+            mission1.transform.localScale = _mission1StartTransform.localScale;
+            mission2.transform.localScale = _mission2StartTransform.localScale;
+            mission3.transform.localScale = _mission3StartTransform.localScale;
             var settings = GameStorageManager.Instance.Settings;
             // The toggle's new state is stored inverted, because toggled means muted.
             settings.SoundEnabled = !soundButton.IsToggled;

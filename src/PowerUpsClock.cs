@@ -95,8 +95,8 @@ public class PowerUpsClock : MonoBehaviour
         {
             if(currentTime >= 0)
             {
-                // Scaled by time scale, so a frozen game also stops the clock.
-                currentTime -= Time.deltaTime * Time.timeScale;
+                // deltaTime is scaled by time scale, so a frozen game also stops the clock.
+                currentTime -= Time.deltaTime;
 
                 // The slice above the one currently running is the one fading; with 1.25 s slices
                 // and 6 s left, index is 5. Index 8 at the very start is skipped by the bound

@@ -32,8 +32,7 @@ public class ReachingMilestone : ScoringManeuver
             lastXPos = _playerController.gameObject.transform.position.x;
             ScoreManager.Instance.totalScore += scorePoints;
         }
-        // nextMilestone is never advanced, so every frame past x 100 starts the maneuver again and
-        // finishes it on the next frame.
+        // nextMilestone advances by 100 on each finish, so the maneuver counts once per milestone.
         _isStarted = (_playerController.gameObject.transform.position.x > nextMilestone);
 		return _isStarted;
 	}
@@ -57,5 +56,6 @@ public class ReachingMilestone : ScoringManeuver
 	protected override void OnManeuverFinish()
 	{
 		this._isStarted = false;
+		nextMilestone += 100.0f;
 	}
 }

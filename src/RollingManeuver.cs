@@ -87,43 +87,41 @@ public class RollingManeuver : ScoringManeuver
         if (spinningTime >= LegendaryTime)
         {
             trickLevelDescription = "Legendary ";
-            // The touchdown counters are raised on every call, including the per-frame updates
-            // made with playAudio false.
-            ScoreManager.Instance.totalLegendaryTouchdowns++;
             points += BaseDoubleJumpTouchdownBonus * 4.0f;
             if (playAudio)
             {
                 MasterAudio.FireCustomEvent("OnCommentatorLegendaryTrick");
+                ScoreManager.Instance.totalLegendaryTouchdowns++;
             }
         }
         else if (spinningTime >= AwesomeTime)
         {
             trickLevelDescription = "Awesome ";
-            ScoreManager.Instance.totalAwesomeTouchdowns++;
             points += BaseDoubleJumpTouchdownBonus * 3.0f;
             if (playAudio)
             {
                 MasterAudio.FireCustomEvent("OnCommentatorAwesomeTrick");
+                ScoreManager.Instance.totalAwesomeTouchdowns++;
             }
         }
         else if (spinningTime >= GreatTime)
         {
             trickLevelDescription = "Great ";
-            ScoreManager.Instance.totalGreatTouchdowns++;
             points += BaseDoubleJumpTouchdownBonus * 2.0f;
             if (playAudio)
             {
                 MasterAudio.FireCustomEvent("OnCommentatorGreatTrick");
+                ScoreManager.Instance.totalGreatTouchdowns++;
             }
         }
         else if (spinningTime >= GoodTime)
         {
             trickLevelDescription = "Good ";
-            ScoreManager.Instance.totalGoodTouchdowns++;
             points += BaseDoubleJumpTouchdownBonus;
             if (playAudio)
             {
                 MasterAudio.FireCustomEvent("OnCommentatorGoodTrick");
+                ScoreManager.Instance.totalGoodTouchdowns++;
             }
         }
         else if (spinningTime < MinTime)

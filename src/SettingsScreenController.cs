@@ -339,6 +339,7 @@ public class SettingsScreenController : MonoBehaviour
 
 	private void creditsClicked()
 	{
+        if (showingCredits) return;
         MoveLeft();
         ShowCredits();
         showingCredits = true;

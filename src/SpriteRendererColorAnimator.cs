@@ -32,7 +32,7 @@ public class SpriteRendererColorAnimator : MonoBehaviour
 		// A new call restarts from the current color, so an animation can be interrupted midway.
 		_targetColor = target;
         _animDuration = duration;
-        _previousColor = _renderer.color;
+        _previousColor = _renderer.material.GetColor("_Color");
         _timeControl = Time.time;
 	}
 }

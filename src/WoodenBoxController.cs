@@ -149,7 +149,7 @@ public class WoodenBoxController : MonoBehaviour
 
         if (distanceToPlatform > platformSqrMagnitude) return;
 
-        float playerYBottom = _playerDefaultCollider.transform.position.y + _playerDefaultCollider.center.y - _playerDefaultCollider.radius / 2f;
+        float playerYBottom = _playerDefaultCollider.transform.position.y + _playerDefaultCollider.center.y - _playerDefaultCollider.radius;
         float platformYBottom = transform.position.y + _platform.center.y - _platform.size.y / 2f;
 
         // The player passes through the box while rolling, rising off a platform, or below its

@@ -205,6 +205,11 @@ public class HudTests : EngineTest
         Assert.Equal(0.6f, ViewportY(pause.board), 2);
         Assert.Equal(MissionManager.Instance.runnerMissions.Select(m => m.GetDescriptionText()),
             new[] { pause.mission1, pause.mission2, pause.mission3 }.Select(m => m.Description));
+        // A full-screen ad played over the pause screen leaves the game paused.
+        AdColony.StandInVideoAvailable = true;
+        Assert.True(AdColonyManager.Instance.PlayInterstitialVideo(null));
+        Run(0.2f);
+        Assert.Equal((0f, GameState.Pause), (Time.timeScale, GameManager.Instance.GameState));
         float remaining = GameManager.Instance.RemainingTime;
 
         Tap(pause.playButton);

@@ -200,6 +200,10 @@ public class MenuTests : EngineTest
     {
         LoadRun();
         MissionManager missions = MissionManager.Instance;
+        // The debug keys do nothing in play.
+        Key(KeyCode.N);
+        Key(KeyCode.C);
+        Assert.Equal(0, ScoreManager.Instance.totalCoinsCollected);
         Assert.Equal(1, missions.Level);
         Assert.Equal(new[] { "Open the store. ", "Score at least 100 points in a single spin. ", "Score 1350 points in a single run.  1350 points left." },
             missions.runnerMissions.Select(m => m.GetDescriptionText()));
@@ -276,7 +280,15 @@ public class MenuTests : EngineTest
         Tap(screen.mission1.buttonSkip.gameObject);
         Run(0.5f);
         Assert.Equal(MissionState.PriceShown, screen.mission1.State);
-        Tap(screen.mission1.buttonPurchase.gameObject);
+        // Tapped twice quickly, the second tap landing while the button collapses, the skip is bought once.
+        Vector3 purchase = Viewport(screen.mission1.buttonPurchase.gameObject);
+        foreach (bool down in new[] { true, false, false, false, true, false, false })
+        {
+            Input.SetPointer(new Vector3(purchase.x * Screen.width, purchase.y * Screen.height, 0), down);
+            EngineLoop.Step();
+        }
+        Run(0.3f);
+        Assert.Empty(MessageBoxTexts());
         Assert.Equal(500, GameStorageManager.Instance.Player.Coins);
         Assert.True(MissionManager.Instance.runnerMissions[0].IsFinished);
         Assert.Equal(MissionState.Completed, screen.mission1.State);
@@ -399,6 +411,14 @@ public class MenuTests : EngineTest
         Assert.False(NotificationsManager.IsShown);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(new[] { "First", "Second", "Third", "Fourth" }, oks);
+
+        // A box that an OK's callback opens keeps the game frozen once the closed box has gone.
+        NotificationsManager.Instance.MessageBox("Fifth", () => NotificationsManager.Instance.MessageBox("Sixth"));
+        EngineLoop.Step();
+        Tap(MessageBoxOk());
+        Run(0.6f);
+        Assert.Equal(new[] { "Sixth" }, MessageBoxTexts());
+        Assert.Equal(0f, Time.timeScale);
     }
 
     [Fact]

@@ -120,6 +120,15 @@ public class PlayerTests : EngineTest
         Assert.False(player.isRolling);
         Assert.True(ScoreManager.Instance.totalScore >= scoreBefore + spin);
         Assert.True(EventTracker.Instance.VerifyEvent(Constants.Events.PointsInASpin) >= spin);
+
+        // Carried far by a head start, a spin reaches the Good tier, counted once when it lands.
+        player.SendMessage("BeginHeadStartSpeed");
+        Run(1f);
+        Tap();
+        Run(0.2f);
+        Tap();
+        Until(() => player.canJump);
+        Assert.Equal(1, ScoreManager.Instance.totalGoodTouchdowns);
     }
 
     [Fact]
@@ -274,6 +283,15 @@ public class PlayerTests : EngineTest
         Until(() => (ring = Math.Max(ring, Points("Speed Ring Bonus"))) > 0 & (ramp = Math.Max(ramp, Points("Ramp Jump Bonus"))) > 0, 10f);
         Assert.Equal(3, ring);
         Assert.Equal(2, ramp);
+
+        // Dropped onto another ramp from high above, the player did not jump it.
+        Until(() => !player.isTumbling);
+        Obstacle("Ramp", Tags.Obstacle_Ramp, X + 10, 0.5f, 4, 1);
+        player.transform.position = new Vector3(X + 8.5f, 4.5f, 0);
+        Until(() => player.isOnPlatform);
+        Until(() => !player.isOnPlatform);
+        Until(() => player.canJump);
+        Assert.Equal(1f, EventTracker.Instance.VerifyEvent(Constants.Events.JumpOverRamp));
     }
 
     [Fact]

@@ -239,5 +239,6 @@ public class ServerTests : EngineTest
         Assert.Equal(FacebookGameAPI.ErrorType.UserAlreadyEarnedAchievement, Await<FacebookGameAPI.ErrorType>(cb => facebook.PublishPlayerAchievement(achievement, null, cb)));
         FB.Logout();
         Assert.Equal(FacebookGameAPI.ErrorType.TokenExpired, Await<FacebookGameAPI.ErrorType>(cb => facebook.GetPlayerScore(null, cb)));
+        Assert.Equal(FacebookGameAPI.ErrorType.TokenExpired, Await<FacebookGameAPI.ErrorType>(cb => facebook.UpdateScore(10, null, cb)));
     }
 }

@@ -103,8 +103,11 @@ public class WorldTests : EngineTest
     {
         Play();
         GameManager.Instance.RemainingTime = 4;
-        FromPool("Checkpoint", 0, 0);
-        Run(0.5f);
+        SpriteRenderer clock = FromPool("Checkpoint", 0, 0).GetComponentsInChildren<SpriteRenderer>().Single(r => r.name == "Clock");
+        // Shown and triggered, the clock's colour is animated from where it is, so it stays near its highlight.
+        Run(0.1f);
+        Assert.True(clock.material.GetColor("_Color").b < 0.5f);
+        Run(0.4f);
         Assert.Equal(15, GameManager.Instance.RemainingTime);
         Assert.Equal(200, ScoreManager.Instance.totalScore);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("RideThroughCheckpoint"));
@@ -219,6 +222,21 @@ public class WorldTests : EngineTest
         int[] levels = picked.Where(c => c != cp && c.difficultyLevel > 0).Select(c => c.difficultyLevel).ToArray();
         Assert.Equal(levels.OrderBy(l => l), levels);
         Assert.Equal(new[] { 1, 5, 9 }, levels.Distinct());
+
+        // A playlist plays its chunks in order from the first, then wraps.
+        var playlist = new ChunkGenerationFromPlaylist(new[] { cp, picked[0] });
+        Assert.Equal(new[] { cp, picked[0], cp }, Enumerable.Range(0, 3).Select(i => playlist.GetChunk()));
+    }
+
+    [Fact]
+    public void TheTutorialsOnlyChunkPassedOutOfViewIsFollowedByAnother()
+    {
+        Play(false);
+        LevelChunkController chunk = Assert.Single(Chunks());
+        float right = chunk.RightMargin.position.x;
+        Camera.main.transform.position = new Vector3(right + 50, 0, Camera.main.transform.position.z);
+        EngineLoop.Step();
+        Assert.Equal(right, Assert.Single(Chunks()).LeftMargin.position.x, 3);
     }
 
     [Fact]
@@ -253,6 +271,11 @@ public class WorldTests : EngineTest
         // The frozen clock stops the clock until its time (10 s at level 0) is up.
         Run(9.5f);
         Assert.Null(PowerUpsManager.Instance.GetCurrentActivePowerUp());
+        // Once the double coins are over, a coin no longer counts for their mission.
+        float whileDouble = EventTracker.Instance.VerifyEvent("CoinsCollectedWhileDoubleCoinsIsActive");
+        FromPool("Coin", 0.5f, 0.5f);
+        Run(1);
+        Assert.Equal(whileDouble, EventTracker.Instance.VerifyEvent("CoinsCollectedWhileDoubleCoinsIsActive"));
         GameManager.Instance.RunClock = true;
         FromPool("PowerUp_FrozenClock", 0, 0.5f);
         Run(9.5f);

@@ -247,8 +247,7 @@ namespace FacebookGames
         }
 
         /// <summary>
-        /// Expects a body that Boolean.Parse reads as true or false, since the cast below depends
-        /// on it.
+        /// Expects a body that reads as true or false; any other answer goes to the error callback.
         /// </summary>
         public void UpdateScore(Int32 newScore, Action success, Action<ErrorType> error)
         {
@@ -256,7 +255,7 @@ namespace FacebookGames
             this.parameters["score"] = newScore;
             this.call(HttpMethod.POST, FACEBOOK_GRAPH_URI + FACEBOOK_MY_SCORE, (request) =>
             {
-                Boolean result = (Boolean)request.Result;
+                Boolean result = request.Result is Boolean && (Boolean)request.Result;
 
                 // A true result with no success callback still falls through to the error
                 // callback.
@@ -503,11 +502,12 @@ namespace FacebookGames
                     default:
                         String result = Util.DecodeResponseToString(request.bytes);
 
-                        // Boolean.Parse takes "true" or "false" in any case, and other text throws
-                        // FormatException.
+                        // Boolean.TryParse takes "true" or "false" in any case; other text, such as
+                        // an error object, is left to the JSON fallback below.
+                        Boolean parsed;
                         if (requestState.ResponseType == ResponseType.Boolean && !String.IsNullOrEmpty(result))
                         {
-                            requestResult = Boolean.Parse(result);
+                            requestResult = Boolean.TryParse(result, out parsed) ? (Object)parsed : null;
                         }
                         else
                         {
@@ -539,9 +539,14 @@ namespace FacebookGames
                 requestCanceled = true;
             }
 
-            this.callRequestHandler(requestState, requestResult, requestFailed, requestCanceled);
-
-            requestState.Dispose();
+            try
+            {
+                this.callRequestHandler(requestState, requestResult, requestFailed, requestCanceled);
+            }
+            finally
+            {
+                requestState.Dispose();
+            }
         }
 
         private void callRequestHandler(RequestState requestState, Object data, Boolean failed = false, Boolean canceled = false)

@@ -98,6 +98,7 @@ public class LTDescr
     Action<object> onCompleteWithParam;
     object onCompleteParam;
     internal bool useEstimatedTime;
+    bool destroyOnComplete;
     internal Action<Vector3> onValue;
 
     internal LTDescr(GameObject target, Kind kind, Vector3 to, float time)
@@ -116,9 +117,8 @@ public class LTDescr
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
     internal LTDescr SetOnCompleteWithParam(Action<object> onComplete) { onCompleteWithParam = onComplete; return this; }
     public LTDescr setOnCompleteParam(object param) { onCompleteParam = param; return this; }
-    /// <summary>Marks the tween to be dropped when it ends, as every tween here is; the tweened object stays (the
-    /// game moves its home buttons back after this).</summary>
-    public LTDescr setDestroyOnComplete(bool doesDestroy) { return this; }
+    /// <summary>With true, the tweened object is destroyed when the tween ends.</summary>
+    public LTDescr setDestroyOnComplete(bool doesDestroy) { destroyOnComplete = doesDestroy; return this; }
     /// <summary>Stops the tween where it is, without its completion.</summary>
     public void cancel() { LeanTween.Remove(this); }
 
@@ -174,6 +174,7 @@ public class LTDescr
             else onComplete?.Invoke();
         }
         catch (Exception e) { Debug.LogException(e); }
+        if (destroyOnComplete) UnityEngine.Object.Destroy(target);
         return true;
     }
 }

@@ -197,7 +197,7 @@ namespace Assets.Leaderboards.UI
             float inv_det = 1.0f / det;
 
             float x = this.BoundingBox.x * m00 + this.BoundingBox.y * m10;
-            float y = this.BoundingBox.y + m11 + this.BoundingBox.x * m01;
+            float y = this.BoundingBox.y * m11 + this.BoundingBox.x * m01;
 
             m00 = m11 * inv_det;
             m01 *= inv_det;

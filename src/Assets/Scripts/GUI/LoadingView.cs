@@ -27,9 +27,8 @@ namespace Assets.Scripts.GUI
       // Width scales with the screen aspect ratio, so a 100 px texture on a 16:9 screen draws
       // about 53 px wide.
       var loadingTextureWidth = loadingTexture.width * screenAspectRatio * 0.3f; // 0.3 - factor to shrink image down
-      // Height is width times the texture's width/height ratio; this matches the texture only when
-      // the texture is square.
-      var loadingTextureHeight = loadingTextureWidth * ((float)loadingTexture.width / loadingTexture.height);
+      // Height is width times the texture's height/width ratio, keeping the texture's proportions.
+      var loadingTextureHeight = loadingTextureWidth * ((float)loadingTexture.height / loadingTexture.width);
       var loadingTextureRect = new Rect((screenWidth - loadingTextureWidth) / 2, (screenHeight - loadingTextureHeight) / 2,
         loadingTextureWidth, loadingTextureHeight);
       // The rotation applies to every GUI call that follows until GUI.matrix is restored on line
