@@ -285,29 +285,38 @@ public class WorldTests : EngineTest
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("TimeFreezeDeactivated"));
     }
 
-    [Fact]
-    public void ABoxHoldsAPlayerLandingOnItAndBreaksUnderOneRisingIntoIt()
+    /// <summary>
+    /// A box of that prefab holds the player landing on it; then, from the water below, a tap jumps the
+    /// player into it and it breaks and hides.
+    /// </summary>
+    GameObject LandOnThenJumpInto(string prefab)
     {
         Play();
         GameManager.Instance.GameState = GameState.Play;
-        GameObject box = FromPool("Box_Wood", 1, 1.5f);
+        GameObject box = FromPool(prefab, 1, 1.5f);
         Put(0, 3);
         Until(() => player.isOnPlatform);
         Assert.Equal(2, Y, 3);
         Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.True(c.enabled));
         Assert.Equal(0, EventTracker.Instance.VerifyEvent("BoxCrashed"));
 
-        // From the water below, a tap jumps the player into it.
         Put(1, 0);
         EngineLoop.Step();
         Press(true);
         EngineLoop.Step();
         Press(false);
         Until(() => !box.collider2D.enabled);
-        Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
         Assert.Equal(0, box.GetComponent<SpriteRenderer>().color.a);
-        Assert.True(box.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.Equal(1, EventTracker.Instance.VerifyEvent("BoxCrashed"));
+        return box;
+    }
+
+    [Fact]
+    public void ABoxHoldsAPlayerLandingOnItAndBreaksUnderOneRisingIntoIt()
+    {
+        GameObject box = LandOnThenJumpInto("Box_Wood");
+        Assert.All(box.GetComponentsInChildren<Collider2D>(), c => Assert.False(c.enabled));
+        Assert.True(box.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.Equal(new Vector2(-1000, 0), Assert.Single(forces, f => f.x != 0));
 
         box.SetActive(false);
@@ -319,22 +328,7 @@ public class WorldTests : EngineTest
     [Fact]
     public void AnIronBoxHoldsAPlayerLandingOnItAndBreaksUnderOneRisingIntoIt()
     {
-        Play();
-        GameManager.Instance.GameState = GameState.Play;
-        GameObject box = FromPool("Box_Iron", 1, 1.5f);
-        Put(0, 3);
-        Until(() => player.isOnPlatform);
-        Assert.Equal(2, Y, 3);
-        Assert.Equal(0, EventTracker.Instance.VerifyEvent("BoxCrashed"));
-
-        Put(1, 0);
-        EngineLoop.Step();
-        Press(true);
-        EngineLoop.Step();
-        Press(false);
-        Until(() => !box.collider2D.enabled);
-        Assert.Equal(0, box.GetComponent<SpriteRenderer>().color.a);
-        Assert.Equal(1, EventTracker.Instance.VerifyEvent("BoxCrashed"));
+        LandOnThenJumpInto("Box_Iron");
     }
 
     [Fact]
