@@ -25,7 +25,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 
 		// Always three slots; VerifyCompletedMissions and ReceiveEvent index 0..2 without checking
 		// for null.
-		runnerMissions = new RunnerMission[3];
+		runnerMissions = new RunnerMission[Constants.MaxNumberRunningMissions];
 		MissionEvent.Setup();
 
 		// The saved level defaults to 1 when no value has been stored yet.
@@ -54,7 +54,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 			missions = LoadMissionsFrom ( Level );
 		}
 
-		for(int i = 0; i < 3 && i < missions.Length; i++)
+		for(int i = 0; i < Constants.MaxNumberRunningMissions && i < missions.Length; i++)
 		{
 			runnerMissions[i] = new RunnerMission(missions[i]);
 		}
@@ -92,7 +92,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 	public void VerifyCompletedMissions(){
 		bool check = true;
 		// All three must be finished in the same poll before the level advances.
-		for(int i=0;i<3;i++){
+		for(int i=0;i<Constants.MaxNumberRunningMissions;i++){
 			RunnerMission rm = runnerMissions[i];
 			check = check && runnerMissions[i].IsFinished;
 		}
@@ -116,7 +116,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 	{
 		// Every slot from 0 to 29 must be filled, because the filter below reads difficultLevel on
 		// each entry.
-		MissionDescription[] missions = new MissionDescription[30];
+		MissionDescription[] missions = new MissionDescription[Constants.TotalNumberMissions];
 		missions[0] = MissionFactory.Level(1).Tracking("OpenGameStore").CreateMission();
 		missions[1] = MissionFactory.Level(1).Tracking("PointsInASpin").Target(100).CreateMission();
 		missions[2] = MissionFactory.Level(1).Tracking("PointsScored").Target(1350).CreateMission();
@@ -159,7 +159,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 		
 		// Sized for three; a level with more than three entries in the table would overrun this
 		// array.
-		MissionDescription[] result = new MissionDescription[3];
+		MissionDescription[] result = new MissionDescription[Constants.MaxNumberRunningMissions];
 		
 		int count = 0;
 		for (int i = 0; i < missions.Length; i++)
@@ -181,7 +181,7 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 			return;
 		}
 
-		for(int i=0; i<3; i++) {
+		for(int i=0; i<Constants.MaxNumberRunningMissions; i++) {
 			if(!runnerMissions[i].IsFinished) {
 				runnerMissions[i].ReceiveEvent(eventName, eventValue);
 			}
