@@ -30,8 +30,7 @@ public class HighestJumpManeuver : RollingManeuver
     {
         // Uses the reduced level multiplier. For example, a multiplier of 1.5 times 50 floors to
         // 75.
-        int PointsByHighestJump = Mathf.FloorToInt(MissionManager.Instance.GetReducedLevelMultiplier() * PointsByJump);
-        return PointsByHighestJump;
+        return Mathf.FloorToInt(MissionManager.Instance.GetReducedLevelMultiplier() * PointsByJump);
     }
 
 }

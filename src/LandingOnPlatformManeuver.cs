@@ -44,7 +44,6 @@ public class LandingOnPlatformManeuver : RollingManeuver
             return 0;
         }
         // Uses the full level multiplier, unlike the spin and highest-jump scores.
-        int PointsByJumpOverPlatform = Mathf.FloorToInt(MissionManager.Instance.GetLevelMultiplier() * PointsByJump);
-        return PointsByJumpOverPlatform;
+        return Mathf.FloorToInt(MissionManager.Instance.GetLevelMultiplier() * PointsByJump);
     }
 }

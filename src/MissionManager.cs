@@ -93,7 +93,6 @@ public class MissionManager : MonoBehaviour, IEventObserver {
 		bool check = true;
 		// All three must be finished in the same poll before the level advances.
 		for(int i=0;i<Constants.MaxNumberRunningMissions;i++){
-			RunnerMission rm = runnerMissions[i];
 			check = check && runnerMissions[i].IsFinished;
 		}
 		if (check) {

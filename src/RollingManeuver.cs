@@ -77,7 +77,6 @@ public class RollingManeuver : ScoringManeuver
         // Named as a time, but it is the x distance since the start.
         float spinningTime = _playerController.gameObject.transform.position.x - this._maneuverStartPosX;
         float points = 0;
-        int pointsByTouchdownLv2 = 0;
         maneuverDescription = ManeuverName;
 
         // For example, 20 units give ceil(1.5 × 20) = 30, plus the Great bonus of 10, for 40.
@@ -132,7 +131,6 @@ public class RollingManeuver : ScoringManeuver
         // The reduced level multiplier is applied after the tier bonus, so the bonus is scaled as
         // well.
         points = points * MissionManager.Instance.GetReducedLevelMultiplier();
-        pointsByTouchdownLv2 = Mathf.CeilToInt(points);
-        return pointsByTouchdownLv2;
+        return Mathf.CeilToInt(points);
     }
 }

@@ -96,17 +96,14 @@ public abstract class ScoringManeuver : MonoBehaviour
     
     protected virtual void OnManeuverUpdate()
     {
-        string oldMessage = maneuverDescription;
-        int oldPoints = currentManeuverPoint;
         // Recomputed each frame with audio off, so the commentator only fires at finish.
         currentManeuverPoint = CalculatePoints(false);
     }
 
     protected virtual void OnManeuverFinish()
     {
-        int pointsByTouchdownLv2 = CalculatePoints();
         // The points must be set before the score controller reads them, then reset once it has.
-        currentManeuverPoint = pointsByTouchdownLv2;
+        currentManeuverPoint = CalculatePoints();
         _playerScoreController.OnManeuverFinish(this);
     	this._isStarted = false;
         currentManeuverPoint = 0;
