@@ -12,11 +12,11 @@ public class RollingManeuver : ScoringManeuver
 
     public float PointsPerSecondOnDoubleJump = 1.5f;
     public float BaseDoubleJumpTouchdownBonus = 5.0f;
-    protected float MinTime = 2.5f;
-    protected float GoodTime = 9.0f;
-    protected float GreatTime = 18.0f;
-    protected float AwesomeTime = 32.0f;
-    protected float LegendaryTime = 50.0f;
+    protected float MinDistance = 2.5f;
+    protected float GoodDistance = 9.0f;
+    protected float GreatDistance = 18.0f;
+    protected float AwesomeDistance = 32.0f;
+    protected float LegendaryDistance = 50.0f;
     public String trickLevelDescription = string.Empty;
 
     public RollingManeuver() : base()
@@ -74,16 +74,15 @@ public class RollingManeuver : ScoringManeuver
 
     protected override int CalculatePoints(bool playAudio = true)
     {
-        // Named as a time, but it is the x distance since the start.
-        float spinningTime = _playerController.gameObject.transform.position.x - this._maneuverStartPosX;
+        float spinningDistance = _playerController.gameObject.transform.position.x - this._maneuverStartPosX;
         float points = 0;
         maneuverDescription = ManeuverName;
 
         // For example, 20 units give ceil(1.5 × 20) = 30, plus the Great bonus of 10, for 40.
-        points += Mathf.Ceil(PointsPerSecondOnDoubleJump * spinningTime);
+        points += Mathf.Ceil(PointsPerSecondOnDoubleJump * spinningDistance);
 
         trickLevelDescription = string.Empty;
-        if (spinningTime >= LegendaryTime)
+        if (spinningDistance >= LegendaryDistance)
         {
             trickLevelDescription = "Legendary ";
             points += BaseDoubleJumpTouchdownBonus * 4.0f;
@@ -93,7 +92,7 @@ public class RollingManeuver : ScoringManeuver
                 ScoreManager.Instance.totalLegendaryTouchdowns++;
             }
         }
-        else if (spinningTime >= AwesomeTime)
+        else if (spinningDistance >= AwesomeDistance)
         {
             trickLevelDescription = "Awesome ";
             points += BaseDoubleJumpTouchdownBonus * 3.0f;
@@ -103,7 +102,7 @@ public class RollingManeuver : ScoringManeuver
                 ScoreManager.Instance.totalAwesomeTouchdowns++;
             }
         }
-        else if (spinningTime >= GreatTime)
+        else if (spinningDistance >= GreatDistance)
         {
             trickLevelDescription = "Great ";
             points += BaseDoubleJumpTouchdownBonus * 2.0f;
@@ -113,7 +112,7 @@ public class RollingManeuver : ScoringManeuver
                 ScoreManager.Instance.totalGreatTouchdowns++;
             }
         }
-        else if (spinningTime >= GoodTime)
+        else if (spinningDistance >= GoodDistance)
         {
             trickLevelDescription = "Good ";
             points += BaseDoubleJumpTouchdownBonus;
@@ -123,7 +122,7 @@ public class RollingManeuver : ScoringManeuver
                 ScoreManager.Instance.totalGoodTouchdowns++;
             }
         }
-        else if (spinningTime < MinTime)
+        else if (spinningDistance < MinDistance)
         {
             points = 0;
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Starts on any roll under water, without needing a double jump. The lower MinTime means nearly
+/// Starts on any roll under water, without needing a double jump. The lower MinDistance means nearly
 /// any distance scores.
 /// </summary>
 public class UnderWaterSpinningManeuver : RollingManeuver
@@ -17,7 +17,7 @@ public class UnderWaterSpinningManeuver : RollingManeuver
         PointsPerSecondOnDoubleJump = 1f;
         BaseDoubleJumpTouchdownBonus = 1.5f;
         ManeuverName = "Underwater Spinning";
-        MinTime = 0.1f;
+        MinDistance = 0.1f;
         isShowingText = false;
     }
     protected override bool IdentifyManeuverStart()
