@@ -167,23 +167,23 @@ public class ScoreManager : MonoBehaviour, IEventObserver {
 	}
 
 
-	private void AddEvent(string eventName, int diffCoins, MissionType missionType = MissionType.Cumulative)
+	private void AddEvent(string eventName, int eventValue, MissionType missionType = MissionType.Cumulative)
 	{
 		if(missionType != MissionType.SingleEvent)
 		{
-			int oldCoins;
-			if(eventsToBeSynced.TryGetValue(eventName, out oldCoins))
+			int pendingValue;
+			if(eventsToBeSynced.TryGetValue(eventName, out pendingValue))
 			{
-				eventsToBeSynced[eventName] = oldCoins + diffCoins;
+				eventsToBeSynced[eventName] = pendingValue + eventValue;
 			}
 			else
 			{
-				eventsToBeSynced[eventName] = diffCoins;
+				eventsToBeSynced[eventName] = eventValue;
 			}
 		}
 		else
 		{
-			eventsToBeSynced[eventName] = diffCoins;
+			eventsToBeSynced[eventName] = eventValue;
 		}
 
 	}
