@@ -80,18 +80,18 @@ public class TutorialManager : MonoBehaviour {
 
 	public void CallInstruction()
 	{
-		float delay = 0f;
+		float xOffset = 0f;
 		if(TutorialState == TutorialStateEnum.Time)
 		{
 			HUDManager.Instance.ShowClockForTutorial();
-			// Gives the clock shown by ShowClockForTutorial a half-second head start before the
-			// text.
-			delay = 0.5f;
+			// Shifts the text half a viewport to the left, towards the clock shown by
+			// ShowClockForTutorial.
+			xOffset = 0.5f;
 		}
 
 		if(TutorialState == TutorialStateEnum.GetTime)
 		{
-			delay = 0.5f;
+			xOffset = 0.5f;
 		}
 
 		tutorialLabel = Resources.Load<GameObject>("Prefabs/GUI/HUD/TutorialLabel");
@@ -99,7 +99,7 @@ public class TutorialManager : MonoBehaviour {
 
 		string tutorialText = TutorialStateToString(TutorialState);
 
-		tutorialLabel.GetComponent<TutorialText>().StartText(tutorialText,delay);
+		tutorialLabel.GetComponent<TutorialText>().StartText(tutorialText,xOffset);
 	}
 
 	private string TutorialStateToString(TutorialStateEnum state)
