@@ -88,7 +88,7 @@ public class ChunkGenerationByDifficulty : HeuristicRandomChunkGeneration
 	{
 		// Maps 0..1 onto 1..9 with truncation. For example 0.5 gives 1 + 8*0.5 = 5 and 0.99 gives
 		// 8, so only 1.0 reaches 9.
-		int currentDifficulty = (int)(MIN_DIFFICULTY + (float)(MAX_DIFFICULTY - MIN_DIFFICULTY) * currentDifficultyLevel);
+		int currentDifficulty = (int)(MIN_DIFFICULTY + (MAX_DIFFICULTY - MIN_DIFFICULTY) * currentDifficultyLevel);
         currentDifficulty = Mathf.Clamp(currentDifficulty, MIN_DIFFICULTY, MAX_DIFFICULTY);
 
 		return currentDifficulty;

@@ -115,13 +115,13 @@ public class GameElementsPoolManager : MonoBehaviour {
 		}
 		
 		go.transform.parent = this.transform;
-		pool.Add(go as UnityEngine.Object);
+		pool.Add(go);
 	}
 
 	// removes from pool, sets active and calls OnUnpoolObject
 	private void UnpoolObject(ArrayList pool, GameObject go, Transform parent, Vector3 localPosition) {
 		// remove from pool
-		pool.Remove(go as UnityEngine.Object);
+		pool.Remove(go);
 		
 		// default transform values and set active
 		go.transform.parent = parent;
