@@ -108,11 +108,9 @@ public class ChunkGenerationByDifficulty : HeuristicRandomChunkGeneration
             return;
         }
 
-        float crossedDistance = generatedCrossDistance;
         // Rises linearly with generated distance and reaches 1 at 210*4 = 840 units. For example
         // 420 units gives 0.5.
-        float distance = (1.0f / (desiredPlayTime * 4)) * crossedDistance;
-        currentDifficultyLevel = distance;
+        currentDifficultyLevel = (1.0f / (desiredPlayTime * 4)) * generatedCrossDistance;
 
         currentDifficultyLevel = Mathf.Clamp(currentDifficultyLevel, 0, 1);
         // The margin goes from 14 at difficulty 0 down to 2 at difficulty 1. For example 0.5 gives

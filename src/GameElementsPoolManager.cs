@@ -40,9 +40,7 @@ public class GameElementsPoolManager : MonoBehaviour {
 		}
 		
 		// finds new object or creates new if needed
-		GameObject goObj = FindGameObjectInPool(gameElementPool, parent, localPosition);
-		
-		return goObj;
+		return FindGameObjectInPool(gameElementPool, parent, localPosition);
 	}
 
 	/// <summary>

@@ -181,8 +181,7 @@ public class LevelChunkLoader {
 		// The pool is keyed by the last path segment, so "Prefabs/Coins/Coin" looks up "Coin";
 		// prefabs with the same file name in different folders share a key.
 		string[] tempStr = gameElementData.prefabPath.Split('/');
-		GameObject obj = GameElementsPoolManager.Instance.GetObjectOfPrefabType (tempStr[tempStr.Length - 1], container, gameElementData.position);
-		return obj;
+		return GameElementsPoolManager.Instance.GetObjectOfPrefabType (tempStr[tempStr.Length - 1], container, gameElementData.position);
 	}
 }
 
