@@ -33,11 +33,11 @@ public class DragObject : MonoBehaviour {
 			transform.position = new Vector3 (transform.position.x, transform.position.y, 10);
 
 			// selected water and island objects keep their height on the water
-			foreach (GameObject obj in prefabsManager.GetSelectedObjects ()) {
-				if(obj.name.Contains("Water") || obj.name.Contains("Island"))
+			foreach (GameObject selectedObject in prefabsManager.GetSelectedObjects ()) {
+				if(selectedObject.name.Contains("Water") || selectedObject.name.Contains("Island"))
 				{
-					float yPos = PrefabsSpecifics.PrefabOnWaterPosY(obj.name);
-					obj.transform.position = new Vector3(obj.transform.position.x, yPos, obj.transform.position.z);
+					float yPos = PrefabsSpecifics.PrefabOnWaterPosY(selectedObject.name);
+					selectedObject.transform.position = new Vector3(selectedObject.transform.position.x, yPos, selectedObject.transform.position.z);
 				}
 			}
 		}

@@ -164,11 +164,11 @@ public class LevelChunkLoader {
 	}
 
 	public static GameObject InstantiateElement (GameElementData gameElementData, Transform container) {
-		GameObject obj = SelveFenUtils.InstantiatePrefab (Resources.Load (gameElementData.prefabPath) as GameObject, Vector3.zero, null);
+		GameObject gameElement = SelveFenUtils.InstantiatePrefab (Resources.Load (gameElementData.prefabPath) as GameObject, Vector3.zero, null);
 		// Only the position is applied; the parsed rotation and scale are not used here.
-		obj.transform.parent = container;
-		obj.transform.localPosition = gameElementData.position;
-		return obj;
+		gameElement.transform.parent = container;
+		gameElement.transform.localPosition = gameElementData.position;
+		return gameElement;
 	}
 
 	public static void GetElementsFromPool (ArrayList gameElementsData, Transform container) {
@@ -180,8 +180,8 @@ public class LevelChunkLoader {
 	public static GameObject GetElementFromPool (GameElementData gameElementData, Transform container) {
 		// The pool is keyed by the last path segment, so "Prefabs/Coins/Coin" looks up "Coin";
 		// prefabs with the same file name in different folders share a key.
-		string[] tempStr = gameElementData.prefabPath.Split('/');
-		return GameElementsPoolManager.Instance.GetObjectOfPrefabType (tempStr[tempStr.Length - 1], container, gameElementData.position);
+		string[] pathParts = gameElementData.prefabPath.Split('/');
+		return GameElementsPoolManager.Instance.GetObjectOfPrefabType (pathParts[pathParts.Length - 1], container, gameElementData.position);
 	}
 }
 

@@ -26,8 +26,8 @@ public static class XMLGenerator
 		XmlElement id = xmlDoc.CreateElement("GUID");
 		id.InnerText = LevelEditorGlobals.currentChunkGUID;
 
-		XmlElement _name1 = xmlDoc.CreateElement("Name");
-		_name1.InnerText = LevelEditorGlobals.currentChunkName;
+		XmlElement chunkName = xmlDoc.CreateElement("Name");
+		chunkName.InnerText = LevelEditorGlobals.currentChunkName;
 
 		XmlElement dateCreated = xmlDoc.CreateElement("DateOfCreation");
 		dateCreated.SetAttribute("Year",LevelEditorGlobals.currentChunkCreated.Year.ToString());
@@ -47,7 +47,7 @@ public static class XMLGenerator
 
 		//apply meta data to meta element
 		metaDataElem.AppendChild(id);
-		metaDataElem.AppendChild(_name1);
+		metaDataElem.AppendChild(chunkName);
 		metaDataElem.AppendChild(dateCreated);
 		metaDataElem.AppendChild(lastEdited);
 		metaDataElem.AppendChild(origAuthor);
@@ -173,8 +173,8 @@ public static class XMLGenerator
 		XmlElement id = xmlDoc.CreateElement("GUID");
 		id.InnerText = data.guid;
 		
-		XmlElement _name1 = xmlDoc.CreateElement("Name");
-		_name1.InnerText = data.name;
+		XmlElement chunkName = xmlDoc.CreateElement("Name");
+		chunkName.InnerText = data.name;
 		
 		XmlElement dateCreated = xmlDoc.CreateElement("DateOfCreation");
 		dateCreated.SetAttribute("Year",data.creationDate.Year.ToString());
@@ -194,7 +194,7 @@ public static class XMLGenerator
 		
 		//apply meta data to meta element
 		metaDataElem.AppendChild(id);
-		metaDataElem.AppendChild(_name1);
+		metaDataElem.AppendChild(chunkName);
 		metaDataElem.AppendChild(dateCreated);
 		metaDataElem.AppendChild(lastEdited);
 		metaDataElem.AppendChild(origAuthor);
