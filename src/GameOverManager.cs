@@ -149,10 +149,10 @@ public class GameOverManager : MonoBehaviour
         EventTracker.Instance.SetEvent("UseAContinue",1);
     }
 
-    void OnEndAnimationComplete(object obj)
+    void OnEndAnimationComplete(object offerDeclined)
     {
         GameObject.Destroy(continueButton);
-        if((bool)obj)
+        if((bool)offerDeclined)
         {
 		OnGameOver();
         }

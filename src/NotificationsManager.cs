@@ -153,15 +153,15 @@ public class NotificationsManager : MonoBehaviour {
 		MasterAudio.FireCustomEvent("OnShowNotificationPopUp");
 	}
 	
-	private void OnShowAnimationFinished(object obj) {
-		GameObject popup = obj as GameObject;
+	private void OnShowAnimationFinished(object popupObject) {
+		GameObject popup = popupObject as GameObject;
 		// Scaling to the scale it already has changes nothing visible; it only holds the pop-up on
 		// screen for 2 seconds.
 		_currentAnimation = LeanTween.scale(popup, Vector3.one, 2f).setUseEstimatedTime(true).setOnComplete(HackDelayAnimationFinished).setOnCompleteParam(popup);
 	}
 	
-	private void HackDelayAnimationFinished(object obj) {
-		GameObject popup = obj as GameObject;
+	private void HackDelayAnimationFinished(object popupObject) {
+		GameObject popup = popupObject as GameObject;
 		
 		Vector3 offPosition = _notificationsCamera.ViewportToWorldPoint(new Vector3(0.5f, 1.5f, 0));
 		offPosition.z = 0;
@@ -169,8 +169,8 @@ public class NotificationsManager : MonoBehaviour {
 		_currentAnimation = LeanTween.move(popup, offPosition, 0.5f).setEase(LeanTweenType.easeInQuart).setUseEstimatedTime(true).setOnComplete(OnCurrentAnimationFinished).setOnCompleteParam(popup);
 	}
 	
-	private void OnCurrentAnimationFinished(object obj) {
-		Destroy(obj as GameObject);
+	private void OnCurrentAnimationFinished(object popupObject) {
+		Destroy(popupObject as GameObject);
 		// Cleared before the next pop-up starts, so CreateMissionSuccessBox sees an idle state
 		// correctly.
 		_currentAnimation = null;

@@ -189,18 +189,18 @@ public class SettingsScreenController : MonoBehaviour
     /// Privacy is the last button to arrive (0.4 s delay), so its label fading in marks the end of
     /// the slide-in and unlocks input.
     /// </summary>
-    private void fadeIn(object obj)
+    private void fadeIn(object label)
     {
-        if (obj == labelPrivacy)
+        if (label == labelPrivacy)
         {
             LockInput = false;
         }
-        (obj as MultipleTextMeshLabel).Fade(0f, 1f, 0.3f);
+        (label as MultipleTextMeshLabel).Fade(0f, 1f, 0.3f);
     }
 
-    private void fadeOut(object obj)
+    private void fadeOut(object label)
     {
-        (obj as MultipleTextMeshLabel).Fade(1f, 0f, 0.3f);
+        (label as MultipleTextMeshLabel).Fade(1f, 0f, 0.3f);
     }
 
     private void ShowCredits()
