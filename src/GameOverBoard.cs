@@ -525,7 +525,7 @@ public class GameOverBoard : MonoBehaviour
     /// Slides the board back above the screen, then calls the action on arrival. Buttons, missions
     /// and labels vanish at once, not after the delay.
     /// </summary>
-    public void HideBoard(System.Action test = null, float delay = 0f)
+    public void HideBoard(System.Action onHidden = null, float delay = 0f)
     {
         HideButtons ();
         HideMissions ();
@@ -537,7 +537,7 @@ public class GameOverBoard : MonoBehaviour
             .setEase(LeanTweenType.easeOutBounce)
             .setDelay(delay)
             .setUseEstimatedTime(true)
-            .setOnComplete(test);
+            .setOnComplete(onHidden);
 
         MasterAudio.FireCustomEvent("OnShowWoodenBoard");
     }

@@ -153,13 +153,13 @@ public class PowerUpsClock : MonoBehaviour
     }
 
     /// <summary>
-    /// With alpha true only the colour changes and each slice keeps its current fade.
+    /// With keepAlpha true only the colour changes and each slice keeps its current fade.
     /// </summary>
-    private void changeSlicesColor(Color color, bool alpha)
+    private void changeSlicesColor(Color color, bool keepAlpha)
     {
         for (int i = 0; i < slicesArray.Length; i++)
         {
-            if (alpha)
+            if (keepAlpha)
             {
                 slicesArray[i].color = new Color(color.r, color.g, color.b, slicesArray[i].color.a);
             }

@@ -38,9 +38,9 @@ public class ToggleButton :RoundTweenButton
         IsToggled = !IsToggled;
     }
 
-    private void ChangeImage(bool pressed)
+    private void ChangeImage(bool toggled)
     {
-        if (pressed)
+        if (toggled)
         {
             normalSprite = ToggledSprite;
         }
