@@ -5,7 +5,7 @@ using UnityEngine;
 public class PowerUpsClock : MonoBehaviour
 {
     /// <summary>
-    /// The clock face has 8 slices; StartClock also sizes the array with 8, so both must change
+    /// The clock face has 8 slices; StartClock also fills the array from index 7, so both must change
     /// together.
     /// </summary>
     private const int clockSlices = 8;
@@ -37,7 +37,7 @@ public class PowerUpsClock : MonoBehaviour
         // 0, so the outermost becomes slice 7.
         if (slicesArray == null)
         {
-            slicesArray = new SpriteRenderer[8];
+            slicesArray = new SpriteRenderer[clockSlices];
 
             Transform t = this.transform.GetChild(0);
 
