@@ -561,8 +561,7 @@ public class GameOverBoard : MonoBehaviour
         // Placed at the main camera's centre with z forced to 0.
         leaderbordPosition.z = 0;
         ranking.transform.position = leaderbordPosition;
-        var onClose = new System.Action<GameObject>(OnRankingScreenClosed);
-        ranking.GetComponent<LeaderbordsScreen>().RegisterCloseCallback(onClose);
+        ranking.GetComponent<LeaderbordsScreen>().RegisterCloseCallback(OnRankingScreenClosed);
     }
 
     void OnRankingScreenClosed(GameObject go)

@@ -69,7 +69,7 @@ public class GameOverManager : MonoBehaviour
             if (status == Bitrave.Azure.AzureResponseStatus.OK)
             {
                 //score was sent, deleting locally stored score history
-                var cleanCompleted = GameStorageManager.Instance.DeleteScore(currentScore);
+                GameStorageManager.Instance.DeleteScore(currentScore);
             }
         };
 
