@@ -69,7 +69,7 @@ public class GameOverManager : MonoBehaviour
             if (status == Bitrave.Azure.AzureResponseStatus.OK)
             {
                 //score was sent, deleting locally stored score history
-                var cleanCompleted = GameStorageManager.Instance.DeleteScore(currentScore);
+                GameStorageManager.Instance.DeleteScore(currentScore);
             }
         };
 
@@ -149,10 +149,10 @@ public class GameOverManager : MonoBehaviour
         EventTracker.Instance.SetEvent("UseAContinue",1);
     }
 
-    void OnEndAnimationComplete(object obj)
+    void OnEndAnimationComplete(object offerDeclined)
     {
         GameObject.Destroy(continueButton);
-        if((bool)obj)
+        if((bool)offerDeclined)
         {
 		OnGameOver();
         }
