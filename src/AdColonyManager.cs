@@ -37,10 +37,10 @@ public class AdColonyManager : MonoBehaviour
 			{
 				// No existing instance is searched for in the scene here. The object is created on
 				// first access and survives scene loads.
-				GameObject comp = SelveFenUtils.NewGameObject(
+				GameObject go = SelveFenUtils.NewGameObject(
 					"AdColonyManager", Tags.Untagged,
 					SelveFenUtils.IconType.Tab, SelveFenUtils.IconColor.Cyan);
-				comp.AddComponent<AdColonyManager>();
+				go.AddComponent<AdColonyManager>();
 			}
 			
 			return _instance;
