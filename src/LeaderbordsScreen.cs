@@ -803,11 +803,11 @@ public class LeaderbordsScreen : MonoBehaviour {
             this.currentScreenHeight = screenHeight;
 
             Camera guiCamera = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera;
-            Vector3 playButtonWorldPosition = guiCamera.ViewportToWorldPoint(new Vector3(LeaderbordsScreen.homeButtonX, LeaderbordsScreen.finalY, 1));
-            Vector3 playButtonPosition = this.backSpriteButton.transform.position;
-            this.backSpriteButton.transform.position = new Vector3(playButtonWorldPosition.x,
-                                                                   playButtonPosition.y,
-                                                                   playButtonPosition.z);
+            Vector3 backButtonWorldPosition = guiCamera.ViewportToWorldPoint(new Vector3(LeaderbordsScreen.homeButtonX, LeaderbordsScreen.finalY, 1));
+            Vector3 backButtonPosition = this.backSpriteButton.transform.position;
+            this.backSpriteButton.transform.position = new Vector3(backButtonWorldPosition.x,
+                                                                   backButtonPosition.y,
+                                                                   backButtonPosition.z);
         }
 
         // While a notification is shown the screen draws nothing. Together with the scale change
