@@ -750,12 +750,10 @@ public class LeaderbordsScreen : MonoBehaviour {
                     return c.FacebookId.Equals(player.FacebookId);
                 }).FirstOrDefault();
 
-                DateTime timeSinceChallenge = DateTime.Now;
-
                 // A challenge is removed from storage, and the friend can be challenged again,
                 // only after Challenge.MininumChallengeInterval has passed since it was sent. A
                 // friend with no stored challenge keeps the Challenged state.
-                if (challenge != null && timeSinceChallenge - challenge.Date >= Challenge.MininumChallengeInterval) {
+                if (challenge != null && DateTime.Now - challenge.Date >= Challenge.MininumChallengeInterval) {
                     GameStorageManager.Instance.RemoveChallenge(challenge);
                     player.FacebookAction = FacebookAction.Challenger;
                 }
@@ -828,8 +826,7 @@ public class LeaderbordsScreen : MonoBehaviour {
         
         float scale = proportion;
 
-        int rankingModeTextureIndex = this.rankingModeIndex;
-        Texture2D rankingModeTexture = this.rankingModeTextures[rankingModeTextureIndex];
+        Texture2D rankingModeTexture = this.rankingModeTextures[this.rankingModeIndex];
         Rect rankingModesRect = new Rect(bgRect.x * 0.99f,
                                          bgRect.y - rankingModeTexture.height * scale * 0.74f,
                                          rankingModeTexture.width * scale,
@@ -1013,10 +1010,9 @@ public class LeaderbordsScreen : MonoBehaviour {
                 GUI.DrawTexture(leagueRect, this.leaguesTextures[player.League.GetHashCode() - 1], ScaleMode.ScaleToFit, true, 0);
             } else if (player.Photo != null) {
                 // PHOTO SQUARE
-                Color photoSquareColor = this.photoSquareColor;
                 // The shared 1x1 texture is recolored here for the photo square. OnGUI sets it
                 // back to the shadow color each frame before it is used again.
-                this.backgroundLayerTexture.SetPixel(0, 0, photoSquareColor);
+                this.backgroundLayerTexture.SetPixel(0, 0, this.photoSquareColor);
                 this.backgroundLayerTexture.Apply();
                 Rect photoSquareRect = new Rect(0,
                                                 startY,

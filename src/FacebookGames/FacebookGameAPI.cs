@@ -149,15 +149,13 @@ namespace FacebookGames
         }
 
 		public void OpenFeedDialog(string link, string picture, string name, string description) {
-			string _link = link,
-			_picture = picture;
 			FB.Feed(
 				toId: string.Empty,
-				link: _link,
+				link: link,
 				linkName: name,
 				linkCaption: string.Empty,
 				linkDescription: description,
-				picture: _picture);
+				picture: picture);
 		}
 
         /// <summary>
