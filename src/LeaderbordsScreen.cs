@@ -1331,7 +1331,7 @@ public class LeaderbordsScreen : MonoBehaviour {
                 // example, a first row of 120 gives MaximumRow 119 and MinimumRow 69. The clamps
                 // keep MaximumRow at 1 or more and MinimumRow at 0 or more.
                 this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.Players[0].RowNumber - 1, 1, float.MaxValue);
-                this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.MaximumRow - 50, 0, float.MaxValue);
+                this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.MaximumRow - TabData.RowsToFetch, 0, float.MaxValue);
                 
                 // When the first loaded row is already row 1, MaximumRow clamps to 1 and equals
                 // it, so there is nothing earlier to load. Setting MinimumRow equal to MaximumRow
@@ -1353,7 +1353,7 @@ public class LeaderbordsScreen : MonoBehaviour {
                 // Paging forwards starts one row past the last loaded row. For example, a last row
                 // of 50 gives MinimumRow 51 and MaximumRow 101.
                 this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.Players[count - 1].RowNumber + 1, 0, float.MaxValue);
-                this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.MinimumRow + 50, 50, float.MaxValue);
+                this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.MinimumRow + TabData.RowsToFetch, TabData.RowsToFetch, float.MaxValue);
 
                 this.updateTabData(this.CurrentTab);
             }

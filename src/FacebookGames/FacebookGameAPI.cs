@@ -456,13 +456,12 @@ namespace FacebookGames
         {
             requestState.HasResponse = false;
 
-            Single timeOut = 10.0f;
             Single elapsedTime = 0.0f;
             Single lastTime = Time.time;
 
             while (!requestState.WebRequest.isDone)
             {
-                if (elapsedTime >= timeOut)
+                if (elapsedTime >= RequestState.TimeOut)
                 {
                     break;
                 }
