@@ -750,12 +750,10 @@ public class LeaderbordsScreen : MonoBehaviour {
                     return c.FacebookId.Equals(player.FacebookId);
                 }).FirstOrDefault();
 
-                DateTime timeSinceChallenge = DateTime.Now;
-
                 // A challenge is removed from storage, and the friend can be challenged again,
                 // only after Challenge.MininumChallengeInterval has passed since it was sent. A
                 // friend with no stored challenge keeps the Challenged state.
-                if (challenge != null && timeSinceChallenge - challenge.Date >= Challenge.MininumChallengeInterval) {
+                if (challenge != null && DateTime.Now - challenge.Date >= Challenge.MininumChallengeInterval) {
                     GameStorageManager.Instance.RemoveChallenge(challenge);
                     player.FacebookAction = FacebookAction.Challenger;
                 }
@@ -803,11 +801,11 @@ public class LeaderbordsScreen : MonoBehaviour {
             this.currentScreenHeight = screenHeight;
 
             Camera guiCamera = GameObject.FindGameObjectWithTag(Tags.GUICamera).camera;
-            Vector3 playButtonWorldPosition = guiCamera.ViewportToWorldPoint(new Vector3(LeaderbordsScreen.homeButtonX, LeaderbordsScreen.finalY, 1));
-            Vector3 playButtonPosition = this.backSpriteButton.transform.position;
-            this.backSpriteButton.transform.position = new Vector3(playButtonWorldPosition.x,
-                                                                   playButtonPosition.y,
-                                                                   playButtonPosition.z);
+            Vector3 backButtonWorldPosition = guiCamera.ViewportToWorldPoint(new Vector3(LeaderbordsScreen.homeButtonX, LeaderbordsScreen.finalY, 1));
+            Vector3 backButtonPosition = this.backSpriteButton.transform.position;
+            this.backSpriteButton.transform.position = new Vector3(backButtonWorldPosition.x,
+                                                                   backButtonPosition.y,
+                                                                   backButtonPosition.z);
         }
 
         // While a notification is shown the screen draws nothing. Together with the scale change
@@ -828,8 +826,7 @@ public class LeaderbordsScreen : MonoBehaviour {
         
         float scale = proportion;
 
-        int rankingModeTextureIndex = this.rankingModeIndex;
-        Texture2D rankingModeTexture = this.rankingModeTextures[rankingModeTextureIndex];
+        Texture2D rankingModeTexture = this.rankingModeTextures[this.rankingModeIndex];
         Rect rankingModesRect = new Rect(bgRect.x * 0.99f,
                                          bgRect.y - rankingModeTexture.height * scale * 0.74f,
                                          rankingModeTexture.width * scale,
@@ -1013,10 +1010,9 @@ public class LeaderbordsScreen : MonoBehaviour {
                 GUI.DrawTexture(leagueRect, this.leaguesTextures[player.League.GetHashCode() - 1], ScaleMode.ScaleToFit, true, 0);
             } else if (player.Photo != null) {
                 // PHOTO SQUARE
-                Color photoSquareColor = this.photoSquareColor;
                 // The shared 1x1 texture is recolored here for the photo square. OnGUI sets it
                 // back to the shadow color each frame before it is used again.
-                this.backgroundLayerTexture.SetPixel(0, 0, photoSquareColor);
+                this.backgroundLayerTexture.SetPixel(0, 0, this.photoSquareColor);
                 this.backgroundLayerTexture.Apply();
                 Rect photoSquareRect = new Rect(0,
                                                 startY,
@@ -1335,7 +1331,7 @@ public class LeaderbordsScreen : MonoBehaviour {
                 // example, a first row of 120 gives MaximumRow 119 and MinimumRow 69. The clamps
                 // keep MaximumRow at 1 or more and MinimumRow at 0 or more.
                 this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.Players[0].RowNumber - 1, 1, float.MaxValue);
-                this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.MaximumRow - 50, 0, float.MaxValue);
+                this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.MaximumRow - TabData.RowsToFetch, 0, float.MaxValue);
                 
                 // When the first loaded row is already row 1, MaximumRow clamps to 1 and equals
                 // it, so there is nothing earlier to load. Setting MinimumRow equal to MaximumRow
@@ -1357,7 +1353,7 @@ public class LeaderbordsScreen : MonoBehaviour {
                 // Paging forwards starts one row past the last loaded row. For example, a last row
                 // of 50 gives MinimumRow 51 and MaximumRow 101.
                 this.CurrentTab.MinimumRow = (int)this.clamp(this.CurrentTab.Players[count - 1].RowNumber + 1, 0, float.MaxValue);
-                this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.MinimumRow + 50, 50, float.MaxValue);
+                this.CurrentTab.MaximumRow = (int)this.clamp(this.CurrentTab.MinimumRow + TabData.RowsToFetch, TabData.RowsToFetch, float.MaxValue);
 
                 this.updateTabData(this.CurrentTab);
             }

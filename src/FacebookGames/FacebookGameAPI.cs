@@ -149,15 +149,13 @@ namespace FacebookGames
         }
 
 		public void OpenFeedDialog(string link, string picture, string name, string description) {
-			string _link = link,
-			_picture = picture;
 			FB.Feed(
 				toId: string.Empty,
-				link: _link,
+				link: link,
 				linkName: name,
 				linkCaption: string.Empty,
 				linkDescription: description,
-				picture: _picture);
+				picture: picture);
 		}
 
         /// <summary>
@@ -458,13 +456,12 @@ namespace FacebookGames
         {
             requestState.HasResponse = false;
 
-            Single timeOut = 10.0f;
             Single elapsedTime = 0.0f;
             Single lastTime = Time.time;
 
             while (!requestState.WebRequest.isDone)
             {
-                if (elapsedTime >= timeOut)
+                if (elapsedTime >= RequestState.TimeOut)
                 {
                     break;
                 }
