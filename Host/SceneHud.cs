@@ -37,8 +37,8 @@ public static partial class Scenes
     static MissionItemController[] MissionRows(Transform board, Vector3 center)
     {
         GameObject item = Resources.Load<GameObject>("Prefabs/GUI/Missions/MissionItem");
-        var rows = new MissionItemController[3];
-        for (int i = 0; i < 3; i++)
+        var rows = new MissionItemController[Constants.MaxNumberRunningMissions];
+        for (int i = 0; i < Constants.MaxNumberRunningMissions; i++)
         {
             rows[i] = SelveFenUtils.InstantiatePrefab(item, center + new Vector3(0, 1.1f - 1.1f * i, 0), board).GetComponent<MissionItemController>();
             rows[i].missionNumber = i;

@@ -23,8 +23,8 @@ public static partial class Scenes
         MissionScreenManager missions = SelveFenUtils.InstantiatePrefab(Resources.Load<GameObject>("Prefabs/GUI/MissionScreen/MissionScreen"), Vector3.zero).GetComponent<MissionScreenManager>();
         missions.guiCamera = guiCamera.camera;
         GameObject item = Resources.Load<GameObject>("Prefabs/GUI/Missions/MissionItem");
-        var rows = new MissionItemController[3];
-        for (int i = 0; i < 3; i++)
+        var rows = new MissionItemController[Constants.MaxNumberRunningMissions];
+        for (int i = 0; i < Constants.MaxNumberRunningMissions; i++)
         {
             rows[i] = SelveFenUtils.InstantiatePrefab(item, new Vector3(0, 1.2f - 1.2f * i, 0), missions.board.transform).GetComponent<MissionItemController>();
             rows[i].missionNumber = i;
