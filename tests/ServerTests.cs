@@ -43,7 +43,7 @@ public class ServerTests : EngineTest
         return id;
     }
 
-    RankingData[] Ranking(RankingMode mode) { return Await<RankingData[]>(cb => server.GetRanking(mode, 1, 50, cb)); }
+    RankingData[] Ranking(RankingMode mode) { return Await<RankingData[]>(cb => server.GetRanking(mode, 1, LeaderbordsScreen.TabData.RowsToFetch, cb)); }
 
     /// <summary>Opens the ranking screen as the home menu and the game over board do, under a GUI camera.</summary>
     static void OpenRankingScreen()
