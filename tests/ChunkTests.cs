@@ -151,8 +151,7 @@ public class ChunkTests : EngineTest
         Assert.Contains(chunks, c => c.totalDoubleCoinPowerUp > 0);
         Assert.Contains(chunks, c => c.gameElements.Cast<GameElementData>().Any(e => e.prefabPath.EndsWith("Island_Short")));
 
-        var camera = new GameObject("Main Camera") { tag = Tags.MainCamera };
-        camera.AddComponent<Camera>();
+        new GameObject("Main Camera") { tag = Tags.MainCamera }.AddComponent<Camera>();
         float start = Camera.main.ViewportToWorldPoint(new Vector3(1.5f, 0, 0)).x;
         LevelChunkData tutorial = Assert.Single(Shipped("Tutorial"));
         Assert.InRange(start + tutorial.distanceToReachCheckpoint, 196, 247);

@@ -237,8 +237,7 @@ public class PlayerTests : EngineTest
         Assert.True(player.isOnWater);
 
         player.SendMessage("EnablePlayerInput");
-        GameObject guiCamera = GameObject.FindGameObjectWithTag(Tags.GUICamera);
-        guiCamera.AddComponent<GUILayerManager>();
+        GameObject.FindGameObjectWithTag(Tags.GUICamera).AddComponent<GUILayerManager>();
         var button = new GameObject("PauseButton") { tag = Tags.SpriteButton, layer = LayerMask.NameToLayer(Layers.GUI) };
         button.AddComponent<BoxCollider2D>();
         button.AddComponent<SpriteRenderer>();
