@@ -92,7 +92,7 @@ public static class Program
         if (at != null) text.AppendLine(what + at);
     }
 
-    /// <summary>The viewport position through the camera that draws the object's layer; empty when off screen.</summary>
+    /// <summary>The viewport position through the camera that draws the object's layer; null when off screen.</summary>
     static string Viewport(Transform t)
     {
         Camera cam = UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled && (c.cullingMask & (1 << t.gameObject.layer)) != 0)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources: TextAssets from Resources/**.xml|.txt, prefabs from
-// Resources/**.prefab (the XML format ../README.md describes), blank placeholders for art.
+// Resources/**.prefab (XML, one GameObject element per object), blank placeholders for art.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

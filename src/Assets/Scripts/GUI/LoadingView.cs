@@ -31,8 +31,8 @@ namespace Assets.Scripts.GUI
       var loadingTextureHeight = loadingTextureWidth * ((float)loadingTexture.height / loadingTexture.width);
       var loadingTextureRect = new Rect((screenWidth - loadingTextureWidth) / 2, (screenHeight - loadingTextureHeight) / 2,
         loadingTextureWidth, loadingTextureHeight);
-      // The rotation applies to every GUI call that follows until GUI.matrix is restored on line
-      // 81, which keeps the background unrotated.
+      // The rotation applies to every GUI call that follows until GUI.matrix is restored after
+      // the spinner is drawn.
       GUIUtility.RotateAroundPivot(loadingAngle, new Vector2((loadingTextureRect.xMin + loadingTextureRect.width * 0.525f),
         loadingTextureRect.yMin + loadingTextureRect.height / 2.0f)); // x-pivot: slightly right of center for the center of a loading spinner
       GUI.DrawTexture(loadingTextureRect, loadingTexture,
