@@ -47,8 +47,6 @@ public class CheckpointController : MonoBehaviour
                     ScoreManager.Instance.totalScore += maneuverScore;
                     maneuverScore = ScoreManager.Instance.totalScore - score;
 
-                    float animationDuration = 0.35f; // 350 milliseconds
-
                     ManeuverTextController.CreateManeuverText("Checkpoint", maneuverScore).FinishManeuver(3);
                 }
 

@@ -254,8 +254,6 @@ public class LevelChunksManager : MonoBehaviour {
         // view (viewport x < 0). One replacement is then chained after the newest chunk, so the
         // count stays constant.
         if (Camera.main.WorldToViewportPoint(chunk.RightMargin.position).x < 0) {
-            float width = chunk.RightMargin.position.x - chunk.LeftMargin.position.x;
-
             // disable chunk
             chunk = _loadedChunks.Dequeue();
 
